@@ -1,0 +1,8 @@
+/*
+ * Contract exposing a read-only float Mass.
+ */
+namespace Default {
+    public interface IThermoBase {
+        float Mass { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Default
+{
+    public class ItemPropertyPanel : MonoBehaviour
+    {
+    }
+}
