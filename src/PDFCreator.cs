@@ -94,7 +94,7 @@ public class PDFCreator
     {
         get
         {
-            Chunk linebreak = new Chunk(new LineSeparator(0.0F, 100.0F, BaseColor.BLACK, Element.ALIGN_LEFT, 1));
+            Chunk linebreak = new Chunk(new LineSeparator(0.0F, 100.0F, BaseColor.Black, Element.ALIGN_LEFT, 1));
             Paragraph p = new Paragraph(linebreak);
             return p;
         }
@@ -122,7 +122,7 @@ public class PDFCreator
         float[] widths = new float[] { 4, 4, 1 };
         PdfPTable table = new PdfPTable(widths);
         table.HorizontalAlignment = Element.ALIGN_CENTER;
-        table.PaddingTop = 50.0f;
+        table.SpacingBefore = 50.0f;
 
         //---QUESTION LOOP---
         foreach (var block in Data.ResultData.Blocks)

@@ -5,11 +5,11 @@ using Data;
 using Default.Data;
 using TMPro;
 using UI.Elements;
-using UI.Utilities;
+using Utilities;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using Category = Default.Data.Category;
+using Category = Default.Category;
 
 namespace Default
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts;
-using Inventory;
 using Localization;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,6 +10,7 @@ namespace Default
         PlacableArea,
         UnplacableArea,
         Connection,
-        Gizmo
+        Gizmo,
+        None
     }
 }

@@ -17,6 +17,7 @@ namespace Default
         Property,
         Erase,
         Deselect,
-        Gizmo
+        Gizmo,
+        Pickable
     }
 }

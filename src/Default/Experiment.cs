@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Localization.SmartFormat.PersistentVariables;
 using Newtonsoft.Json;
 using Utilities;
 

@@ -1,5 +1,5 @@
 using System;
-using UI.Utilities;
+using Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

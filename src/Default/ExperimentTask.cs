@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core;
-using Localization.SmartFormat.PersistentVariables;
 using Newtonsoft.Json;
 using UnityEngine;
 using Utilities;

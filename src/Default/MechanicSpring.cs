@@ -1,5 +1,4 @@
 using System.Linq;
-using UI.Dialogs;
 using UnityEngine;
 
 namespace Default

@@ -1,4 +1,4 @@
-using Default.Items.Molecular;
+using Items.Molecular;
 using UnityEngine;
 
 namespace Default

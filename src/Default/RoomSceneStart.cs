@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Core;
 using Data;
-using Localization.SmartFormat.PersistentVariables;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UI.Elements;
-using UI.States;
 using UnityEngine;
 using Utilities;
 

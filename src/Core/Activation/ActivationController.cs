@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
-using Core.Data;
+using Data;
 using Localization;
 using Proyecto26;
 
@@ -174,7 +174,8 @@ namespace Core.Activation
                     Singleton<MessageBus>.Instance.onLogInViewShow();
                     break;
 
-                case EActivationKey.AuthValid:
+                case EActivationKey.AuthSuccess:
+                case EActivationKey.AuthSuccessKey:
                     Singleton<MessageBus>.Instance.onLoadingViewInfoChanged(LocalizationSettings.GetLocalizedString(204));
                     _activationManager.OnUserCheck -= AddNewUser;
                     Singleton<MessageBus>.Instance.onActivationKeyViewShow();

@@ -18,8 +18,12 @@ namespace Core.Activation
         AuthCheck,
         AuthFailed,
         AuthValid,
+        AuthSuccess,
+        AuthSuccessKey,
         AuthDemo,
         AuthExist,
-        NetworkError
+        NetworkError,
+
+        None
     }
 }

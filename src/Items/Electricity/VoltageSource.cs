@@ -22,7 +22,7 @@ namespace Items.Electricity
         [SerializeField] private float voltage;
 
         private DCVoltageSource _v;
-        private Resistor _r;
+        private SharpCircuit.Resistor _r;
 
         public override void Initialize()
         {
@@ -86,7 +86,7 @@ namespace Items.Electricity
             GoPlus.AddComponent <Plug>();
             GoMinus.AddComponent<Plug>();
             _v = new DCVoltageSource {maxVoltage = Voltage};
-            _r = new Resistor(1);
+            _r = new SharpCircuit.Resistor(1);
 
             // The plus plug is the resistor's far end, not the source itself, so a wire across the
             // plugs meets the source through 1 Ω. The minus plug is the source's negative lead.

@@ -35,7 +35,7 @@ namespace Items.Electricity
 
         #region Simulation
 
-        private Resistor _voltmeter;
+        private SharpCircuit.Resistor _voltmeter;
         
         private float _velocity;
         private float _currentAngle;
@@ -97,7 +97,7 @@ namespace Items.Electricity
             GoMinus.AddComponent<Plug>();
             // A 1 MΩ resistance draws very little current, so connecting the meter barely changes
             // the circuit it measures.
-            _voltmeter = new Resistor(1000000);
+            _voltmeter = new SharpCircuit.Resistor(1000000);
             
             
             Dictionary<GameObject, Circuit.Lead> pinToLead = new Dictionary<GameObject, Circuit.Lead>

@@ -90,7 +90,7 @@ namespace Items.Electricity.Core
                 circuitElement.AddCircuitElementTo(ref circuit);
             }
 
-            foreach (KeyValuePair<int, Wire> wire in Singleton<WireManager>.Instance.Wires)
+            foreach (KeyValuePair<int, Default.Wire> wire in Singleton<WireManager>.Instance.Wires)
             {
                 circuit.Connect(wire.Value.PlugA.Lead, wire.Value.PlugB.Lead);
             }

@@ -1,0 +1,72 @@
+/*
+ * The console's view, loaded from Prefabs/ConsoleGUI. It keeps the lines the console wrote, the
+ * open state, a status line and the lines typed into it; Console reads the typed lines on its
+ * next update. Nothing is drawn.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ConsoleGUI : MonoBehaviour
+{
+    /// <summary>
+    /// Oldest lines are dropped past this count.
+    /// </summary>
+    public int maxLines = 1000;
+
+    private List<string> _lines = new List<string>();
+    private Queue<string> _input = new Queue<string>();
+    private bool _isOpen;
+    private string _status = "";
+
+    /// <summary>
+    /// The lines written so far, oldest first.
+    /// </summary>
+    public IReadOnlyList<string> Lines => _lines;
+
+    public string Status => _status;
+
+    private void Awake()
+    {
+        // A copy made from the prefab starts with its own empty lists.
+        _lines = new List<string>();
+        _input = new Queue<string>();
+    }
+
+    public bool IsOpen() => _isOpen;
+
+    public void SetOpen(bool open)
+    {
+        _isOpen = open;
+    }
+
+    public void AddLine(string line)
+    {
+        _lines.Add(line);
+        if (_lines.Count > maxLines)
+            _lines.RemoveRange(0, _lines.Count - maxLines);
+    }
+
+    /// <summary>
+    /// A line typed into the console and submitted; Console runs it on its next update.
+    /// </summary>
+    public void Submit(string line)
+    {
+        if (!string.IsNullOrWhiteSpace(line))
+            _input.Enqueue(line);
+    }
+
+    /// <summary>
+    /// Hands over the submitted lines, oldest first, and forgets them.
+    /// </summary>
+    public List<string> TakeInput()
+    {
+        var lines = new List<string>(_input);
+        _input.Clear();
+        return lines;
+    }
+
+    public void SetStatus(string status)
+    {
+        _status = status ?? "";
+    }
+}

@@ -1,0 +1,380 @@
+// Stand-in for the engine's player: it runs the frame loop and takes the screen and input as
+// typed commands, one a line (see README): click, type, set, drag/drop, mouse, down/up, key,
+// hold/release, wait, show, quit. PATH is a GameObject path by names from a root of a loaded
+// scene; a name may carry [i] to pick the i-th of same-named siblings. `show` prints what a person
+// would see under PATH.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine.EventSystems;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public sealed class Player
+    {
+        private readonly TextWriter _out;
+        private GameObject _mouseOver;
+
+        public Player(TextWriter output)
+        {
+            _out = output;
+            Engine.UseThisThread();
+        }
+
+        /// <summary>Loads the first scene and lets its start run.</summary>
+        public void Start(string scene)
+        {
+            SceneManager.LoadScene(scene);
+            Settle();
+        }
+
+        /// <summary>Reads commands until quit, the end of input or Application.Quit.</summary>
+        public void Run(TextReader input)
+        {
+            string line;
+            while (!Application.QuitRequested && (line = input.ReadLine()) != null)
+                if (!Execute(line)) break;
+        }
+
+        /// <summary>Runs one command; false on quit.</summary>
+        public bool Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            var space = line.IndexOf(' ');
+            var verb = space < 0 ? line : line.Substring(0, space);
+            var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            try
+            {
+                switch (verb)
+                {
+                    case "quit": return false;
+                    case "click": Click(Find(rest)); break;
+                    case "type": Type(rest); break;
+                    case "set": Set(rest); break;
+                    case "drag": Drag(Find(rest)); break;
+                    case "drop": Drop(); break;
+                    case "mouse": Mouse(rest); break;
+                    case "down": Button(rest, true); break;
+                    case "up": Button(rest, false); break;
+                    case "key": Key(rest, true); Frame(); Key(rest, false); break;
+                    case "hold": Key(rest, true); break;
+                    case "release": Key(rest, false); break;
+                    case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                    case "show": Show(rest); return true;
+                    default: _out.WriteLine("unknown command: " + verb); return true;
+                }
+            }
+            catch (PlayerException e)
+            {
+                _out.WriteLine(e.Message);
+                return true;
+            }
+            Settle();
+            return !Application.QuitRequested;
+        }
+
+        private sealed class PlayerException : Exception
+        {
+            public PlayerException(string message) : base(message) { }
+        }
+
+        // --- time ------------------------------------------------------------------------------
+
+        /// <summary>Runs frames for the given simulated seconds, then lets pending work finish.</summary>
+        public void Wait(float seconds)
+        {
+            var frames = Mathf.CeilToInt(seconds / Time.FrameLength);
+            for (var i = 0; i < frames && !Application.QuitRequested; i++) Frame();
+        }
+
+        private static void Frame() => Engine.Step();
+
+        // One frame, then more while web requests or async continuations are pending (they run on
+        // real time), for at most a few seconds of real time.
+        private static void Settle()
+        {
+            Frame();
+            var started = DateTime.UtcNow;
+            while ((UnityWebRequest.InFlight > 0 || Engine.HasPendingContinuations || Input.HasPending) &&
+                   DateTime.UtcNow - started < TimeSpan.FromSeconds(20) && !Application.QuitRequested)
+            {
+                if (UnityWebRequest.InFlight > 0) System.Threading.Thread.Sleep(2);
+                Frame();
+            }
+        }
+
+        // --- paths -----------------------------------------------------------------------------
+
+        /// <summary>The object at a path of names from a scene root (active or not).</summary>
+        public static GameObject Resolve(string path)
+        {
+            var parts = path.Trim().Trim('/').Split('/');
+            if (parts.Length == 0 || parts[0].Length == 0) return null;
+            var (rootName, rootIndex) = NameAndIndex(parts[0]);
+            var roots = SceneManager.AllRoots().Where(r => r.name == rootName).ToList();
+            if (rootIndex >= roots.Count) return null;
+            var t = roots[rootIndex].transform;
+            foreach (var part in parts.Skip(1))
+            {
+                var (name, index) = NameAndIndex(part);
+                var matches = t.Children.Where(c => !c._destroyed && c.name == name).ToList();
+                if (index >= matches.Count) return null;
+                t = matches[index];
+            }
+            return t.gameObject;
+        }
+
+        private static (string, int) NameAndIndex(string part)
+        {
+            if (part.EndsWith("]"))
+            {
+                var open = part.LastIndexOf('[');
+                if (open > 0 && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out var i))
+                    return (part.Substring(0, open), i);
+            }
+            return (part, 0);
+        }
+
+        private static GameObject Find(string path)
+        {
+            var go = Resolve(path);
+            if (go == null) throw new PlayerException("no object at " + path);
+            if (!go.activeInHierarchy) throw new PlayerException("not shown: " + path);
+            return go;
+        }
+
+        // A path followed by a value: the longest prefix that names an object.
+        private static (GameObject, string) FindWithValue(string rest)
+        {
+            var words = rest.Split(' ');
+            for (var n = words.Length - 1; n >= 1; n--)
+            {
+                var go = Resolve(string.Join(" ", words.Take(n)));
+                if (go != null) return (Find(string.Join(" ", words.Take(n))), string.Join(" ", words.Skip(n)));
+            }
+            throw new PlayerException("no object at " + rest);
+        }
+
+        // --- pointer and keys ------------------------------------------------------------------
+
+        private static EventSystem Events =>
+            EventSystem.current ?? throw new PlayerException("no EventSystem in the loaded scenes");
+
+        private static bool IsUi(GameObject go) => go.transform is RectTransform;
+
+        private void Click(GameObject go)
+        {
+            if (!IsUi(go))
+            {
+                Input.MoveMouse(ScreenPointOf(go));
+                Frame();
+                Button("0", true);
+                Frame();
+                Button("0", false);
+                return;
+            }
+            Input.Queue(KeyCode.Mouse0, true);
+            Events.PointerDown(go);
+            Frame();
+            Input.Queue(KeyCode.Mouse0, false);
+            Events.PointerUp(go);
+        }
+
+        private void Drag(GameObject go)
+        {
+            Input.Queue(KeyCode.Mouse0, true);
+            Events.PointerDown(go);
+            Events.PointerMove(new Vector2(Events.pixelDragThreshold + 1, 0));
+            Frame();
+        }
+
+        private void Drop()
+        {
+            Input.Queue(KeyCode.Mouse0, false);
+            Events.PointerUp(null);
+        }
+
+        private void Mouse(string rest)
+        {
+            var xy = rest.Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            var position = new Vector3(xy[0], xy[1], 0f);
+            var es = EventSystem.current;
+            if (es != null)
+            {
+                if (es.pointer.pointerDrag != null)
+                    es.PointerMove((Vector2)(position - Input.mousePosition));
+                else es.PointerEnter(null);
+            }
+            Input.MoveMouse(position);
+            Frame();
+            SendMouseOver();
+        }
+
+        private void Button(string rest, bool down)
+        {
+            var b = rest.Length == 0 ? 0 : int.Parse(rest);
+            Input.Queue(KeyCode.Mouse0 + b, down);
+            if (b != 0) return;
+            SendMouseOver();
+            if (_mouseOver == null) return;
+            foreach (var mb in _mouseOver.GetComponents<MonoBehaviour>())
+                Engine.CallMessage(mb, down ? "OnMouseDown" : "OnMouseUp", null);
+        }
+
+        // The engine's OnMouseEnter/Exit: the collider under the pointer.
+        private void SendMouseOver()
+        {
+            var cam = Camera.main;
+            GameObject over = null;
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit))
+                over = hit.collider.gameObject;
+            if (over == _mouseOver) return;
+            if (_mouseOver != null)
+                foreach (var mb in _mouseOver.GetComponents<MonoBehaviour>()) Engine.CallMessage(mb, "OnMouseExit", null);
+            _mouseOver = over;
+            if (over != null)
+                foreach (var mb in over.GetComponents<MonoBehaviour>()) Engine.CallMessage(mb, "OnMouseEnter", null);
+        }
+
+        private static Vector3 ScreenPointOf(GameObject go)
+        {
+            var cam = Camera.main ?? throw new PlayerException("no main camera");
+            var collider = go.GetComponentInChildren<Collider>();
+            var p = cam.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+            return new Vector3(p.x, p.y, 0f);
+        }
+
+        private static void Key(string rest, bool down)
+        {
+            if (!Enum.TryParse<KeyCode>(rest, true, out var key)) throw new PlayerException("unknown key: " + rest);
+            Input.Queue(key, down);
+        }
+
+        // --- values ----------------------------------------------------------------------------
+
+        private void Type(string rest)
+        {
+            var (go, text) = FindWithValue(rest);
+            var field = go.GetComponent<InputField>();
+            var tmp = go.GetComponent<TMP_InputField>();
+            if (field == null && tmp == null) throw new PlayerException("not an input field: " + go.name);
+            Events.SetSelectedGameObject(go);
+            if (field != null)
+            {
+                field.ActivateInputField();
+                field.SelectAll();
+                field.TypeText(text);
+                field.DeactivateInputField();
+            }
+            else
+            {
+                tmp.ActivateInputField();
+                tmp.SelectAll();
+                tmp.TypeText(text);
+                tmp.DeactivateInputField();
+            }
+            Events.SetSelectedGameObject(null);
+        }
+
+        private void Set(string rest)
+        {
+            var (go, value) = FindWithValue(rest);
+            var toggle = go.GetComponent<Toggle>();
+            var slider = go.GetComponent<Slider>();
+            var dropdown = go.GetComponent<Dropdown>();
+            var tmpDropdown = go.GetComponent<TMP_Dropdown>();
+            if (toggle != null)
+            {
+                var on = value == "on" || value == "1" || value == "true";
+                if (toggle.isOn != on) Click(go);
+            }
+            else if (slider != null) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (dropdown != null) dropdown.value = int.Parse(value);
+            else if (tmpDropdown != null) tmpDropdown.value = int.Parse(value);
+            else throw new PlayerException("nothing to set on " + go.name);
+        }
+
+        // --- the screen ------------------------------------------------------------------------
+
+        /// <summary>What a person would see under PATH (everything shown when empty).</summary>
+        public void Show(string path)
+        {
+            var sb = new StringBuilder();
+            if (path.Length > 0) Describe(Find(path), 0, sb);
+            else
+                foreach (var root in SceneManager.AllRoots().Where(r => r.activeInHierarchy).ToList())
+                    Describe(root, 0, sb);
+            _out.Write(sb.ToString());
+        }
+
+        /// <summary>The same as show, as text.</summary>
+        public static string Screen(string path)
+        {
+            var w = new StringWriter();
+            new Player(w).Show(path);
+            return w.ToString();
+        }
+
+        private static bool Describe(GameObject go, int depth, StringBuilder sb)
+        {
+            var line = new StringBuilder();
+            line.Append(' ', depth * 2).Append(go.name);
+            var siblings = go.transform.parent?.Children.Where(c => c.name == go.name).ToList();
+            if (siblings != null && siblings.Count > 1) line.Append('[').Append(siblings.IndexOf(go.transform)).Append(']');
+            var seen = What(go);
+            if (seen.Length > 0) line.Append("  ").Append(seen);
+            var children = new StringBuilder();
+            foreach (var child in go.transform.Children.ToList())
+                if (child.gameObject.activeInHierarchy)
+                    Describe(child.gameObject, depth + 1, children);
+            if (seen.Length == 0 && children.Length == 0) return false;
+            sb.AppendLine(line.ToString());
+            sb.Append(children);
+            return true;
+        }
+
+        private static string What(GameObject go)
+        {
+            var parts = new List<string>();
+            var group = go.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha < 0.01f) parts.Add("(transparent)");
+            if (go.GetComponent<InputField>() is InputField field) parts.Add($"[input \"{field.text}\"]");
+            else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpField) parts.Add($"[input \"{tmpField.text}\"]");
+            else if (go.GetComponent<Text>() is Text text && text.enabled) parts.Add(Quote(text.text));
+            else if (go.GetComponent<TMP_Text>() is TMP_Text tmp && tmp.enabled) parts.Add(Quote(tmp.text));
+            if (go.GetComponent<Toggle>() is Toggle toggle) parts.Add(toggle.isOn ? "[x]" : "[ ]");
+            if (go.GetComponent<Slider>() is Slider slider)
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "[slider {0:0.###} of {1:0.###}..{2:0.###}]",
+                    slider.value, slider.minValue, slider.maxValue));
+            if (go.GetComponent<Dropdown>() is Dropdown dropdown)
+                parts.Add(Choice(dropdown.value, dropdown.options.Select(o => o.text)));
+            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown tmpDropdown)
+                parts.Add(Choice(tmpDropdown.value, tmpDropdown.options.Select(o => o.text)));
+            if (go.GetComponent<Image>() is Image image && image.type == Image.Type.Filled && image.enabled)
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "[fill {0:0.##}]", image.fillAmount));
+            if (go.GetComponent<Selectable>() is Selectable selectable)
+                parts.Add(selectable.IsInteractable() ? "<" + selectable.GetType().Name.ToLowerInvariant() + ">" : "(disabled)");
+            if (!IsUi(go) && (go.GetComponent<Collider>() != null || go.GetComponent<Renderer>() != null))
+                parts.Add("@ " + go.transform.position);
+            return string.Join(" ", parts.Where(p => p.Length > 0));
+        }
+
+        private static string Quote(string s) =>
+            string.IsNullOrEmpty(s) ? "" : "\"" + s.Replace("\n", "\\n") + "\"";
+
+        private static string Choice(int value, IEnumerable<string> options)
+        {
+            var list = options.ToList();
+            var chosen = value >= 0 && value < list.Count ? list[value] : "";
+            return $"[dropdown {value} \"{chosen}\" of {string.Join("|", list)}]";
+        }
+    }
+}
