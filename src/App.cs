@@ -198,7 +198,7 @@ public class App : MonoBehaviour
             using (var sourceStream = File.Open(file, FileMode.Open))
             {
                 using (var destinationStream = File.Create(Path.Combine(
-                           Application.persistentDataPath, "Data") + file.Substring(file.LastIndexOf('\\'))))
+                           Application.persistentDataPath, "Data") + file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar))))
                 {
                     await sourceStream.CopyToAsync(destinationStream);
                 }

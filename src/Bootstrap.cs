@@ -113,11 +113,11 @@ public class Bootstrap : MonoBehaviour
                 // Skips any path containing meta anywhere, which covers Unity .meta files.
                 if (!filepath.Contains("meta"))
                 {
-                    // The target name is the source path's tail from its last backslash, appended
+                    // The target name is the source path's tail from its last separator, appended
                     // to the persistent Data folder; File.Create replaces an existing file there.
                     using (FileStream
                            sourceStream = File.Open(filepath, FileMode.Open),
-                           destinationStream = File.Create(Path.Combine(Application.persistentDataPath, "Data") + filepath.Substring(filepath.LastIndexOf('\\'))))
+                           destinationStream = File.Create(Path.Combine(Application.persistentDataPath, "Data") + filepath.Substring(filepath.LastIndexOf(Path.DirectorySeparatorChar))))
                     {
                         await sourceStream.CopyToAsync(destinationStream);
                     }

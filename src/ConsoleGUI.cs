@@ -1,10 +1,11 @@
 /*
  * The console's view, loaded from Prefabs/ConsoleGUI. It keeps the lines the console wrote, the
- * open state, a status line and the lines typed into it; Console reads the typed lines on its
- * next update. Nothing is drawn.
+ * open state, a status line and the lines typed into its input field, which F12 shows and hides;
+ * Console reads the typed lines on its next update.
  */
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class ConsoleGUI : MonoBehaviour
 {
@@ -12,6 +13,8 @@ public class ConsoleGUI : MonoBehaviour
     /// Oldest lines are dropped past this count.
     /// </summary>
     public int maxLines = 1000;
+
+    [SerializeField] private InputField input;
 
     private List<string> _lines = new List<string>();
     private Queue<string> _input = new Queue<string>();
@@ -30,6 +33,17 @@ public class ConsoleGUI : MonoBehaviour
         // A copy made from the prefab starts with its own empty lists.
         _lines = new List<string>();
         _input = new Queue<string>();
+        input.onEndEdit.AddListener(line =>
+        {
+            Submit(line);
+            input.text = "";
+        });
+    }
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.F12))
+            SetOpen(!_isOpen);
     }
 
     public bool IsOpen() => _isOpen;
@@ -37,6 +51,7 @@ public class ConsoleGUI : MonoBehaviour
     public void SetOpen(bool open)
     {
         _isOpen = open;
+        input.gameObject.SetActive(open);
     }
 
     public void AddLine(string line)

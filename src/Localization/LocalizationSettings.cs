@@ -326,8 +326,8 @@ namespace Localization
             CultureInfo ci = CultureInfo.CurrentUICulture;
             
             Debug.Log("CulturalInfo CurrentUICulture: " + ci.Name);
-            // Throws for the invariant culture, whose name is empty; for "de-DE" it returns "de".
-            return ci.Name.Substring(0, 2);
+            // For "de-DE" it returns "de"; the invariant culture gives "iv", which no locale has.
+            return ci.TwoLetterISOLanguageName;
         }
     }
 }

@@ -1,63 +1,41 @@
 // Stand-in for the right-to-left text fixer (ArabicSupport): it turns text written in logical
-// order into the order a left-to-right renderer must draw it in. Its own plain rule, line by line:
-// a line with right-to-left letters (Arabic or Hebrew script) is reversed, except that runs of
+// order into the order a left-to-right renderer draws it in. Its own plain rule, line by line: a
+// line with right-to-left letters (Arabic or Hebrew script) is reversed, except that runs of
 // left-to-right text (Latin letters, digits and the punctuation between them, with the spaces
-// inside a run) keep their own order. Brackets and angle brackets are single characters that are
-// reversed in place, not mirrored. Letters are not reshaped into their joined forms. Lines with no
-// right-to-left letter are left as they are.
+// inside a run) keep their own order. Brackets are reversed in place, not mirrored; letters are
+// not reshaped. Lines with no right-to-left letter are left as they are.
+using System.Linq;
 using System.Text;
 
 namespace ArabicSupport
 {
     public static class ArabicFixer
     {
-        public static string Fix(string str) => Fix(str, false, false);
-
         /// <summary>showTashkeel keeps the Arabic vowel marks (else they are removed);
         /// useHinduNumbers writes the digits 0-9 as Arabic-Indic digits.</summary>
         public static string Fix(string str, bool showTashkeel, bool useHinduNumbers)
         {
             if (string.IsNullOrEmpty(str)) return str;
-            var lines = str.Split('\n');
-            for (var i = 0; i < lines.Length; i++)
-                lines[i] = FixLine(lines[i], showTashkeel, useHinduNumbers);
-            return string.Join("\n", lines);
+            return string.Join("\n", str.Split('\n').Select(line => FixLine(line, showTashkeel, useHinduNumbers)));
         }
 
         private static string FixLine(string line, bool showTashkeel, bool useHinduNumbers)
         {
-            var hasRtl = false;
-            foreach (var c in line)
-                if (IsRightToLeft(c)) { hasRtl = true; break; }
-            if (!hasRtl) return line;
-
+            if (!line.Any(IsRightToLeft)) return line;
             var text = new StringBuilder(line.Length);
             foreach (var c in line)
-            {
-                if (!showTashkeel && IsTashkeel(c)) continue;
-                text.Append(useHinduNumbers && c >= '0' && c <= '9' ? (char)('\u0660' + (c - '0')) : c);
-            }
+                if (showTashkeel || !(c >= '\u064B' && c <= '\u065F' || c == '\u0670'))
+                    text.Append(useHinduNumbers && c >= '0' && c <= '9' ? (char)('\u0660' + (c - '0')) : c);
 
-            // Walk from the end: single characters come out reversed, left-to-right runs whole.
+            // Walk from the end: single characters come out reversed, left-to-right runs whole. A
+            // run reaches back over left-to-right characters and the spaces between them.
             var result = new StringBuilder(text.Length);
-            var end = text.Length - 1;
-            while (end >= 0)
+            for (var end = text.Length - 1; end >= 0;)
             {
-                if (!IsLeftToRight(text[end]))
-                {
-                    result.Append(text[end]);
-                    end--;
-                    continue;
-                }
-                // The run ends here; it reaches back over left-to-right characters and the spaces
-                // between them, and starts at a left-to-right character.
                 var start = end;
-                var scan = end - 1;
-                while (scan >= 0 && (IsLeftToRight(text[scan]) || char.IsWhiteSpace(text[scan])))
-                {
-                    if (IsLeftToRight(text[scan])) start = scan;
-                    scan--;
-                }
+                if (IsLeftToRight(text[end]))
+                    for (var scan = end - 1; scan >= 0 && (IsLeftToRight(text[scan]) || char.IsWhiteSpace(text[scan])); scan--)
+                        if (IsLeftToRight(text[scan])) start = scan;
                 result.Append(text.ToString(start, end - start + 1));
                 end = start - 1;
             }
@@ -70,7 +48,5 @@ namespace ArabicSupport
 
         private static bool IsLeftToRight(char c) =>
             !IsRightToLeft(c) && !char.IsWhiteSpace(c) && "<>()[]{}".IndexOf(c) < 0;
-
-        private static bool IsTashkeel(char c) => c >= '\u064B' && c <= '\u065F' || c == '\u0670';
     }
 }

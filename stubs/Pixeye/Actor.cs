@@ -12,16 +12,11 @@ namespace Pixeye.Actors
     {
         [NonSerialized] public ent entity;
         [NonSerialized] private Layer _layer;
-        [NonSerialized] private bool _made;
 
         /// <summary>The layer the actor belongs to: the one that made it, else its scene's layer.</summary>
         public Layer Layer
         {
-            get
-            {
-                if (_layer == null) _layer = Pixeye.Actors.Layer.For(gameObject);
-                return _layer;
-            }
+            get => _layer != null ? _layer : _layer = Layer.For(gameObject);
             internal set => _layer = value;
         }
 
@@ -34,8 +29,7 @@ namespace Pixeye.Actors
 
         internal ent MakeEntity()
         {
-            if (_made) return entity;
-            _made = true;
+            if (entity.id != 0) return entity;
             entity = LayerKernel.Create(gameObject);
             Setup();
             return entity;
@@ -47,14 +41,8 @@ namespace Pixeye.Actors
             HandleEnable();
         }
 
-        private void OnDisable()
-        {
-            HandleDisable();
-        }
+        private void OnDisable() => HandleDisable();
 
-        private void OnDestroy()
-        {
-            if (entity.exist) LayerKernel.Release(entity.id, false);
-        }
+        private void OnDestroy() => LayerKernel.Release(entity.id, false);
     }
 }

@@ -5,15 +5,14 @@ using System;
 namespace Pixeye.Actors
 {
     /// <summary>Shows the field inside a named, folding group of the inspector.</summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FoldoutGroupAttribute : Attribute
     {
-        public readonly string group;
-        public FoldoutGroupAttribute(string group) { this.group = group; }
+        public FoldoutGroupAttribute(string group) { }
     }
 
     /// <summary>Shows the field in the inspector without letting it be edited.</summary>
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class ReadOnlyAttribute : Attribute { }
 
     /// <summary>Marks an int constant as a tag that the inspector lists under a category.</summary>
@@ -27,7 +26,6 @@ namespace Pixeye.Actors
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TagFilterAttribute : Attribute
     {
-        public readonly Type type;
-        public TagFilterAttribute(Type type) { this.type = type; }
+        public TagFilterAttribute(Type type) { }
     }
 }

@@ -34,18 +34,15 @@ namespace Pixeye.Actors
     public abstract class Layer : MonoBehaviour
     {
         // The layers that are awake, first awoken first.
-        internal static readonly List<Layer> Awoken = new List<Layer>();
-        // Set while a layer instantiates an actor, so the actor knows its layer from its first message.
-        internal static Layer Creating;
+        private static readonly List<Layer> Awoken = new List<Layer>();
 
         [NonSerialized] private readonly List<Processor> _processors = new List<Processor>();
-        [NonSerialized] private readonly Dictionary<Type, List<object>> _receivers = new Dictionary<Type, List<object>>();
-        [NonSerialized] private bool _setUp;
+        [NonSerialized] private readonly List<object> _receivers = new List<object>();
 
         /// <summary>Makes actors on this layer.</summary>
         public ActorFactory Actor { get; private set; }
 
-        /// <summary>Makes entities of plain game objects on this layer.</summary>
+        /// <summary>Makes entities of game objects on this layer.</summary>
         public ObjFactory Obj { get; private set; }
 
         /// <summary>Adds the layer's processors.</summary>
@@ -57,18 +54,14 @@ namespace Pixeye.Actors
             Obj = new ObjFactory(this);
             Awoken.Add(this);
             Bind();
-            if (_setUp) return;
-            _setUp = true;
             Setup();
         }
 
         private void Update()
         {
-            var delta = Time.deltaTime;
             foreach (var processor in _processors.ToArray())
             {
-                if (!(processor is ITick tick)) continue;
-                try { tick.Tick(delta); }
+                try { (processor as ITick)?.Tick(Time.deltaTime); }
                 catch (Exception e) { Debug.LogException(e); }
             }
         }
@@ -77,8 +70,6 @@ namespace Pixeye.Actors
         {
             Awoken.Remove(this);
             Unbind();
-            _processors.Clear();
-            _receivers.Clear();
         }
 
         // Layer<T> makes itself the loaded layer of T.
@@ -90,62 +81,35 @@ namespace Pixeye.Actors
         {
             var processor = (P)Activator.CreateInstance(typeof(P), true);
             processor.Layer = this;
-            for (var t = typeof(P); t != null && t != typeof(Processor); t = t.BaseType)
-                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic |
-                                                  BindingFlags.DeclaredOnly))
-                    if (typeof(GroupCore).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-                        field.SetValue(processor, Activator.CreateInstance(field.FieldType));
+            foreach (var field in typeof(P).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(GroupCore).IsAssignableFrom(field.FieldType))
+                    field.SetValue(processor, Activator.CreateInstance(field.FieldType));
             _processors.Add(processor);
             AddReceiver(processor);
             return processor;
         }
 
-        /// <summary>Hands the signal to every receiver of its type on this layer, in the order they
-        /// were registered.</summary>
+        /// <summary>Hands the signal to every receiver of its type on this layer, in the order they were registered.</summary>
         public void Send<T>(ref T signal)
         {
-            if (!_receivers.TryGetValue(typeof(T), out var list)) return;
-            foreach (var receiver in list.ToArray())
+            foreach (var receiver in _receivers.ToArray())
             {
                 // A receiver that was destroyed without unregistering hears nothing more.
-                if (receiver is Object o && o == null)
-                {
-                    list.Remove(receiver);
-                    continue;
-                }
-                ((IReceive<T>)receiver).HandleSignal(in signal);
+                if (receiver is Object o && o == null) _receivers.Remove(receiver);
+                else if (receiver is IReceive<T> r) r.HandleSignal(in signal);
             }
         }
 
         internal void AddReceiver(object receiver)
         {
-            foreach (var signal in SignalTypes(receiver))
-            {
-                if (!_receivers.TryGetValue(signal, out var list)) _receivers[signal] = list = new List<object>();
-                if (!list.Contains(receiver)) list.Add(receiver);
-            }
+            if (!_receivers.Contains(receiver)) _receivers.Add(receiver);
         }
 
-        internal void RemoveReceiver(object receiver)
-        {
-            foreach (var signal in SignalTypes(receiver))
-                if (_receivers.TryGetValue(signal, out var list))
-                    list.Remove(receiver);
-        }
+        internal void RemoveReceiver(object receiver) => _receivers.Remove(receiver);
 
-        private static IEnumerable<Type> SignalTypes(object receiver) =>
-            receiver.GetType().GetInterfaces()
-                .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IReceive<>))
-                .Select(i => i.GetGenericArguments()[0]);
-
-        /// <summary>The layer an actor in this scene belongs to: the scene's own layer, else the
-        /// layer that awoke last.</summary>
-        internal static Layer For(GameObject go)
-        {
-            if (Creating != null) return Creating;
-            var scene = go.scene;
-            return Awoken.FirstOrDefault(l => l != null && l.gameObject.scene == scene) ?? Awoken.LastOrDefault(l => l != null);
-        }
+        /// <summary>The layer of an actor's scene, else the layer that awoke last.</summary>
+        internal static Layer For(GameObject go) =>
+            Awoken.FirstOrDefault(l => l != null && l.gameObject.scene == go.scene) ?? Awoken.LastOrDefault(l => l != null);
     }
 
     public abstract class Layer<T> : Layer where T : Layer<T>
@@ -200,34 +164,20 @@ namespace Pixeye.Actors
         {
             var prefab = Resources.Load<GameObject>(path);
             if (prefab == null) throw new ArgumentException($"There is no prefab at the Resources path '{path}'.");
-            return Make(() => Object.Instantiate(prefab, position, prefab.transform.rotation));
+            return Made(Object.Instantiate(prefab, position, prefab.transform.rotation));
         }
 
-        /// <summary>Instantiates the prefab under a parent; the position is local to the parent
-        /// unless worldSpace is true.</summary>
+        /// <summary>Instantiates the prefab under a parent; the position is local to the parent unless worldSpace is true.</summary>
         public Actor Create(GameObject prefab, Transform parent, Vector3 position, bool worldSpace)
         {
-            if (prefab == null) throw new ArgumentNullException(nameof(prefab));
-            if (parent == null)
-                return Make(() => Object.Instantiate(prefab, position, prefab.transform.rotation));
             var world = worldSpace ? position : parent.TransformPoint(position);
-            return Make(() => Object.Instantiate(prefab, world, parent.rotation * prefab.transform.localRotation, parent));
+            return Made(Object.Instantiate(prefab, world, parent.rotation * prefab.transform.localRotation, parent));
         }
 
-        private Actor Make(Func<GameObject> instantiate)
+        private Actor Made(GameObject go)
         {
-            var previous = Layer.Creating;
-            Layer.Creating = _layer;
-            try
-            {
-                var go = instantiate();
-                foreach (var actor in go.GetComponentsInChildren<Actor>(true)) actor.Layer = _layer;
-                return go.GetComponent<Actor>();
-            }
-            finally
-            {
-                Layer.Creating = previous;
-            }
+            foreach (var actor in go.GetComponentsInChildren<Actor>(true)) actor.Layer = _layer;
+            return go.GetComponent<Actor>();
         }
     }
 
@@ -242,7 +192,6 @@ namespace Pixeye.Actors
         /// yet), the entity already bound to the object, or a new one bound to it.</summary>
         public ent Init(GameObject go)
         {
-            if (go == null) throw new ArgumentNullException(nameof(go));
             var actor = go.GetComponent<Actor>();
             if (actor != null)
             {

@@ -1,196 +1,100 @@
-// Stand-in for the sign-in server's account database: the users, their password hashes and the
-// tokens issued to them, kept in one JSON file (users.json) in the server's data folder. Every
-// change is written to the file at once, so a restarted server with the same data folder knows
-// the same users.
+// Stand-in for the sign-in server's account database: the users, their salted PBKDF2 password
+// hashes and the tokens issued to them, kept in users.json in the server's data folder. Every
+// change is written at once, so a restarted server with the same data folder knows the same users.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace LabServer
 {
-    public class StoredUser
-    {
-        [JsonPropertyName("name")] public string Name { get; set; }
-        [JsonPropertyName("email")] public string Email { get; set; }
-        [JsonPropertyName("salt")] public string Salt { get; set; }
-        [JsonPropertyName("passwordHash")] public string PasswordHash { get; set; }
-        [JsonPropertyName("registeredAt")] public string RegisteredAt { get; set; }
-        [JsonPropertyName("tokens")] public List<string> Tokens { get; set; } = new List<string>();
-        [JsonPropertyName("passwordResetRequests")] public List<string> PasswordResetRequests { get; set; } = new List<string>();
-    }
-
-    public class StoreFile
-    {
-        [JsonPropertyName("createdAt")] public string CreatedAt { get; set; }
-        [JsonPropertyName("users")] public List<StoredUser> Users { get; set; } = new List<StoredUser>();
-    }
-
     public class UserStore
     {
+        public class User
+        {
+            public string name, email, salt, passwordHash;
+            public List<string> tokens = new List<string>();
+        }
+
+        public class StoreFile
+        {
+            public string createdAt;
+            public List<User> users = new List<User>();
+        }
+
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 
-        private const int HashIterations = 100000;
-        private const int HashBytes = 32;
-        private const int SaltBytes = 16;
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
-        private static readonly JsonSerializerOptions FileOptions = new JsonSerializerOptions { WriteIndented = true };
-
-        private readonly object _lock = new object();
         private readonly string _path;
         private readonly StoreFile _data;
-
-        public string FilePath => _path;
-
-        /// <summary>The time the store was first made; it stays the same across restarts.</summary>
-        public string CreatedAt => _data.CreatedAt;
-
-        public int UserCount
-        {
-            get { lock (_lock) { return _data.Users.Count; } }
-        }
 
         public UserStore(string folder)
         {
             Directory.CreateDirectory(folder);
             _path = Path.Combine(folder, "users.json");
-
-            if (File.Exists(_path))
-            {
-                _data = JsonSerializer.Deserialize<StoreFile>(File.ReadAllText(_path)) ?? new StoreFile();
-            }
-            else
-            {
-                _data = new StoreFile();
-            }
-
-            if (string.IsNullOrEmpty(_data.CreatedAt))
-            {
-                _data.CreatedAt = DateTime.UtcNow.ToString(DateFormat);
-            }
-
+            _data = File.Exists(_path) ? JsonSerializer.Deserialize<StoreFile>(File.ReadAllText(_path), Options) : new StoreFile();
+            _data.createdAt ??= DateTime.UtcNow.ToString(DateFormat);
             Save();
         }
 
-        public static string NormalizeEmail(string email)
-        {
-            return (email ?? "").Trim().ToLowerInvariant();
-        }
+        /// <summary>The time the store was first made; it stays the same across restarts.</summary>
+        public string CreatedAt => _data.createdAt;
 
-        /// <summary>Adds a user; false when the e-mail is already taken.</summary>
-        public bool TryRegister(string name, string email, string password, out string token)
-        {
-            token = null;
-            var normalized = NormalizeEmail(email);
+        public int UserCount => _data.users.Count;
 
-            lock (_lock)
+        /// <summary>Adds a user and returns a new token; null when the e-mail is already taken.</summary>
+        public string Register(string name, string email, string password)
+        {
+            email = Normalize(email);
+            if (Find(email) != null) return null;
+            var salt = RandomNumberGenerator.GetBytes(16);
+            var user = new User
             {
-                if (FindUnlocked(normalized) != null)
-                {
-                    return false;
-                }
-
-                var salt = RandomNumberGenerator.GetBytes(SaltBytes);
-                var user = new StoredUser
-                {
-                    Name = name ?? "",
-                    Email = normalized,
-                    Salt = Convert.ToBase64String(salt),
-                    PasswordHash = Convert.ToBase64String(HashPassword(password, salt)),
-                    RegisteredAt = DateTime.UtcNow.ToString(DateFormat)
-                };
-
-                token = NewToken();
-                user.Tokens.Add(token);
-                _data.Users.Add(user);
-                Save();
-                return true;
-            }
+                name = (name ?? "").Trim(),
+                email = email,
+                salt = Convert.ToBase64String(salt),
+                passwordHash = Convert.ToBase64String(Hash(password, salt)),
+            };
+            _data.users.Add(user);
+            return Issue(user);
         }
 
-        /// <summary>Checks the password against the stored hash; on a match issues a new token.</summary>
-        public bool TryLogin(string email, string password, out string token)
+        /// <summary>Checks the password against the stored hash: a new token on a match, else null.</summary>
+        public string Login(string email, string password)
         {
-            token = null;
-            var normalized = NormalizeEmail(email);
-
-            lock (_lock)
-            {
-                var user = FindUnlocked(normalized);
-                if (user == null)
-                {
-                    return false;
-                }
-
-                var expected = Convert.FromBase64String(user.PasswordHash);
-                var actual = HashPassword(password, Convert.FromBase64String(user.Salt));
-                if (!CryptographicOperations.FixedTimeEquals(expected, actual))
-                {
-                    return false;
-                }
-
-                token = NewToken();
-                user.Tokens.Add(token);
-                Save();
-                return true;
-            }
+            var user = Find(Normalize(email));
+            if (user == null || !CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(user.passwordHash),
+                    Hash(password, Convert.FromBase64String(user.salt))))
+                return null;
+            return Issue(user);
         }
 
-        public bool IsKnownToken(string token)
+        public bool IsKnownToken(string token) => !string.IsNullOrEmpty(token) && _data.users.Any(u => u.tokens.Contains(token));
+
+        public bool IsUser(string email) => Find(Normalize(email)) != null;
+
+        private static string Normalize(string email) => (email ?? "").Trim().ToLowerInvariant();
+
+        private User Find(string email) => _data.users.FirstOrDefault(u => u.email == email);
+
+        private static byte[] Hash(string password, byte[] salt) =>
+            Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, 100000, HashAlgorithmName.SHA256, 32);
+
+        private string Issue(User user)
         {
-            if (string.IsNullOrEmpty(token))
-            {
-                return false;
-            }
-
-            lock (_lock)
-            {
-                return _data.Users.Any(user => user.Tokens.Contains(token));
-            }
-        }
-
-        /// <summary>Records a password-reset request; false when no user has that e-mail.</summary>
-        public bool TryRequestPasswordReset(string email)
-        {
-            var normalized = NormalizeEmail(email);
-
-            lock (_lock)
-            {
-                var user = FindUnlocked(normalized);
-                if (user == null)
-                {
-                    return false;
-                }
-
-                user.PasswordResetRequests.Add(DateTime.UtcNow.ToString(DateFormat));
-                Save();
-                return true;
-            }
-        }
-
-        private StoredUser FindUnlocked(string normalizedEmail)
-        {
-            return _data.Users.FirstOrDefault(user => user.Email == normalizedEmail);
-        }
-
-        private static byte[] HashPassword(string password, byte[] salt)
-        {
-            return Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, HashIterations, HashAlgorithmName.SHA256, HashBytes);
-        }
-
-        private static string NewToken()
-        {
-            return Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
+            var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
+            user.tokens.Add(token);
+            Save();
+            return token;
         }
 
         private void Save()
         {
-            var temporary = _path + ".tmp";
-            File.WriteAllText(temporary, JsonSerializer.Serialize(_data, FileOptions));
-            File.Move(temporary, _path, true);
+            File.WriteAllText(_path + ".tmp", JsonSerializer.Serialize(_data, Options));
+            File.Move(_path + ".tmp", _path, true);
         }
     }
 }

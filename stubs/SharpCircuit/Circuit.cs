@@ -1,8 +1,8 @@
 // Stand-in for the SharpCircuit library: the circuit and its solver.
-// Written from the callers in src/ only; it is not the published library.
-// Each doTick() advances the circuit by timeStep seconds (one frame of the caller) with modified
+// Each doTick() advances the circuit by TimeStep seconds (one frame of the caller) with modified
 // nodal analysis: node voltages plus one current per voltage-source-like branch (sources, wires),
-// solved with a dense Gaussian elimination. Inductors use the backward-Euler companion model.
+// solved by Gaussian elimination. Leads not joined to anything float; every part of the circuit
+// not tied to ground gets a reference node of 0 V (a source's negative lead where there is one).
 using System;
 using System.Collections.Generic;
 
@@ -23,20 +23,14 @@ namespace SharpCircuit
             }
         }
 
-        private const string LoopMessage = "Voltage source/wire loop with no resistance!";
-
-        // Simulated seconds per tick. The callers tick once per frame (1/60 s by default).
-        public double timeStep = 1.0 / 60.0;
-
-        public double time { get; private set; }
+        // Simulated seconds per tick: the callers tick once per frame (1/60 s by default).
+        internal const double TimeStep = 1.0 / 60.0;
 
         public List<ICircuitElement> elements = new List<ICircuitElement>();
 
-        private readonly List<Lead[]> _connections = new List<Lead[]>();
+        private readonly List<(Lead a, Lead b)> _connections = new List<(Lead, Lead)>();
         private bool _analyzed;
-
-        // Node of each element lead is kept in the element; node 0 is ground.
-        private int _nodeCount;
+        private double _time;
         private int[] _nodeVar;   // matrix column of a node, -1 for a reference node
         private int _varCount;    // node columns; branch currents follow them
         private int _branchCount;
@@ -52,144 +46,95 @@ namespace SharpCircuit
 
         public void AddElement(ICircuitElement elem)
         {
-            if (!(elem is CircuitElement))
-                throw new ArgumentException("Not a SharpCircuit element: " + elem);
-            if (!elements.Contains(elem))
-                elements.Add(elem);
+            if (!elements.Contains(elem)) elements.Add(elem);
             _analyzed = false;
         }
 
         public void Connect(Lead a, Lead b)
         {
-            _connections.Add(new Lead[] { a, b });
+            _connections.Add((a, b));
             _analyzed = false;
         }
 
-        public void needAnalyze()
-        {
-            _analyzed = false;
-        }
+        public void needAnalyze() => _analyzed = false;
 
-        public void resetTime()
-        {
-            time = 0;
-        }
+        public void resetTime() => _time = 0;
 
         public void doTick()
         {
-            if (!_analyzed)
-                analyze();
-
+            if (!_analyzed) analyze();
             int size = _varCount + _branchCount;
             _a = new double[size, size];
             _b = new double[size];
-            foreach (CircuitElement e in elements)
-                e.stamp(this);
-
+            foreach (CircuitElement e in elements) e.stamp(this);
             double[] x = Solve(_a, _b);
-
             foreach (CircuitElement e in elements)
             {
                 for (int i = 0; i < e.nodes.Length; i++)
-                {
-                    int v = _nodeVar[e.nodes[i]];
-                    e.volts[i] = v < 0 ? 0 : x[v];
-                }
-                if (e.isVoltageSource)
-                    e.current = x[_varCount + e.branch];
+                    e.volts[i] = _nodeVar[e.nodes[i]] < 0 ? 0 : x[_nodeVar[e.nodes[i]]];
+                if (e.isVoltageSource) e.current = x[_varCount + e.branch];
                 e.commit(this);
             }
-
-            time += timeStep;
+            _time += TimeStep;
         }
 
-        // Numbers the nodes, checks for loops of zero-resistance branches and picks one
-        // reference node for every part of the circuit that is not tied to ground.
+        // Numbers the nodes, checks for loops of zero-resistance branches and picks the reference nodes.
         private void analyze()
         {
-            // Leads joined by Connect (or to ground) share a node.
-            Dictionary<Lead, int> leadIndex = new Dictionary<Lead, int>();
+            // Leads joined by Connect (or to ground) share a node; set 0 is ground.
+            var leadIndex = new Dictionary<Lead, int>();
             foreach (CircuitElement e in elements)
                 foreach (Lead l in e.leads)
-                    leadIndex[l] = leadIndex.Count + 1; // 0 stands for ground
+                    leadIndex[l] = leadIndex.Count + 1;
             int[] leadSet = NewSets(leadIndex.Count + 1);
-            foreach (Lead[] c in _connections)
-            {
-                int i, j;
-                if (leadIndex.TryGetValue(c[0], out i) && leadIndex.TryGetValue(c[1], out j))
+            foreach (var (a, b) in _connections)
+                if (leadIndex.TryGetValue(a, out int i) && leadIndex.TryGetValue(b, out int j))
                     Union(leadSet, i, j);
-            }
             foreach (CircuitElement e in elements)
                 for (int i = 0; i < e.leads.Length; i++)
-                    if (e.isGroundLead(i))
-                        Union(leadSet, leadIndex[e.leads[i]], 0);
+                    if (e.isGroundLead(i)) Union(leadSet, leadIndex[e.leads[i]], 0);
 
-            Dictionary<int, int> rootToNode = new Dictionary<int, int>();
-            rootToNode[Find(leadSet, 0)] = 0;
+            var rootToNode = new Dictionary<int, int> { [Find(leadSet, 0)] = 0 };
             foreach (CircuitElement e in elements)
-            {
                 for (int i = 0; i < e.leads.Length; i++)
                 {
                     int root = Find(leadSet, leadIndex[e.leads[i]]);
-                    int node;
-                    if (!rootToNode.TryGetValue(root, out node))
-                    {
-                        node = rootToNode.Count;
-                        rootToNode[root] = node;
-                    }
+                    if (!rootToNode.TryGetValue(root, out int node)) rootToNode[root] = node = rootToNode.Count;
                     e.nodes[i] = node;
                 }
-            }
-            _nodeCount = rootToNode.Count;
+            int nodeCount = rootToNode.Count;
 
-            // A source or wire whose two ends are already joined by sources and wires closes a
-            // loop with no resistance: its current could be anything.
-            int[] sourceSet = NewSets(_nodeCount);
+            // A source or wire whose two ends are already joined by sources and wires closes a loop
+            // with no resistance: its current could be anything.
+            int[] sourceSet = NewSets(nodeCount);
             _branchCount = 0;
             foreach (CircuitElement e in elements)
             {
-                if (!e.isVoltageSource)
-                    continue;
+                if (!e.isVoltageSource) continue;
                 if (Find(sourceSet, e.nodes[0]) == Find(sourceSet, e.nodes[1]))
-                    throw new Exception(LoopMessage);
+                    throw new Exception("Voltage source/wire loop with no resistance!");
                 Union(sourceSet, e.nodes[0], e.nodes[1]);
                 e.branch = _branchCount++;
             }
 
-            // Parts not joined to ground float: one node of each becomes its reference (0 V).
-            // A source's negative lead is preferred, so readings are taken from the minus pole.
-            int[] partSet = NewSets(_nodeCount);
+            // One reference node per connected part: ground, else a source's negative lead, else its first node.
+            int[] partSet = NewSets(nodeCount);
             foreach (CircuitElement e in elements)
                 for (int i = 1; i < e.nodes.Length; i++)
                     Union(partSet, e.nodes[0], e.nodes[i]);
-            bool[] partHasReference = new bool[_nodeCount];
-            bool[] isReference = new bool[_nodeCount];
-            partHasReference[Find(partSet, 0)] = true;
-            isReference[0] = true;
+            var candidates = new List<int> { 0 };
             foreach (CircuitElement e in elements)
-            {
-                DCVoltageSource source = e as DCVoltageSource;
-                if (source != null)
-                    MakeReference(partSet, partHasReference, isReference, source.nodes[1]);
-            }
-            for (int n = 0; n < _nodeCount; n++)
-                MakeReference(partSet, partHasReference, isReference, n);
-
-            _nodeVar = new int[_nodeCount];
+                if (e is DCVoltageSource) candidates.Add(e.nodes[1]);
+            for (int n = 0; n < nodeCount; n++) candidates.Add(n);
+            var referencedParts = new HashSet<int>();
+            var isReference = new bool[nodeCount];
+            foreach (int n in candidates)
+                if (referencedParts.Add(Find(partSet, n))) isReference[n] = true;
+            _nodeVar = new int[nodeCount];
             _varCount = 0;
-            for (int n = 0; n < _nodeCount; n++)
+            for (int n = 0; n < nodeCount; n++)
                 _nodeVar[n] = isReference[n] ? -1 : _varCount++;
-
             _analyzed = true;
-        }
-
-        private static void MakeReference(int[] partSet, bool[] partHasReference, bool[] isReference, int node)
-        {
-            int part = Find(partSet, node);
-            if (partHasReference[part])
-                return;
-            partHasReference[part] = true;
-            isReference[node] = true;
         }
 
         // Conductance g between two nodes.
@@ -216,8 +161,7 @@ namespace SharpCircuit
         // V(n1) - V(n2) = v, with the branch current (from n1 to n2 through the element) as unknown.
         internal void stampVoltageSource(int n1, int n2, int branch, double v)
         {
-            int k = _varCount + branch;
-            int a = _nodeVar[n1], b = _nodeVar[n2];
+            int k = _varCount + branch, a = _nodeVar[n1], b = _nodeVar[n2];
             if (a >= 0)
             {
                 _a[a, k] += 1;
@@ -237,31 +181,16 @@ namespace SharpCircuit
             int n = b.Length;
             for (int col = 0; col < n; col++)
             {
-                int pivot = col;
+                int p = col;
                 for (int r = col + 1; r < n; r++)
-                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
-                        pivot = r;
-                if (a[pivot, col] == 0 || double.IsNaN(a[pivot, col]))
-                    throw new Exception("Singular matrix!");
-                if (pivot != col)
-                {
-                    for (int c = 0; c < n; c++)
-                    {
-                        double t = a[col, c];
-                        a[col, c] = a[pivot, c];
-                        a[pivot, c] = t;
-                    }
-                    double tb = b[col];
-                    b[col] = b[pivot];
-                    b[pivot] = tb;
-                }
+                    if (Math.Abs(a[r, col]) > Math.Abs(a[p, col])) p = r;
+                if (a[p, col] == 0 || double.IsNaN(a[p, col])) throw new Exception("Singular matrix!");
+                for (int c = 0; c < n; c++) (a[col, c], a[p, c]) = (a[p, c], a[col, c]);
+                (b[col], b[p]) = (b[p], b[col]);
                 for (int r = col + 1; r < n; r++)
                 {
                     double f = a[r, col] / a[col, col];
-                    if (f == 0)
-                        continue;
-                    for (int c = col; c < n; c++)
-                        a[r, c] -= f * a[col, c];
+                    for (int c = col; c < n; c++) a[r, c] -= f * a[col, c];
                     b[r] -= f * b[col];
                 }
             }
@@ -269,8 +198,7 @@ namespace SharpCircuit
             for (int r = n - 1; r >= 0; r--)
             {
                 double s = b[r];
-                for (int c = r + 1; c < n; c++)
-                    s -= a[r, c] * x[c];
+                for (int c = r + 1; c < n; c++) s -= a[r, c] * x[c];
                 x[r] = s / a[r, r];
             }
             return x;
@@ -279,24 +207,16 @@ namespace SharpCircuit
         private static int[] NewSets(int count)
         {
             int[] parent = new int[count];
-            for (int i = 0; i < count; i++)
-                parent[i] = i;
+            for (int i = 0; i < count; i++) parent[i] = i;
             return parent;
         }
 
         private static int Find(int[] parent, int i)
         {
-            while (parent[i] != i)
-            {
-                parent[i] = parent[parent[i]];
-                i = parent[i];
-            }
+            while (parent[i] != i) i = parent[i] = parent[parent[i]];
             return i;
         }
 
-        private static void Union(int[] parent, int i, int j)
-        {
-            parent[Find(parent, i)] = Find(parent, j);
-        }
+        private static void Union(int[] parent, int i, int j) => parent[Find(parent, i)] = Find(parent, j);
     }
 }

@@ -1,10 +1,10 @@
 // Stand-in for the spline mesh library (SplineMesh): the mesh of one curve of a spline, made by
 // sweeping a 2D profile (the shape vertices, a closed loop) along the curve. Rings of the profile
-// are placed every SampleSpacing along the curve, each turned to the curve's direction and up
-// vector; neighbouring rings are joined by quads. The texture's v coordinate is the distance along
-// the spline (the segment's TextureOffset plus the distance in the curve) times TextureScale. The
-// mesh goes to the MeshFilter (and a MeshCollider if there is one), and is made again when the
-// curve or a setting changes.
+// are placed at even steps of the curve parameter, about SampleSpacing apart, each turned to the
+// curve's direction with world up as up; neighbouring rings are joined by quads. The texture's v
+// coordinate is the distance along the spline (TextureOffset plus the distance in the curve)
+// times TextureScale. The mesh goes to the MeshFilter (and a MeshCollider if there is one), and is
+// made again when the curve changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,25 +32,18 @@ namespace SplineMesh
         [NonSerialized] private CubicBezierCurve _curve;
         [NonSerialized] private Mesh _mesh;
         [NonSerialized] private bool _dirty;
-        private List<Vertex> shapeVertices = new List<Vertex>();
-        private float textureScale = 1f;
-        private float textureOffset;
-        private float sampleSpacing = 0.1f;
 
-        public List<Vertex> ShapeVertices { get => shapeVertices; set { shapeVertices = value ?? new List<Vertex>(); _dirty = true; } }
-        public float TextureScale { get => textureScale; set { textureScale = value; _dirty = true; } }
-        public float TextureOffset { get => textureOffset; set { textureOffset = value; _dirty = true; } }
-        public float SampleSpacing { get => sampleSpacing; set { sampleSpacing = value; _dirty = true; } }
-
-        /// <summary>The mesh made for the curve (null before SetInterval).</summary>
-        public Mesh Mesh => _mesh;
+        public List<Vertex> ShapeVertices { get; set; } = new List<Vertex>();
+        public float TextureScale { get; set; } = 1f;
+        public float TextureOffset { get; set; }
+        public float SampleSpacing { get; set; } = 0.1f;
 
         /// <summary>Sweeps the profile along this curve (now, and again whenever the curve changes).</summary>
         public void SetInterval(CubicBezierCurve curve)
         {
             if (_curve != null) _curve.Changed -= CurveChanged;
             _curve = curve;
-            if (_curve != null) _curve.Changed += CurveChanged;
+            _curve.Changed += CurveChanged;
             Compute();
         }
 
@@ -69,31 +62,29 @@ namespace SplineMesh
         private void Compute()
         {
             _dirty = false;
-            if (_curve == null) return;
-            var profile = shapeVertices;
-            var spacing = sampleSpacing > 0f ? sampleSpacing : 0.1f;
-            var steps = Math.Max(1, Mathf.CeilToInt(_curve.Length / spacing));
-
+            var profile = ShapeVertices ?? new List<Vertex>();
+            var steps = Math.Max(1, Mathf.CeilToInt(_curve.Length / (SampleSpacing > 0f ? SampleSpacing : 0.1f)));
             var vertices = new List<Vector3>();
             var normals = new List<Vector3>();
             var uvs = new List<Vector2>();
+            var distance = 0f;
+            var previous = _curve.GetLocation(0f);
             for (var i = 0; i <= steps; i++)
             {
-                var distance = _curve.Length * i / steps;
-                var t = _curve.GetTAtDistance(distance);
+                var t = (float)i / steps;
                 var location = _curve.GetLocation(t);
+                distance += Vector3.Distance(previous, location);
+                previous = location;
                 var forward = _curve.GetTangent(t);
-                var up = _curve.GetUp(t);
-                var right = Vector3.Cross(up, forward);
+                var right = Vector3.Cross(Vector3.up, forward);
                 if (right.sqrMagnitude < 1e-12f) right = Vector3.Cross(Vector3.right, forward);
-                if (right.sqrMagnitude < 1e-12f) right = Vector3.Cross(Vector3.up, forward);
                 right = right.normalized;
-                var ringUp = Vector3.Cross(forward, right).normalized;
+                var up = Vector3.Cross(forward, right).normalized;
                 foreach (var v in profile)
                 {
-                    vertices.Add(location + right * v.point.x + ringUp * v.point.y);
-                    normals.Add((right * v.normal.x + ringUp * v.normal.y).normalized);
-                    uvs.Add(new Vector2(v.uCoord, (textureOffset + distance) * textureScale));
+                    vertices.Add(location + right * v.point.x + up * v.point.y);
+                    normals.Add((right * v.normal.x + up * v.normal.y).normalized);
+                    uvs.Add(new Vector2(v.uCoord, (TextureOffset + distance) * TextureScale));
                 }
             }
 
@@ -103,11 +94,8 @@ namespace SplineMesh
                 for (var i = 0; i < steps; i++)
                     for (var j = 0; j < count; j++)
                     {
-                        var a = i * count + j;
-                        var b = i * count + (j + 1) % count;
-                        var c = a + count;
-                        var d = b + count;
-                        triangles.AddRange(new[] { a, c, b, b, c, d });
+                        int a = i * count + j, b = i * count + (j + 1) % count;
+                        triangles.AddRange(new[] { a, a + count, b, b, a + count, b + count });
                     }
 
             if (_mesh == null) _mesh = new Mesh { name = "ExtrusionSegment" };

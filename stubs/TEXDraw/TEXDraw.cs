@@ -15,24 +15,18 @@ public class TEXDraw : MaskableGraphic
         get => m_Text;
         set
         {
-            var v = value ?? "";
-            if (m_Text == v) return;
-            m_Text = v;
-            SetVerticesDirty();
-            SetLayoutDirty();
+            m_Text = value ?? "";
+            SetAllDirty();
         }
     }
 
-    /// <summary>The font size of the formula.</summary>
     public float size
     {
         get => m_Size;
         set
         {
-            if (m_Size == value) return;
             m_Size = value;
-            SetVerticesDirty();
-            SetLayoutDirty();
+            SetAllDirty();
         }
     }
 }

@@ -113,8 +113,15 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         /// <summary>Set settings: LAB_PERSISTENT_DIR, LAB_STREAMING_ASSETS_DIR, LAB_APP_VERSION.</summary>
-        public static string persistentDataPath { get; set; } = Setting("LAB_PERSISTENT_DIR",
+        private static string _persistentDataPath = Setting("LAB_PERSISTENT_DIR",
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PhysicsLab"));
+
+        // The engine's persistent folder always exists.
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(_persistentDataPath); return _persistentDataPath; }
+            set => _persistentDataPath = value;
+        }
         public static string streamingAssetsPath { get; set; } = Setting("LAB_STREAMING_ASSETS_DIR",
             Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
         public static string dataPath => AppContext.BaseDirectory;
@@ -162,7 +169,7 @@ namespace UnityEngine
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
         RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
         Mouse0 = 323, Mouse1, Mouse2
     }
@@ -359,9 +366,13 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type) && type != typeof(Component))
             {
-                var go = new GameObject(Path.GetFileName(path));
-                var c = go.AddComponent(type);
-                Register(path, go);
+                Component c = null;
+                Engine.Building(() =>
+                {
+                    var go = new GameObject(Path.GetFileName(path));
+                    c = go.AddComponent(type);
+                    Register(path, go);
+                });
                 return c;
             }
             if (type == typeof(GameObject) || type == typeof(Object)) return null;
@@ -381,41 +392,27 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> _data;
-        private static string _loadedFrom;
-
         private static string File => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        private static Dictionary<string, object> Data
+        // Read from the file at each use, so what is on disk is what the scripts see.
+        private static Dictionary<string, object> Data => System.IO.File.Exists(File)
+            ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(File))
+            : new Dictionary<string, object>();
+
+        private static void Change(Action<Dictionary<string, object>> change)
         {
-            get
-            {
-                if (_data == null || _loadedFrom != File)
-                {
-                    _loadedFrom = File;
-                    _data = System.IO.File.Exists(File)
-                        ? JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(File))
-                        : new Dictionary<string, object>();
-                }
-                return _data;
-            }
+            var data = Data;
+            change(data);
+            System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(data, Formatting.Indented));
         }
 
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
+        public static void DeleteKey(string key) => Change(d => d.Remove(key));
         public static string GetString(string key, string fallback = "") => Data.TryGetValue(key, out var v) ? v?.ToString() : fallback;
         public static int GetInt(string key, int fallback = 0) => Data.TryGetValue(key, out var v) ? Convert.ToInt32(v) : fallback;
-        public static float GetFloat(string key, float fallback = 0f) => Data.TryGetValue(key, out var v) ? Convert.ToSingle(v) : fallback;
-        public static void SetString(string key, string value) { Data[key] = value; Save(); }
-        public static void SetInt(string key, int value) { Data[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Data[key] = value; Save(); }
-
-        public static void Save()
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(File));
-            System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(Data, Formatting.Indented));
-        }
+        public static void SetString(string key, string value) => Change(d => d[key] = value);
+        public static void SetInt(string key, int value) => Change(d => d[key] = value);
+        public static void Save() { }
     }
 
     public static class JsonUtility

@@ -205,6 +205,21 @@ namespace UnityEngine
             c._destroyed = true;
         }
 
+        /// <summary>Runs an action as a scene builder runs: objects made wait for the scene's Awake pass.</summary>
+        public static void Building(Action build)
+        {
+            Loading++;
+            try { build(); }
+            finally { Loading--; }
+        }
+
+        /// <summary>The end of a run: OnApplicationQuit on every behaviour, then every scene unloads.</summary>
+        public static void Shutdown()
+        {
+            foreach (var b in Snapshot()) CallMessage(b, "OnApplicationQuit", null);
+            SceneManager.Reset();
+        }
+
         /// <summary>Destroys every object of a scene that is unloaded.</summary>
         public static void DestroyRoots(IEnumerable<GameObject> roots)
         {

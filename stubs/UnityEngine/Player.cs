@@ -26,6 +26,7 @@ namespace UnityEngine
         {
             _out = output;
             Engine.UseThisThread();
+            _idleWorkers = BusyWorkers();
         }
 
         /// <summary>Loads the first scene and lets its start run.</summary>
@@ -95,20 +96,36 @@ namespace UnityEngine
             for (var i = 0; i < frames && !Application.QuitRequested; i++) Frame();
         }
 
-        private static void Frame() => Engine.Step();
+        // A frame starts once the web requests under way have had their answer: the network runs on
+        // real time, the frames on simulated time, and a run gives the same result however fast the
+        // network is.
+        // The same holds for other work on the thread pool (async file copies): the frame waits
+        // until no more worker threads are busy than when the player started.
+        private static void Frame()
+        {
+            var started = DateTime.UtcNow;
+            while ((UnityWebRequest.Working || System.Threading.ThreadPool.PendingWorkItemCount > 0 ||
+                    BusyWorkers() > _idleWorkers) && DateTime.UtcNow - started < TimeSpan.FromSeconds(30))
+                System.Threading.Thread.Sleep(1);
+            Engine.Step();
+        }
 
-        // One frame, then more while web requests or async continuations are pending (they run on
-        // real time), for at most a few seconds of real time.
+        private static int _idleWorkers = BusyWorkers();
+
+        private static int BusyWorkers()
+        {
+            System.Threading.ThreadPool.GetMaxThreads(out var max, out _);
+            System.Threading.ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
+        }
+
+        // One frame, then more while web requests, async continuations or input are pending.
         private static void Settle()
         {
             Frame();
-            var started = DateTime.UtcNow;
-            while ((UnityWebRequest.InFlight > 0 || Engine.HasPendingContinuations || Input.HasPending) &&
-                   DateTime.UtcNow - started < TimeSpan.FromSeconds(20) && !Application.QuitRequested)
-            {
-                if (UnityWebRequest.InFlight > 0) System.Threading.Thread.Sleep(2);
+            for (var i = 0; i < 600 && (UnityWebRequest.InFlight > 0 || Engine.HasPendingContinuations || Input.HasPending) &&
+                            !Application.QuitRequested; i++)
                 Frame();
-            }
         }
 
         // --- paths -----------------------------------------------------------------------------
@@ -310,8 +327,12 @@ namespace UnityEngine
             var sb = new StringBuilder();
             if (path.Length > 0) Describe(Find(path), 0, sb);
             else
+            {
+                sb.AppendLine($"[screen {UnityEngine.Screen.width}x{UnityEngine.Screen.height} " +
+                              (UnityEngine.Screen.fullScreen ? "fullscreen]" : "windowed]"));
                 foreach (var root in SceneManager.AllRoots().Where(r => r.activeInHierarchy).ToList())
                     Describe(root, 0, sb);
+            }
             _out.Write(sb.ToString());
         }
 
@@ -332,9 +353,11 @@ namespace UnityEngine
             var seen = What(go);
             if (seen.Length > 0) line.Append("  ").Append(seen);
             var children = new StringBuilder();
-            foreach (var child in go.transform.Children.ToList())
-                if (child.gameObject.activeInHierarchy)
-                    Describe(child.gameObject, depth + 1, children);
+            var group = go.GetComponent<CanvasGroup>();
+            if (group == null || group.alpha >= 0.01f)
+                foreach (var child in go.transform.Children.ToList())
+                    if (child.gameObject.activeInHierarchy)
+                        Describe(child.gameObject, depth + 1, children);
             if (seen.Length == 0 && children.Length == 0) return false;
             sb.AppendLine(line.ToString());
             sb.Append(children);
@@ -346,6 +369,8 @@ namespace UnityEngine
             var parts = new List<string>();
             var group = go.GetComponent<CanvasGroup>();
             if (group != null && group.alpha < 0.01f) parts.Add("(transparent)");
+            else if (group != null && group.alpha < 0.99f)
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "(alpha {0:0.00})", group.alpha));
             if (go.GetComponent<InputField>() is InputField field) parts.Add($"[input \"{field.text}\"]");
             else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpField) parts.Add($"[input \"{tmpField.text}\"]");
             else if (go.GetComponent<Text>() is Text text && text.enabled) parts.Add(Quote(text.text));

@@ -1,9 +1,8 @@
-// Stand-in for the engine's event types (UnityEngine.Events): UnityAction delegates and
-// UnityEvent with zero to three arguments. Runtime listeners (AddListener) are not serialized, so
-// Instantiate does not copy them; persistent calls (a target object, a method name and an
-// optional fixed argument, as the inspector wires them) are serialized, are copied by
-// Instantiate with their targets pointing into the copy, and are invoked by reflection before
-// the runtime listeners.
+// Stand-in for the engine's UnityEngine.Events: the UnityAction delegates and UnityEvent with zero
+// or one argument. Listeners added from code live only at run time (not copied by Instantiate).
+// Calls wired in a scene (target object + method name + optional fixed argument) are data: they
+// are copied by Instantiate, their target pointing into the copy, and are called by reflection,
+// before the code-added listeners.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,229 +12,122 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    /// <summary>How a persistent call gets its arguments.</summary>
-    public enum PersistentListenerMode
-    {
-        /// <summary>The event's own arguments are passed (a method taking them).</summary>
-        EventDefined,
-        /// <summary>No argument.</summary>
-        Void,
-        Object,
-        Int,
-        Float,
-        String,
-        Bool
-    }
-
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
-
-    /// <summary>One inspector-wired call: target object, method name and an optional fixed argument.</summary>
+    /// <summary>A call wired as in the scene: target, method name and an optional fixed argument.</summary>
     [Serializable]
     public class PersistentCall
     {
-        [SerializeField] private Object m_Target;
-        [SerializeField] private string m_MethodName = "";
-        [SerializeField] private PersistentListenerMode m_Mode = PersistentListenerMode.EventDefined;
-        [SerializeField] private UnityEventCallState m_CallState = UnityEventCallState.RuntimeOnly;
-        [SerializeField] private Object m_ObjectArgument;
-        [SerializeField] private int m_IntArgument;
-        [SerializeField] private float m_FloatArgument;
-        [SerializeField] private string m_StringArgument = "";
-        [SerializeField] private bool m_BoolArgument;
+        public Object target;
+        public string methodName = "";
+        public bool hasArgument;
+        public Object objectArgument;
+        public string valueArgument;
+        public string valueType;
 
-        public PersistentCall() { }
-
-        public PersistentCall(Object target, string methodName, PersistentListenerMode mode)
-        {
-            m_Target = target;
-            m_MethodName = methodName ?? "";
-            m_Mode = mode;
-        }
-
-        public Object target => m_Target;
-        public string methodName => m_MethodName;
-        public PersistentListenerMode mode => m_Mode;
-        public UnityEventCallState callState { get => m_CallState; set => m_CallState = value; }
-
+        // The fixed argument, stored as data so that Instantiate copies it.
         internal void SetArgument(object argument)
         {
-            switch (argument)
-            {
-                case null: m_Mode = PersistentListenerMode.Void; break;
-                case bool b: m_Mode = PersistentListenerMode.Bool; m_BoolArgument = b; break;
-                case int i: m_Mode = PersistentListenerMode.Int; m_IntArgument = i; break;
-                case float f: m_Mode = PersistentListenerMode.Float; m_FloatArgument = f; break;
-                case double d: m_Mode = PersistentListenerMode.Float; m_FloatArgument = (float)d; break;
-                case string s: m_Mode = PersistentListenerMode.String; m_StringArgument = s; break;
-                case Object o: m_Mode = PersistentListenerMode.Object; m_ObjectArgument = o; break;
-                default: throw new ArgumentException("A persistent call takes a bool, int, float, string or Object argument.");
-            }
+            hasArgument = argument != null;
+            objectArgument = argument as Object;
+            if (argument == null || argument is Object) return;
+            if (!(argument is bool || argument is int || argument is float || argument is string))
+                throw new ArgumentException("a wired call takes a bool, int, float, string or object argument");
+            valueType = argument.GetType().FullName;
+            valueArgument = Convert.ToString(argument, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The fixed argument of this call, or null for the event's own arguments / none.</summary>
-        public object argument
-        {
-            get
-            {
-                switch (m_Mode)
-                {
-                    case PersistentListenerMode.Object: return m_ObjectArgument;
-                    case PersistentListenerMode.Int: return m_IntArgument;
-                    case PersistentListenerMode.Float: return m_FloatArgument;
-                    case PersistentListenerMode.String: return m_StringArgument;
-                    case PersistentListenerMode.Bool: return m_BoolArgument;
-                    default: return null;
-                }
-            }
-        }
+        private object Argument =>
+            objectArgument != null || valueType == null
+                ? objectArgument
+                : Convert.ChangeType(valueArgument, Type.GetType(valueType), System.Globalization.CultureInfo.InvariantCulture);
 
-        internal void Invoke(object[] eventArgs)
+        internal void Call(object[] eventArgs)
         {
-            if (m_CallState == UnityEventCallState.Off || !Object.IsAlive(m_Target) || string.IsNullOrEmpty(m_MethodName))
-                return;
-            var type = m_Target.GetType();
-            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            var methods = type.GetMethods(flags).Where(m => m.Name == m_MethodName).ToList();
-            MethodInfo method = null;
-            object[] args = null;
-            if (m_Mode == PersistentListenerMode.EventDefined)
+            if (target == null || string.IsNullOrEmpty(methodName)) return;
+            var args = hasArgument ? new[] { Argument } : eventArgs;
+            var candidates = target.GetType()
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Where(m => m.Name == methodName).ToList();
+            var method = candidates.FirstOrDefault(m => Fits(m, args));
+            if (method == null && !hasArgument)
             {
-                method = methods.FirstOrDefault(m => Accepts(m, eventArgs));
-                args = eventArgs;
-                if (method == null)
-                {
-                    method = methods.FirstOrDefault(m => m.GetParameters().Length == 0);
-                    args = new object[0];
-                }
-            }
-            else if (m_Mode == PersistentListenerMode.Void)
-            {
-                method = methods.FirstOrDefault(m => m.GetParameters().Length == 0);
+                method = candidates.FirstOrDefault(m => m.GetParameters().Length == 0);
                 args = new object[0];
-            }
-            else
-            {
-                args = new[] { argument };
-                method = methods.FirstOrDefault(m => Accepts(m, args));
             }
             if (method == null)
             {
-                Debug.LogError($"Persistent call: no method {type.Name}.{m_MethodName} fits the arguments.");
+                Debug.LogError("wired call " + target.GetType().Name + "." + methodName + " has no method taking these arguments");
                 return;
             }
-            try
-            {
-                method.Invoke(m_Target, args);
-            }
+            try { method.Invoke(target, args); }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {
-                // As with a listener added by code, the exception reaches the caller of Invoke.
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
         }
 
-        private static bool Accepts(MethodInfo m, object[] args)
+        private static bool Fits(MethodInfo m, object[] args)
         {
             var ps = m.GetParameters();
             if (ps.Length != args.Length) return false;
             for (var i = 0; i < ps.Length; i++)
-            {
-                var pt = ps[i].ParameterType;
-                if (args[i] == null ? pt.IsValueType : !pt.IsInstanceOfType(args[i])) return false;
-            }
+                if (args[i] == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(args[i]))
+                    return false;
             return true;
         }
     }
 
+    /// <summary>What the event kinds share: the wired calls and the code-added listeners.</summary>
     public abstract class UnityEventBase
     {
-        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-        [NonSerialized] private List<Delegate> m_RuntimeCalls = new List<Delegate>();
+        [SerializeField] private List<PersistentCall> wired = new List<PersistentCall>();
+        [NonSerialized] private List<Delegate> listeners;
 
-        private List<PersistentCall> Persistent => m_PersistentCalls ?? (m_PersistentCalls = new List<PersistentCall>());
-        private List<Delegate> Runtime => m_RuntimeCalls ?? (m_RuntimeCalls = new List<Delegate>());
+        private List<Delegate> Listeners => listeners ?? (listeners = new List<Delegate>());
 
-        /// <summary>Wires a call as the inspector does: the method gets the event's arguments, or none.</summary>
+        /// <summary>Wires a call that gets the event's own arguments (or none, if the method takes none).</summary>
         public void AddPersistentListener(Object target, string methodName) =>
-            Persistent.Add(new PersistentCall(target, methodName, PersistentListenerMode.EventDefined));
+            AddPersistentListener(target, methodName, null);
 
-        /// <summary>Wires a call with a fixed argument (bool, int, float, string or Object; null for none).</summary>
+        /// <summary>Wires a call with a fixed argument (bool, int, float, string or an object; null: none).</summary>
         public void AddPersistentListener(Object target, string methodName, object argument)
         {
-            var call = new PersistentCall(target, methodName, PersistentListenerMode.Void);
+            var call = new PersistentCall { target = target, methodName = methodName ?? "" };
             call.SetArgument(argument);
-            Persistent.Add(call);
+            (wired ?? (wired = new List<PersistentCall>())).Add(call);
         }
 
-        public void RemovePersistentListener(int index) => Persistent.RemoveAt(index);
-        public int GetPersistentEventCount() => Persistent.Count;
-        public Object GetPersistentTarget(int index) => Persistent[index].target;
-        public string GetPersistentMethodName(int index) => Persistent[index].methodName;
-        public PersistentCall GetPersistentCall(int index) => Persistent[index];
-        public void SetPersistentListenerState(int index, UnityEventCallState state) => Persistent[index].callState = state;
+        /// <summary>Removes the listeners added from code; wired calls stay.</summary>
+        public void RemoveAllListeners() => Listeners.Clear();
 
-        /// <summary>The number of listeners added by code.</summary>
-        public int GetRuntimeEventCount() => Runtime.Count;
-
-        /// <summary>Removes the listeners added by code; the persistent calls stay, as in the engine.</summary>
-        public void RemoveAllListeners() => Runtime.Clear();
-
-        protected void AddCall(Delegate call)
+        protected void Add(Delegate call)
         {
-            if (call != null) Runtime.Add(call);
+            if (call != null) Listeners.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
+        protected void Remove(Delegate call) => Listeners.RemoveAll(d => d.Equals(call));
+
+        protected void Fire(object[] args, Action<Delegate> callListener)
         {
-            // Removes every registration of an equal delegate (same target and method).
-            Runtime.RemoveAll(d => d.Equals(call));
+            if (wired != null)
+                foreach (var call in wired.ToList()) call.Call(args);
+            foreach (var listener in Listeners.ToList()) callListener(listener);
         }
-
-        /// <summary>Persistent calls first, then the runtime listeners, each over a snapshot.</summary>
-        protected void InvokeCalls(object[] args, Action<Delegate> invokeRuntime)
-        {
-            foreach (var call in Persistent.ToList()) call.Invoke(args);
-            foreach (var d in Runtime.ToList()) invokeRuntime(d);
-        }
-
-        public override string ToString() => base.ToString() + " " + GetType().FullName;
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
-        public void Invoke() => InvokeCalls(new object[0], d => ((UnityAction)d)());
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() => Fire(new object[0], d => ((UnityAction)d)());
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-        public void Invoke(T0 arg0) => InvokeCalls(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1) =>
-            InvokeCalls(new object[] { arg0, arg1 }, d => ((UnityAction<T0, T1>)d)(arg0, arg1));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) =>
-            InvokeCalls(new object[] { arg0, arg1, arg2 }, d => ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2));
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) => Fire(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0));
     }
 }

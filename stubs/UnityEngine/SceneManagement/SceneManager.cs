@@ -114,6 +114,7 @@ namespace UnityEngine.SceneManagement
                 Engine.Loading--;
                 _building = previous;
             }
+            FieldRule.Fill(data.Roots);
             data.Loaded = true;
             if (_active == null || mode == LoadSceneMode.Single) _active = data;
             Engine.AwakeAll(data.Roots.ToList());
@@ -170,6 +171,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Makes an object a prefab (an asset): out of every scene, never woken.</summary>
         public static void MakeAsset(GameObject go)
         {
+            FieldRule.Fill(new[] { go });
             RemoveRoot(go);
             foreach (var g in go.Walk(true)) g._isAsset = true;
         }

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One run of the host's scenes through the stand-in player, in-process, as a user would drive it.
+// The process gets its own temporary persistent folder; a fresh run empties it.
+public sealed class Run : IDisposable
+{
+    public static readonly string Persistent = Path.Combine(Path.GetTempPath(), "lab-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly StringWriter _out = new StringWriter();
+    public readonly Player Player;
+
+    [ModuleInitializer]
+    internal static void UseTemporaryFolder()
+    {
+        Application.persistentDataPath = Persistent;
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        Host.Program.RegisterScenes();
+    }
+
+    public Run(string scene, bool fresh = true)
+    {
+        if (fresh && Directory.Exists(Persistent)) Directory.Delete(Persistent, true);
+        Directory.CreateDirectory(Persistent);
+        Application.QuitRequested = false;
+        Player = new Player(_out);
+        Player.Start(scene);
+    }
+
+    /// <summary>Runs typed commands; returns what was printed meanwhile.</summary>
+    public string Do(params string[] commands)
+    {
+        var start = _out.GetStringBuilder().Length;
+        foreach (var c in commands) Player.Execute(c);
+        return _out.ToString().Substring(start);
+    }
+
+    public string Show(string path = "") => Do("show " + path);
+
+    public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Persistent, name));
+
+    public void Dispose()
+    {
+        Engine.Shutdown();
+    }
+}
