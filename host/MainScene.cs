@@ -34,22 +34,12 @@ namespace Host
             manager.welcomeView = welcome;
             manager.initiallyView = welcome;
             welcome.languageSetupView = LanguageSetup(welcome.gameObject);
-            welcome.loadingView = Build.View<LoadingView>(welcome.gameObject, "LoadingView");
-            welcome.logInView = Build.View<LogInView>(welcome.gameObject, "LogInView");
-            welcome.signUpView = Build.View<SignUpView>(welcome.gameObject, "SignUpView");
-            welcome.activationKeyView = Build.View<ActivationKeyView>(welcome.gameObject, "ActivationKeyView");
+            WelcomeViews.Build(welcome.gameObject, welcome);
 
-            var menu = Build.View<MainMenuView>(views, "MainMenuView");
-            manager.mainMenuView = menu;
-            Build.Set(menu, "categoryAndExperimentView", Build.View<CategoryAndExperimentView>(menu.gameObject, "CategoryAndExperimentView"));
-            Build.Set(menu, "productInfoView", Build.View<ProductInfoView>(menu.gameObject, "ProductInfoView"));
-
-            manager.labView = Build.View<LabView>(views, "LabView");
-            manager.settingsView = Build.View<SettingsView>(views, "SettingsView");
-            Build.Child<LocaleDropdown>(manager.settingsView.gameObject, "Language");
+            MenuViews.Load(canvas, views, manager);
+            manager.labView = LabViews.Shell(views);
             manager.transitionScreen = Build.View<TransitionView>(views, "TransitionView", true);
 
-            Build.Child(canvas, "SystemButtons", typeof(SystemButtons));
             Dialog(canvas);
         }
 

@@ -13,20 +13,25 @@ namespace Host
         public static void RegisterScenes()
         {
             SceneManager.Register("Main", MainScene.Load);
+            SceneManager.Register("_Lab", LabScenes.Lab);
+            SceneManager.Register("_Room_Low", LabScenes.RoomLow);
+            SceneManager.Register("_Room_High", LabScenes.RoomHigh);
+            SceneManager.Register("LabTest", LabScenes.Test);
         }
 
         public static int Main(string[] args)
         {
-            if (args.Length == 0 || args[0] != "Main")
+            var lab = args.Length > 1 && args[0] == "Lab" && int.TryParse(args[1], out LabScenes.Experiment);
+            if (args.Length == 0 || args[0] != "Main" && !lab)
             {
-                System.Console.Error.WriteLine("usage: Host Main [--commands FILE]");
+                System.Console.Error.WriteLine("usage: Host Main|Lab N [--commands FILE]");
                 return 2;
             }
             var commands = Array.IndexOf(args, "--commands");
             var input = commands >= 0 ? File.OpenText(args[commands + 1]) : System.Console.In;
             RegisterScenes();
             var player = new Player(System.Console.Out);
-            player.Start(args[0]);
+            player.Start(lab ? "LabTest" : args[0]);
             player.Run(input);
             Engine.Shutdown();
             return 0;

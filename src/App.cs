@@ -51,10 +51,6 @@ public class App : MonoBehaviour
 
         AppData.IsInitialized = true;
 
-        // Runs before anything else so the stored open time is checked against the clock before
-        // the rest of startup.
-        SetOpenTime();
-
         _stopwatchFrequency = System.Diagnostics.Stopwatch.Frequency;
         _clock = new System.Diagnostics.Stopwatch();
         _clock.Start();
@@ -109,6 +105,10 @@ public class App : MonoBehaviour
 
         // Localization.
         await Localization.LocalizationSettings.Init();
+
+        // The stored open time is checked against the clock before activation reads it, once the
+        // strings are loaded and the dialog box has run its Awake, so its dialog can show.
+        SetOpenTime();
 
         // Initialize the message bus.
         Core.MessageBus.Instance.Init();

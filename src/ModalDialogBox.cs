@@ -131,8 +131,10 @@ public class ModalDialogBox : Singleton<ModalDialogBox>
     }
     
     // Finishes any running fade on the canvas group at once, so a Hide still in progress runs its
-    // deactivation now instead of switching off the dialog that is about to open.
+    // deactivation now instead of switching off the dialog that is about to open; the group is then
+    // active again, so the buttons' texts below are found.
     canvasGroup.DOComplete();
+    canvasGroup.gameObject.SetActive(true);
 
     // Icon state
     _currentIconState = modalDialogBoxIcon;

@@ -91,7 +91,7 @@ namespace Default
         private void HidePanel()
         {
             // Tab only hides; it does nothing when the panel is already hidden.
-            if (!_settings.statePanel) return;
+            if (_settings.statePanel) return;
 
             _settings.ShowHidePanel();
         }

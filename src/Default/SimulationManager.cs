@@ -28,6 +28,8 @@ namespace Default
 
         private void StopSimulation()
         {
+            // A stop while paused (repeat or exit from the control panel) gives back the time scale.
+            PauseSimulation(false);
             // The flag is cleared first so it already reads false while items are being disabled.
             IsEnableSimulation = false;
             if (_items != null)

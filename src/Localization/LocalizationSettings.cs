@@ -246,45 +246,14 @@ namespace Localization
         }
 
         /// <summary>
-        /// Looks the text up by its database key as the int form does: the selected locale's text,
-        /// else the second locale's, with "/n" turned into line breaks. A key the database does not
-        /// hold returns the key itself, so a caller's plain text still shows.
+        /// A key that is an id reads as the int form does; any other key (an English phrase) is
+        /// shown as it is.
         /// </summary>
         public static string GetLocalizedString(string id)
         {
-            if (id == null || StringDatabase == null || !StringDatabase.TryGetValue(id, out var texts))
-            {
-                Debug.Log(string.Format("TextField Data has no element with id: {0}", id));
-                return id;
-            }
-
-            string str = null;
-            if (SelectedLocale != null && texts.TryGetValue(SelectedLocale.Identifier.Code, out var selected))
-            {
-                str = selected;
-            }
-
-            if (string.IsNullOrEmpty(str) && AvailableLocales != null && AvailableLocales.Locales.Count > 1)
-            {
-                texts.TryGetValue(AvailableLocales.Locales[1].Identifier.Code, out str);
-            }
-
-            if (string.IsNullOrEmpty(str))
-            {
-                Debug.Log(string.Format("TextField Data has no default data for id: {0}", id));
-                return "...";
-            }
-
-            if (str.Contains("/n"))
-            {
-                str = str.Replace("/n", System.Environment.NewLine);
-            }
-            return str;
+            return int.TryParse(id, out var number) ? GetLocalizedString(number) : id;
         }
 
-        /// <summary>
-        /// No fallback and no "/n" conversion, unlike the single-argument overload.
-        /// </summary>
         public static string GetLocalizedString(int id, string languageCode)
         {
             try

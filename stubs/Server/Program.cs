@@ -12,7 +12,8 @@
 //                                       password: {"success":true,"token":"...","hasKey":false},
 //                                       else {"success":false,"message":"Authentication failed."}.
 //   POST /api/v2/token/verify           licence server, always refuses: {"success":false,"message":...}
-//                                       ("Authentication failed." for a token it never issued).
+//                                       ("Authentication failed." for a token it never issued,
+//                                       "The token field is required." when none is sent).
 //   POST /api/v3/key/registration       licence server, always refuses ("Token mismatch." for a
 //                                       token it never issued, else "The activation key is not valid.").
 //   POST /api/v2/key/info               licence server, always refuses.
@@ -238,7 +239,8 @@ namespace LabServer
                 // The licence server of the stand-in never grants a key.
                 case "/api/v2/token/verify":
                 case "/api/v2/key/info":
-                    return Refusal(200, knownToken ? "No activation key is registered for this account." : "Authentication failed.");
+                    return Refusal(200, knownToken ? "No activation key is registered for this account."
+                        : Field("token") == null ? "The token field is required." : "Authentication failed.");
                 case "/api/v3/key/registration":
                     return Refusal(200, knownToken ? "The activation key is not valid." : "Token mismatch.");
                 case "/api/v3/product/version":

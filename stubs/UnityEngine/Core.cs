@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -300,6 +301,10 @@ namespace UnityEngine
         public static Resolution currentResolution => _resolutions[_resolutions.Length - 1];
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+
+        // The window's show state, as the native stand-in of user32 (stubs/Native) keeps it.
+        [DllImport("user32.dll")] private static extern int WindowState();
+        internal static string window => WindowState() is 2 or 6 ? "minimized" : "normal";
 
         public static void SetResolution(int w, int h, bool full)
         {

@@ -218,6 +218,7 @@ namespace UnityEngine
         {
             foreach (var b in Snapshot()) CallMessage(b, "OnApplicationQuit", null);
             SceneManager.Reset();
+            Context.Running = 0;
         }
 
         /// <summary>Destroys every object of a scene that is unloaded.</summary>
@@ -363,6 +364,11 @@ namespace UnityEngine
             public override void Send(SendOrPostCallback d, object state) => d(state);
             public override SynchronizationContext CreateCopy() => this;
 
+            // Async void methods (async void Awake...) under way.
+            public int Running;
+            public override void OperationStarted() => Interlocked.Increment(ref Running);
+            public override void OperationCompleted() => Interlocked.Decrement(ref Running);
+
             public void Drain()
             {
                 var count = _queue.Count;
@@ -378,5 +384,9 @@ namespace UnityEngine
 
         /// <summary>Whether async continuations are queued for the frame loop.</summary>
         public static bool HasPendingContinuations => Context.Pending;
+
+        /// <summary>Whether an async void method is awaiting work that runs on real time: one is
+        /// under way and nothing is queued for it on the frame loop.</summary>
+        public static bool AwaitingRealTime => Volatile.Read(ref Context.Running) > 0 && !Context.Pending;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player: it runs the frame loop and takes the screen and input as
 // typed commands, one a line (see README): click, type, set, drag/drop, mouse, down/up, key,
-// hold/release, wait, show, quit. PATH is a GameObject path by names from a root of a loaded
+// hold/release, scroll, wait, show, quit. PATH is a GameObject path by names from a root of a loaded
 // scene; a name may carry [i] to pick the i-th of same-named siblings. `show` prints what a person
 // would see under PATH.
 using System;
@@ -26,7 +26,6 @@ namespace UnityEngine
         {
             _out = output;
             Engine.UseThisThread();
-            _idleWorkers = BusyWorkers();
         }
 
         /// <summary>Loads the first scene and lets its start run.</summary>
@@ -68,6 +67,7 @@ namespace UnityEngine
                     case "key": Key(rest, true); Frame(); Key(rest, false); break;
                     case "hold": Key(rest, true); break;
                     case "release": Key(rest, false); break;
+                    case "scroll": Input.Scroll(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "show": Show(rest); return true;
                     default: _out.WriteLine("unknown command: " + verb); return true;
@@ -77,6 +77,12 @@ namespace UnityEngine
             {
                 _out.WriteLine(e.Message);
                 return true;
+            }
+            catch (Exception e)
+            {
+                // What a script throws from the user's action is logged, and the player goes on, as
+                // the engine does.
+                Debug.LogException(e);
             }
             Settle();
             return !Application.QuitRequested;
@@ -99,24 +105,14 @@ namespace UnityEngine
         // A frame starts once the web requests under way have had their answer: the network runs on
         // real time, the frames on simulated time, and a run gives the same result however fast the
         // network is.
-        // The same holds for other work on the thread pool (async file copies): the frame waits
-        // until no more worker threads are busy than when the player started.
+        // The same holds for the real-time work an async void method awaits (an async file copy):
+        // while one waits and nothing is queued for it, the frame waits too (for a few seconds at most).
         private static void Frame()
         {
             var started = DateTime.UtcNow;
-            while ((UnityWebRequest.Working || System.Threading.ThreadPool.PendingWorkItemCount > 0 ||
-                    BusyWorkers() > _idleWorkers) && DateTime.UtcNow - started < TimeSpan.FromSeconds(30))
+            while ((UnityWebRequest.Working || Engine.AwaitingRealTime) && DateTime.UtcNow - started < TimeSpan.FromSeconds(5))
                 System.Threading.Thread.Sleep(1);
             Engine.Step();
-        }
-
-        private static int _idleWorkers = BusyWorkers();
-
-        private static int BusyWorkers()
-        {
-            System.Threading.ThreadPool.GetMaxThreads(out var max, out _);
-            System.Threading.ThreadPool.GetAvailableThreads(out var available, out _);
-            return max - available;
         }
 
         // One frame, then more while web requests, async continuations or input are pending.
@@ -329,7 +325,8 @@ namespace UnityEngine
             else
             {
                 sb.AppendLine($"[screen {UnityEngine.Screen.width}x{UnityEngine.Screen.height} " +
-                              (UnityEngine.Screen.fullScreen ? "fullscreen]" : "windowed]"));
+                              (UnityEngine.Screen.fullScreen ? "fullscreen]" : "windowed]") +
+                              $" [window {UnityEngine.Screen.window}]");
                 foreach (var root in SceneManager.AllRoots().Where(r => r.activeInHierarchy).ToList())
                     Describe(root, 0, sb);
             }

@@ -429,6 +429,7 @@ namespace Core.Activation
 
                 AppSettings.updateVersion = lastDownloadData.version;
                 AppSettings.updateUrlWin = lastDownloadData.link;
+                Data.ApiData.UpdateUrl = AppSettings.updateUrlWin;
                 
                 isCorrectVersion = ConvertVersion(Application.version) >= ConvertVersion(AppSettings.updateVersion);
             }

@@ -45,6 +45,9 @@ namespace UI.Views
 		
 		public void Init()
 		{
+			// Init runs again on each language change: what it registers is taken off first, so it
+			// is not added twice.
+			Localization.LocalizationSettings.UnregisterListener(Init);
 			Localization.LocalizationSettings.RegisterListener(Init);
 			_qualityLevelsLocalizationCodes = new Dictionary<string, int>
 			{
@@ -70,6 +73,7 @@ namespace UI.Views
 	                .ToList();
 			graphicsQualityDropdown.value = QualitySettings.GetQualityLevel();
 
+			graphicsQualityDropdown.onValueChanged.RemoveListener(SetGraphicsQuality);
 			graphicsQualityDropdown.onValueChanged.AddListener(SetGraphicsQuality);
 
 
@@ -85,20 +89,25 @@ namespace UI.Views
 			// shows Low (0).
 			textureQualityDropdown.value = 3 - QualitySettings.masterTextureLimit;
 
+			textureQualityDropdown.onValueChanged.RemoveListener(SetTextureQuality);
 			textureQualityDropdown.onValueChanged.AddListener(SetTextureQuality);
 			
 			postProcessToggle.isOn = AppData.PostProcessing.BoolValue;
 
+			postProcessToggle.onValueChanged.RemoveListener(SetPostProcess);
 			postProcessToggle.onValueChanged.AddListener(SetPostProcess);
 			
+			closeButton.onClick.RemoveListener(Hide);
 			closeButton.onClick.AddListener(Hide);
 			
 			
 			// Only a vSyncCount of exactly 1 counts as on, which matches the "1" or "0" that
 			// SetVSync stores.
 			vSyncToggle.isOn = QualitySettings.vSyncCount == 1;
+			vSyncToggle.onValueChanged.RemoveListener(SetVSync);
 			vSyncToggle.onValueChanged.AddListener(SetVSync);
 			reflectionsToggle.isOn = AppData.Reflections.BoolValue;
+			reflectionsToggle.onValueChanged.RemoveListener(SetReflections);
 			reflectionsToggle.onValueChanged.AddListener(SetReflections);
 		}
 

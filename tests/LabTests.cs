@@ -1,0 +1,237 @@
+using System;
+using System.Globalization;
+using Default;
+using UnityEngine;
+using Xunit;
+
+// The lab (host scene LabTest, the `Lab N` start; and from Main through the demo): the inventory
+// of the experiment's category, placing and attaching items, the gizmo, the simulation with its
+// stopwatch and the item action menus, the camera, the cursor, and the control panel.
+public class LabTests
+{
+    private const string Panel = "LabUI/LabView/InventoryPanel";
+    private const string Item = Panel + "/Root/Scroll/Content/InventoryElmnt(Clone)";
+    private const string Coil = "DynamicRoot/mdl_inv_050(Clone)";
+    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
+
+    // Experiment 19 (electromagnetism): [0] coil, [1] iron core, [2] magnet, [3] compass.
+    private static Run Lab(int experiment = 19)
+    {
+        Host.LabScenes.Experiment = experiment;
+        var run = new Run("LabTest");
+        run.Do("wait 1");
+        return run;
+    }
+
+    private static void Place(Run run, int item, string at = "960 540") =>
+        run.Do("mouse 900 500", $"drag {Item}[{item}]", "mouse " + at, "drop", "wait 0.2");
+
+    private static string ScreenAt(Vector3 world)
+    {
+        var p = Camera.main.WorldToScreenPoint(world);
+        return string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
+    }
+
+    private static Transform Find(string path) => Player.Resolve(path).transform;
+
+    [Fact]
+    public void LabShowsTheExperimentAndTheItemsOfItsCategory()
+    {
+        using var run = Lab();
+        Assert.Contains("ExperimentName  \"Електромагнітна індукція\"", run.Show("LabUI/LabView/HeaderPanel"));
+        var items = run.Show(Panel);
+        Assert.Contains("\"Котушка\"", items);
+        Assert.Contains("\"Магніт\"", items);
+        Assert.DoesNotContain("\"Лінза\"", items);
+    }
+
+    [Fact]
+    public void InventoryPanelHidesAndShowsByItsButtonAndTabHidesIt()
+    {
+        using var run = Lab();
+        var root = (RectTransform)Find(Panel + "/Root");
+        run.Do("click " + Panel + "/ShowHide", "wait 1");
+        Assert.Equal(-400f, root.anchoredPosition.x, 1);
+        run.Do("click " + Panel + "/ShowHide", "wait 1");
+        Assert.Equal(0f, root.anchoredPosition.x, 1);
+        run.Do("key Tab", "wait 1", "key Tab", "wait 1");
+        Assert.Equal(-400f, root.anchoredPosition.x, 1);
+    }
+
+    [Fact]
+    public void ItemStandsOnTheTableOrIsRemovedWhereItCannotStand()
+    {
+        using var run = Lab();
+        Place(run, 0);
+        Assert.Contains("Box  @ (0.00, 1.00, ", run.Show(Coil));
+
+        Place(run, 1, "700 540");                                    // the core cannot stand on the table
+        Place(run, 3);                                               // the compass over the coil
+        run.Do("mouse 900 500", $"drag {Item}[3]", "mouse 700 540", "key Escape", "drop", "wait 0.2");
+        var screen = run.Show();
+        Assert.DoesNotContain("mdl_inv_051", screen);
+        Assert.DoesNotContain("mdl_inv_054", screen);
+        Assert.Contains("mdl_inv_050", screen);
+    }
+
+    [Fact]
+    public void ItemDroppedOnAnItemThatTakesItIsAttachedToIt()
+    {
+        using var run = Lab();
+        Place(run, 0);
+        Place(run, 1);
+        Assert.Contains("mdl_inv_051(Clone)", run.Show(Coil + "/Childs"));
+    }
+
+    [Fact]
+    public void SelectedItemShowsTheGizmoWhoseHandlesMoveAndTurnIt()
+    {
+        using var run = Lab();
+        Place(run, 0);
+        run.Do("click " + Coil);
+        var gizmo = run.Show("Gizmo");
+        Assert.Contains("x  @", gizmo);
+        Assert.Contains("Delete  <button>", gizmo);
+
+        var handle = ScreenAt(Find("Gizmo/Handles/x").position);
+        var right = ScreenAt(Find("Gizmo/Handles/x").position + Vector3.right * 0.5f);
+        run.Do("mouse " + handle, "down", "mouse " + right, "up", "wait 0.1");
+        Assert.Equal(0.5f, Find(Coil).position.x, 1);
+
+        run.Do("mouse " + ScreenAt(Find("Gizmo/Handles/ry").position), "down", "mouse 700 700", "up", "wait 0.1");
+        Assert.NotEqual(0f, Find(Coil).eulerAngles.y, 1);
+
+        run.Do("mouse 300 300", "down", "up");
+        Assert.DoesNotContain("Gizmo", run.Show());
+    }
+
+    [Fact]
+    public void FocusMovesTheCameraPivotToTheItemAndDeleteRemovesIt()
+    {
+        using var run = Lab();
+        Place(run, 0, "1300 600");
+        var coil = Find(Coil).position;
+        run.Do("click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
+        Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);
+
+        run.Do("click " + Coil, "click Gizmo/PopUp/Delete", "wait 0.1");
+        Assert.DoesNotContain("mdl_inv_050", run.Show());
+    }
+
+    [Fact]
+    public void SimulationRunsPausesResumesAndStopsWithTheStopwatch()
+    {
+        using var run = Lab();
+        Place(run, 0);
+        run.Do("key Space", "wait 1.5");
+        Assert.Contains("Time(Clone)  \"0'1\"", run.Show("LabCanvas"));
+        Assert.True(SimulationManager.IsEnableSimulation);
+
+        run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Play", "wait 2");
+        var paused = run.Show("LabCanvas");
+        Assert.Contains("Time(Clone)  \"0'1\"", paused);
+        run.Do("key Space", "wait 1");
+        Assert.Contains("Time(Clone)  \"0'2\"", run.Show("LabCanvas"));
+
+        run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Stop", "wait 0.1");
+        Assert.DoesNotContain("Stopwatch", run.Show("LabCanvas"));
+        Assert.False(SimulationManager.IsEnableSimulation);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void ActionMenuButtonsSlidersAndTogglesReachTheItem()
+    {
+        using var run = Lab();
+        Place(run, 0);
+        Place(run, 1);
+        Place(run, 2);
+        const string core = Coil + "/Childs/mdl_inv_051(Clone)", magnet = Coil + "/Childs/mdl_inv_052(Clone)";
+        run.Do("key Space", "wait 0.2", "click " + magnet + Menu);
+        Assert.Contains("ActionToggle(Clone)  [ ] <toggle>", run.Show(magnet));
+
+        run.Do("click " + magnet + Menu + "/Actions(Clone)/ActionButton(Clone)[0]", "wait 1");
+        Assert.Equal(0f, Find(magnet).localPosition.x, 2);              // moved into the coil
+        run.Do("click " + magnet + Menu, "set " + magnet + Menu + "/Actions(Clone)/ActionToggle(Clone) on");
+        Assert.Equal(180f, Find(magnet).localEulerAngles.y, 1);          // turned round
+
+        run.Do("click " + core + Menu, "set " + core + Menu + "/Actions(Clone)/ActionSlider(Clone)/Slider 0.05");
+        Assert.Equal(0.05f, Find(core).localPosition.x, 3);
+        Assert.Contains("\"0.1 \"", run.Show(core + Menu));
+        run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Stop");
+    }
+
+    [Fact]
+    public void CameraOrbitsPansZoomsFliesToViewsAndToTheOverview()
+    {
+        using var run = Lab();
+        var camera = Find("LabCamera");
+        var start = camera.position;
+        run.Do("mouse 900 500", "down 1", "mouse 1000 500", "up 1", "wait 1");
+        Assert.True(camera.position.x < start.x - 0.5f);                // orbited about the target
+
+        run.Do("hold D", "wait 0.5", "release D", "wait 0.5");
+        Assert.True(Find("CameraTarget").position.x < -0.1f);           // panned
+
+        var distance = Vector3.Distance(camera.position, Find("CameraTarget").position);
+        run.Do("scroll 0.2", "wait 1");
+        Assert.Equal(distance - 1f, Vector3.Distance(camera.position, Find("CameraTarget").position), 1);
+
+        run.Do("click LabUI/LabView/FooterPanel/Root/BoardView", "wait 3");
+        Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);
+
+        run.Do("hold Tab", "wait 2");
+        Assert.True(Vector3.Distance(Find("Overview").position, camera.position) < 0.01f);
+        run.Do("release Tab", "wait 2");
+        Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);
+    }
+
+    [Fact]
+    public void CursorCrosshairFollowsTheItemStage()
+    {
+        using var run = Lab();
+        var hover = UnityEngine.Object.FindObjectOfType<MouseHoverState>();
+        string Crosshair() => Cursor.visible ? "system" : ((Texture2D)typeof(MouseHoverState).GetField("_currentTexture",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(hover)).name;
+        Place(run, 0);
+        run.Do("mouse 900 500", $"drag {Item}[1]", "mouse 700 540");
+        Assert.Equal("_moveOnTable", Crosshair());
+        run.Do("mouse 960 540");
+        Assert.Equal("_connect", Crosshair());
+        run.Do("mouse 960 10");
+        Assert.Equal("_moveOnAbstractArea", Crosshair());
+        run.Do("key Escape", "drop", "mouse 300 300");
+        Assert.Equal("system", Crosshair());
+    }
+
+    [Fact]
+    public void MainStartsTheLabAndItsControlPanelRepeatsExitsAndQuits()
+    {
+        const string picker = "Canvas/Views/MainMenuView/CategoryAndExperimentView";
+        const string control = "LabUI/LabView/ControlAppPanel/Buttons/ControlAppElmnt(Clone)";
+        using var run = new Run("Main");
+        run.Do("wait 1", "set Canvas/Views/WelcomeView/LanguageSetupView/Language/dropdown 1",
+            "click Canvas/Views/WelcomeView/LanguageSetupView/Continue", "wait 2",
+            "click Canvas/Views/WelcomeView/LogInView/demoButton", "wait 1",
+            "click " + picker + "/Categories/CategoryElement(Clone)[0]",
+            "click " + picker + "/ExperimentList/CategoryExperiments(Clone)[0]/ExperimentElement(Clone)[1]",
+            "click " + picker + "/Start", "wait 2");
+        Assert.Contains("\"Uniformly accelerated motion of a ball\"", run.Show("LabUI"));
+        Assert.Contains("\"Straight trench\"", run.Show("LabUI"));
+
+        run.Do("mouse 900 500", $"drag {Item}[13]", "mouse 960 540", "drop", "wait 0.2", "key Space", "wait 0.5",
+            "click LabUI/LabView/FooterPanel/Root/Simulation/Play",
+            "click Canvas/SystemButtons/exitButton", "wait 0.5", $"click {control}[0]", "wait 2");
+        var lab = run.Show();
+        Assert.DoesNotContain("mdl_inv_053", lab);
+        Assert.DoesNotContain("TaskText(Clone)[2]", lab);
+        Assert.Equal(1f, Time.timeScale);
+
+        run.Do("click Canvas/SystemButtons/exitButton", "wait 0.5", $"click {control}[1]", "wait 2");
+        Assert.Contains("MainMenuView", run.Show("Canvas/Views"));
+        Assert.DoesNotContain("LabUI", run.Show());
+
+        run.Do("click " + picker + "/Start", "wait 2", "click Canvas/SystemButtons/exitButton", "wait 0.5", $"click {control}[2]");
+        Assert.True(Application.QuitRequested);
+    }
+}
