@@ -4,7 +4,6 @@
 // and `LabTest`, the stand-alone lab start: Bootstrap with an experiment and both of the others in
 // one scene. The serialized-field rule fills what is not set.
 using System;
-using System.Reflection;
 using Default;
 using Items.Electricity.Core;
 using TMPro;
@@ -48,7 +47,7 @@ namespace Host
             stopwatch.SetActive(false);
             Build.Set(timer, "_root", stopwatch);
             Build.Set(timer, "_txtTimerPref", Prefabs.Asset(() => new GameObject("Time", typeof(RectTransform), typeof(Text))));
-            Calculator(canvas);
+            TaskViews.Tools(canvas);
         }
 
         // The lab camera orbits a target over the table; the views it flies to look back at
@@ -114,20 +113,6 @@ namespace Host
             handle.transform.localPosition = position;
             handle.transform.localEulerAngles = euler;
             handle.GetComponent<BoxCollider>().size = new Vector3(0.02f, length, 0.02f);
-        }
-
-        // The calculator's keys fire on pointer down through their EventTrigger.
-        private static void Calculator(GameObject canvas)
-        {
-            var calculator = Build.Child(canvas, "Calculator").AddComponent<global::Calculator>();
-            foreach (var field in typeof(global::Calculator).GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                if (field.FieldType == typeof(Button))
-                    field.SetValue(calculator, Build.Child(calculator.gameObject, field.Name, typeof(Image), typeof(Button), typeof(EventTrigger)).GetComponent<Button>());
-                else if (field.FieldType == typeof(Text))
-                    field.SetValue(calculator, Build.Child(calculator.gameObject, field.Name, typeof(Text), typeof(EventTrigger)).GetComponent<Text>());
-            }
-            calculator.gameObject.SetActive(false);
         }
 
         public static void RoomLow() => Room();

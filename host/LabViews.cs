@@ -1,10 +1,8 @@
 // The lab's UI in the lab scene: the LabView with its panels (header, task, inventory, item
 // actions, control app, results, footer). The element prefabs the panels instantiate are made here
-// as assets.
+// as assets (the task and results panels with theirs in TaskViews.cs).
 using System.Reflection;
 using Default;
-using ExpressionCells;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,11 +19,11 @@ namespace Host
             Host.Build.Set(header, "experimentName", Host.Build.Text(header.gameObject, "ExperimentName"));
             Host.Build.Set(lab, "headerPanel", header);
 
-            Host.Build.Set(lab, "taskPanel", Task(go));
+            Host.Build.Set(lab, "taskPanel", TaskViews.Task(go));
             Host.Build.Set(lab, "inventoryPanel", Inventory(go));
             Host.Build.Set(lab, "inventoryActPanel", Actions(go));
             Host.Build.Set(lab, "controlAppPanel", ControlApp(go));
-            Host.Build.Set(lab, "tableResultPanel", Results(go));
+            Host.Build.Set(lab, "tableResultPanel", TaskViews.Results(go));
             Host.Build.Set(lab, "footerPanel", Footer(go));
             return lab;
         }
@@ -55,24 +53,6 @@ namespace Host
             scroll.content = Host.Build.Child(scroll.gameObject, "Content", typeof(VerticalLayoutGroup)).GetComponent<RectTransform>();
             var button = Host.Build.Child<Button>(panel, "ShowHide");
             return (root, scroll, button, Host.Build.Child<Image>(button.gameObject, "Arrow"));
-        }
-
-        private static TaskPanel Task(GameObject lab)
-        {
-            var task = Host.Build.View<TaskPanel>(lab, "TaskPanel", true);
-            task.gameObject.AddComponent<TableManager>();
-            task.gameObject.AddComponent<TaskChecker>();
-            var (root, scroll, button, arrow) = Sliding(task.gameObject);
-            task._settings = new TaskPanel.ManageSettings { root = root, scrollRect = scroll, btnShowHide = button, imgShowHide = arrow };
-            Host.Build.Set(task, "_prefTextTask", Prefabs.TextAsset("TaskText"));
-            Host.Build.Set(task, "_prefImage", Prefabs.Asset(() => new GameObject("TaskImage", typeof(RectTransform), typeof(Image))).GetComponent<Image>());
-            Host.Build.Set(task, "_conclusionUI", Prefabs.Asset(() =>
-            {
-                var conclusion = new GameObject("Conclusion", typeof(RectTransform), typeof(Toggle), typeof(ConclusionUI));
-                Host.Build.Text(conclusion, "Label");
-                return conclusion;
-            }));
-            return task;
         }
 
         private static InventoryPanel Inventory(GameObject lab)
@@ -141,19 +121,6 @@ namespace Host
                 Host.Build.Text(go, "Text");
                 return go;
             }));
-            return panel;
-        }
-
-        private static TableResultPanel Results(GameObject lab)
-        {
-            var panel = Host.Build.View<TableResultPanel>(lab, "TableResultPanel");
-            var go = panel.gameObject;
-            panel._textCategory = Host.Build.Text(go, "Category");
-            Host.Build.Set(panel, "_resultContainer", Host.Build.Child(go, "Results", typeof(VerticalLayoutGroup)).transform);
-            Host.Build.Set(panel, "_prefabResultUI", Prefabs.Asset(() => new GameObject("ResultUI", typeof(RectTransform), typeof(ResultUI))));
-            panel._resultPercentage = Host.Build.Text(go, "Score");
-            Host.Build.Set(panel, "nextButton", Host.Build.Child<Button>(go, "Next"));
-            Host.Build.Set(panel, "submitResultsPanel", Host.Build.View<SubmitResultPanel>(go, "SubmitResultPanel"));
             return panel;
         }
 

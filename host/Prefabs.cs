@@ -16,7 +16,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Prefabs
+    public static partial class Prefabs
     {
         /// <summary>The item class of each inventory id (the Inventory array of Physics_MainBase.json).</summary>
         public static readonly Dictionary<int, Type> ItemClasses = new Dictionary<int, Type>
@@ -46,12 +46,21 @@ namespace Host
         public static readonly Dictionary<int, Action<GameObject>> Specific = new Dictionary<int, Action<GameObject>>
         {
             { 50, Coil }, { 51, Inserted }, { 52, Inserted },
+            { 1, Mech.StandClip }, { 2, Mech.Spring }, { 3, Mech.Weight }, { 5, Mech.Stand }, { 6, Mech.DoubleStandClip }, { 18, Mech.Dynamometer },
+            { 30, Mech.Ring }, { 31, Mech.Lever }, { 32, Mech.LeverMount }, { 43, Mech.Aquarium }, { 53, Mech.DirectTrench }, { 55, Mech.CurvedTrench },
+            { 66, Mech.Weight }, { 92, Mech.Board }, { 93, Mech.Ball }, { 94, Mech.BallHolder }, { 103, Mech.Gun }, { 104, Mech.LauncherMount },
+            { 4, Mech.Laser }, { 9, Mech.Light }, { 10, Mech.Grating }, { 11, Mech.Lens }, { 12, Mech.Bench }, { 13, Mech.Prism }, { 14, Mech.Screen },
+            { 15, Mech.Picture }, { 102, Mech.Turntable },
+            { 54, Compass }, { 56, Meter }, { 57, FieldDevice }, { 60, Source }, { 61, Meter }, { 62, Voltmeter }, { 63, Bulb }, { 64, Resistor }, { 65, Rheostat }, { 67, Switch },
+            { 19, CylinderHook }, { 20, ThermometerHook }, { 21, CalorimeterHook }, { 22, IceHook }, { 23, MetalHook }, { 24, TestTubeHook },
+            { 25, VesselHook }, { 37, GlassHook }, { 39, WaterTubeHook }, { 40, ClosedTubeHook }, { 41, SyringeHook }, { 42, PsychrometerHook }, { 106, ScaleHook },
         };
 
         /// <summary>Other prefabs the lab's scene fields take, by name ("PlugLine", "Wire"): an area may add or replace one.</summary>
         public static readonly Dictionary<string, Func<GameObject>> Named = new Dictionary<string, Func<GameObject>>
         {
             { "PlugLine", PlugLine },
+            { "Wire", Wire },
         };
 
         private static bool _registered;
@@ -110,19 +119,6 @@ namespace Host
             if (parent.transform is RectTransform && go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
             go.transform.SetParent(parent.transform, false);
             return go;
-        }
-
-        // The coil: its plugs, the body its field is measured from and the ends of its axis.
-        private static void Coil(GameObject go)
-        {
-            var coil = go.GetComponent<Coil>();
-            coil.GoPlus = Child(go, "Plus");
-            coil.GoMinus = Child(go, "Minus");
-            coil.Point1 = Child(go, "Point1").transform;
-            coil.Point1.localPosition = new Vector3(-0.1f, 0.1f, 0f);
-            coil.Point2 = Child(go, "Point2").transform;
-            coil.Point2.localPosition = new Vector3(0.1f, 0.1f, 0f);
-            coil.field = go.GetComponentInChildren<BoxCollider>();
         }
 
         // Items that go into another (the core and the magnet into the coil): joined at their end.

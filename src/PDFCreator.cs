@@ -35,7 +35,7 @@ public class PDFCreator
         // Month and day are not zero-padded, and the name has no extension because PathCheck adds
         // it.
         string FileName = _name + " " + _surname + " " + _class + " " + currentTime.Year.ToString() + "-" + currentTime.Month.ToString() + "-" + currentTime.Day.ToString();
-        path = PathCheck(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), FileName);
+        path = PathCheck(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.Create), FileName);
 
         Document document = new Document(iTextSharp.text.PageSize.A4.Rotate(), 10, 10, 10, 10);
         PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));

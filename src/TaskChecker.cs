@@ -83,6 +83,7 @@ public class TaskChecker : MonoBehaviour
     /// </summary>
     void SetResults()
     {
+        ResultData.Dispose();
         float score = 0;
 
         float variablesSuccess = 70.0f;
@@ -173,7 +174,7 @@ public class TaskChecker : MonoBehaviour
                         {
                             ui.SetResult(str + " " + textValue.Item2);
 
-                            ResultData.Blocks.Last().Add(new Case(isDropdown, textValue.Item2, LocalizationSettings.GetLocalizedString(3757)));
+                            ResultData.Blocks.Last().Add(new Case(str + " " + textValue.Item2, "", LocalizationSettings.GetLocalizedString(3757)));
 
                             score += variablesSuccess / _variables.Count;
                         }

@@ -218,13 +218,14 @@ public class LabTests
             "click " + picker + "/Start", "wait 2");
         Assert.Contains("\"Uniformly accelerated motion of a ball\"", run.Show("LabUI"));
         Assert.Contains("\"Straight trench\"", run.Show("LabUI"));
+        var taskLines = run.Show("LabUI").Split("TaskText(Clone)").Length;
 
         run.Do("mouse 900 500", $"drag {Item}[13]", "mouse 960 540", "drop", "wait 0.2", "key Space", "wait 0.5",
             "click LabUI/LabView/FooterPanel/Root/Simulation/Play",
             "click Canvas/SystemButtons/exitButton", "wait 0.5", $"click {control}[0]", "wait 2");
         var lab = run.Show();
         Assert.DoesNotContain("mdl_inv_053", lab);
-        Assert.DoesNotContain("TaskText(Clone)[2]", lab);
+        Assert.Equal(taskLines, run.Show("LabUI").Split("TaskText(Clone)").Length);
         Assert.Equal(1f, Time.timeScale);
 
         run.Do("click Canvas/SystemButtons/exitButton", "wait 0.5", $"click {control}[1]", "wait 2");

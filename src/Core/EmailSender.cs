@@ -27,11 +27,13 @@ namespace Core
             };
             mail.To.Add(receiverEmail);
 
-            var client = new SmtpClient("smtp.yandex.com")
+            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly.
+            var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
+            var client = new SmtpClient(server[0])
             {
-                Port = 587,
+                Port = int.Parse(server[1]),
                 Credentials = new NetworkCredential("feedback@labfeedback.example", "SMTP_PASSWORD_PLACEHOLDER"),
-                EnableSsl = true,
+                EnableSsl = Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") == null,
             };
 
             // validate the server certificate
@@ -80,11 +82,13 @@ namespace Core
             };
             mail.To.Add(emailTo);
 
-            var client = new SmtpClient("smtp.yandex.com")
+            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly.
+            var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
+            var client = new SmtpClient(server[0])
             {
-                Port = 587,
+                Port = int.Parse(server[1]),
                 Credentials = new NetworkCredential("feedback@labfeedback.example", "SMTP_PASSWORD_PLACEHOLDER"),
-                EnableSsl = true,
+                EnableSsl = Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") == null,
             };
 
             // validate the server certificate

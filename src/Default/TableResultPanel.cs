@@ -31,6 +31,7 @@ namespace Default
         public override void Show()
         {
             base.Show();
+            foreach (Transform row in _resultContainer) Destroy(row.gameObject);
             // Showing the panel raises OnClick, so subscribers run on each show.
             OnClick?.Invoke();
         }

@@ -85,8 +85,8 @@ namespace Default
                     // Underscores in the table id become dashes before the lookup, so "t[a_b]"
                     // asks for table "a-b".
                     string s = task[i].Trim("t[]".ToCharArray()).Replace("_", "-");
-                    // The same TableManager component is reused for every table line. OnDisable
-                    // shuts down whichever was last initialised.
+                    // The same TableManager component is reused for every table line. OnDestroy
+                    // shuts it down.
                     _tableManager = GetComponent<TableManager>();
                     _tableManager.Init(s, _settings.scrollRect.content);
                     
@@ -120,7 +120,7 @@ namespace Default
             InitSettingsPanel();
         }
 
-        void OnDisable()
+        void OnDestroy()
         {
             if (_tableManager != null)
             {

@@ -214,6 +214,7 @@ namespace Default
 
         private void CreateHose()
         {
+            _notification.SetActive(true);
         }
 
         private void AddWater(float number)

@@ -225,12 +225,12 @@ namespace Default
         }
 
         /// <summary>
-        /// Does nothing when nothing is selected or a simulation is running; unknown ids are
-        /// ignored.
+        /// Does nothing for no wire (-1) or while a simulation is running; unknown ids are
+        /// ignored. A wire whose plug is gone asks for its own id.
         /// </summary>
         void OnDeleteWire(int wireId)
         {
-            if (_selectId == -1)
+            if (wireId == -1)
                 return;
 
             if (SimulationManager.IsEnableSimulation)

@@ -49,6 +49,9 @@
 //                                                or a list such as "1.0.0,1.1.0" (default "1.0.0").
 //   --translations FILE LAB_SERVER_TRANSLATIONS  a translations JSON file ({"lang":[...],"TextField":[...]})
 //                                                to serve; its write time is the status date.
+//   --smtp N            LAB_SMTP_PORT            also the SMTP stand-in (Smtp.cs) on this port of
+//                                                127.0.0.1 (0 = a free one), mail kept in DATA/mail;
+//                                                its address is printed on the second line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -93,13 +96,14 @@ namespace LabServer
                 ["--data"] = Environment.GetEnvironmentVariable("LAB_SERVER_DATA"),
                 ["--versions"] = Environment.GetEnvironmentVariable("LAB_SERVER_VERSIONS"),
                 ["--translations"] = Environment.GetEnvironmentVariable("LAB_SERVER_TRANSLATIONS"),
+                ["--smtp"] = Environment.GetEnvironmentVariable("LAB_SMTP_PORT"),
             };
             for (var i = 0; i < args.Length; i++)
             {
                 var option = args[i].Split('=', 2);
                 if (!settings.ContainsKey(option[0]) || option.Length == 1 && i + 1 >= args.Length)
                 {
-                    Console.Error.WriteLine("usage: Server [--port N] [--data DIR] [--versions FILE|LIST] [--translations FILE]");
+                    Console.Error.WriteLine("usage: Server [--port N] [--data DIR] [--versions FILE|LIST] [--translations FILE] [--smtp N]");
                     return 2;
                 }
                 settings[option[0]] = option.Length == 2 ? option[1] : args[++i];
@@ -148,6 +152,9 @@ namespace LabServer
             Console.WriteLine("stand-in server listening on " + _baseUrl + "/ (data " + dataFolder + ", " + _store.UserCount +
                               " users, versions " + string.Join(",", _versions.Select(v => v.Version)) +
                               (_translationsFile != null ? ", translations " + _translationsFile : "") + ")");
+            if (!string.IsNullOrEmpty(settings["--smtp"]))
+                Console.WriteLine("stand-in SMTP listening on 127.0.0.1:" + ((IPEndPoint)Smtp.Start(int.Parse(settings["--smtp"]),
+                    Path.Combine(dataFolder, "mail")).LocalEndpoint).Port + " (mail kept in " + Path.Combine(dataFolder, "mail") + ")");
             while (true)
             {
                 HttpListenerContext context;

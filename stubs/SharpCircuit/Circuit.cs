@@ -2,7 +2,8 @@
 // Each doTick() advances the circuit by TimeStep seconds (one frame of the caller) with modified
 // nodal analysis: node voltages plus one current per voltage-source-like branch (sources, wires),
 // solved by Gaussian elimination. Leads not joined to anything float; every part of the circuit
-// not tied to ground gets a reference node of 0 V (a source's negative lead where there is one).
+// not tied to ground gets a reference node of 0 V (a source's positive lead where there is one,
+// so its negative lead reads -V, as the field indicator takes it).
 using System;
 using System.Collections.Generic;
 
@@ -117,14 +118,14 @@ namespace SharpCircuit
                 e.branch = _branchCount++;
             }
 
-            // One reference node per connected part: ground, else a source's negative lead, else its first node.
+            // One reference node per connected part: ground, else a source's positive lead, else its first node.
             int[] partSet = NewSets(nodeCount);
             foreach (CircuitElement e in elements)
                 for (int i = 1; i < e.nodes.Length; i++)
                     Union(partSet, e.nodes[0], e.nodes[i]);
             var candidates = new List<int> { 0 };
             foreach (CircuitElement e in elements)
-                if (e is DCVoltageSource) candidates.Add(e.nodes[1]);
+                if (e is DCVoltageSource) candidates.Add(e.nodes[0]);
             for (int n = 0; n < nodeCount; n++) candidates.Add(n);
             var referencedParts = new HashSet<int>();
             var isReference = new bool[nodeCount];

@@ -372,6 +372,7 @@ namespace UnityEngine
             else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpField) parts.Add($"[input \"{tmpField.text}\"]");
             else if (go.GetComponent<Text>() is Text text && text.enabled) parts.Add(Quote(text.text));
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmp && tmp.enabled) parts.Add(Quote(tmp.text));
+            else if (go.GetComponent<TEXDraw>() is TEXDraw tex && tex.enabled) parts.Add(Quote(tex.text));
             if (go.GetComponent<Toggle>() is Toggle toggle) parts.Add(toggle.isOn ? "[x]" : "[ ]");
             if (go.GetComponent<Slider>() is Slider slider)
                 parts.Add(string.Format(CultureInfo.InvariantCulture, "[slider {0:0.###} of {1:0.###}..{2:0.###}]",

@@ -142,6 +142,7 @@ namespace Items.Molecular
             // by FillWith's cap.
             liquid.Volume += reservedVolume;
             volume += reservedVolume;
+            reservedVolume = 0;
             
             Container?.FillWith(liquid, volume);
             StartCoroutine(CorUpdateVolumeMesh());
@@ -156,6 +157,7 @@ namespace Items.Molecular
             // The default -1 pours everything; with reserved volume it may become positive and
             // pour only part.
             volume += reservedVolume;
+            reservedVolume = 0;
             
             if (volume <= 0)
             {

@@ -3,7 +3,7 @@
 // becomes empty, a [Serializable] class field gets an instance, a string "". A field of an engine
 // object type gets a new child object named after the field carrying that component (for art
 // assets: a blank placeholder); a field whose type is a project class of which the scene already
-// holds one gets that one.
+// holds one (other than the component itself) gets that one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ namespace UnityEngine.SceneManagement
                     if (IsPlainSerializable(value.GetType())) FillObject(value, owner, held, queue, depth + 1);
                     continue;
                 }
-                var filled = Make(f.FieldType, f.Name, owner, held, queue, depth);
+                var filled = Make(f.FieldType, f.Name, owner, held, queue, depth, target);
                 if (filled != null) f.SetValue(target, filled);
             }
         }
@@ -61,7 +61,8 @@ namespace UnityEngine.SceneManagement
             t.IsClass && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) &&
             t.IsDefined(typeof(SerializableAttribute), false) && t != typeof(string) && !typeof(IDictionary).IsAssignableFrom(t);
 
-        private static object Make(Type type, string name, GameObject owner, List<Component> held, Queue<Component> queue, int depth)
+        private static object Make(Type type, string name, GameObject owner, List<Component> held, Queue<Component> queue, int depth,
+            object target)
         {
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
@@ -70,13 +71,13 @@ namespace UnityEngine.SceneManagement
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 var t = Child(name, owner);
-                return type == typeof(RectTransform) ? t.gameObject.AddComponent<RectTransform>() : t;
+                return type == typeof(RectTransform) ? t as RectTransform ?? t.gameObject.AddComponent<RectTransform>() : t;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (IsProjectType(type))
                 {
-                    var existing = held.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
+                    var existing = held.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed && c != target);
                     if (existing != null) return existing;
                 }
                 if (Concrete.TryGetValue(type, out var concrete)) type = concrete;

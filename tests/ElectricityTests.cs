@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using Default;
+using SharpCircuit;
+using UnityEngine;
+using Xunit;
+
+// Electricity: wiring plugs, the circuit CircuitManager builds and the solver runs, the meters,
+// bulb, rheostat, switch, coil, compass, magnet and field indicator. `Lab 11` lists [0] source,
+// [1] ammeter, [2] voltmeter, [3] bulb, [4] resistor (3 Ω), [5] rheostat, [6] switch; `Lab 19`
+// lists [0] coil, [1] iron core, [2] magnet, [3] compass, [4] milliammeter, [5] field indicator,
+// [6] source, [7] ammeter, [8] switch. The source has 1 Ω inside.
+public class ElectricityTests
+{
+    private const string Item = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
+    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
+    private const string Actions = Menu + "/Actions(Clone)/";
+    private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";
+
+    private static Run Lab(int experiment, params (int item, string at)[] items)
+    {
+        Host.LabScenes.Experiment = experiment;
+        var run = new Run("LabTest");
+        run.Do("wait 1");
+        foreach (var (i, at) in items)
+            run.Do("mouse 900 500", $"drag {Item}[{i}]", "mouse " + at, "drop", "wait 0.2");
+        return run;
+    }
+
+    // An item on the table by its inventory id ("060"), or a path under it.
+    private static string Of(string item) => "DynamicRoot/mdl_inv_" + (item.Contains('/') ? item.Insert(3, "(Clone)") : item + "(Clone)");
+
+    private static void Wire(Run run, params string[] plugs)
+    {
+        for (var i = 0; i + 1 < plugs.Length; i += 2) run.Do($"click {Of(plugs[i])}", $"click {Of(plugs[i + 1])}");
+    }
+
+    // Opens the item's action menu unless it is open, and clicks or sets one of its controls.
+    private static void Use(Run run, string item, string verb, string control)
+    {
+        var shown = Player.Resolve(Of(item) + Actions + control.Split(' ')[0]);
+        if (shown == null || !shown.activeInHierarchy) run.Do($"click {Of(item)}{Menu}");
+        run.Do($"{verb} {Of(item)}{Actions}{control}");
+    }
+
+    private static void Set(Run run, string item, string control)
+    {
+        Use(run, item, "set", control);
+        run.Do("wait 1");
+    }
+
+    // Where a needle points: degrees about the vertical, -180..180.
+    private static float Needle(string item) => Mathf.DeltaAngle(0f, Player.Resolve(Of(item + "/Arrow")).transform.eulerAngles.y);
+
+    private static int Wires => Singleton<WireManager>.Instance.Wires.Count;
+
+    [Fact]
+    public void ClickingPlugsOfTwoItemsWiresThemAndAWireIsSelectedAndDeleted()
+    {
+        using var run = Lab(11, (0, "600 540"), (4, "1050 540"));
+        Wire(run, "060/Plus", "060/Plus", "060/Plus", "060/Minus");  // the same plug, a plug of the same item
+        Assert.Equal(0, Wires);
+        run.Do($"click {Of("060/Plus")}");
+        Assert.True(UnityEngine.Object.FindObjectOfType<PlugLine>()._line.enabled);   // the preview line
+        run.Do($"click {Of("064/Plus")}", "wait 0.1");
+        Assert.Equal(1, Wires);
+        Assert.False(UnityEngine.Object.FindObjectOfType<PlugLine>()._line.enabled);
+        var wire = Player.Resolve("LabSceneApp/Wire(Clone)").transform;
+        Assert.True(Vector3.Distance(Player.Resolve(Of("060/Plus")).transform.position, wire.GetChild(0).position) < 0.01f);
+
+        run.Do($"click LabSceneApp/Wire(Clone)/point[{wire.childCount / 2}]", "key Delete", "wait 0.1");
+        Assert.Equal(0, Wires);
+        Assert.DoesNotContain("Wire(Clone)", run.Show("LabSceneApp"));
+
+        Wire(run, "060/Plus", "064/Plus");
+        run.Do($"click {Of("064")}", "click Gizmo/PopUp/Delete", "wait 0.1");    // its item deleted: the wire goes
+        Assert.Equal(0, Wires);
+    }
+
+    [Fact]
+    public void MetersReadTheSeriesCircuitOfSourceAmmeterAndResistorAndResetOnStop()
+    {
+        using var run = Lab(11, (0, "600 540"), (1, "800 540"), (4, "1050 540"), (2, "1300 540"));
+        Wire(run, "060/Plus", "061/Plus", "061/Minus", "064/Plus", "064/Minus", "060/Minus", "062/Plus", "064/Plus", "062/Minus", "064/Minus");
+        run.Do("key Space");
+        Set(run, "060", "ActionSlider(Clone)/Slider 4");
+        Assert.Contains("_txtVoltageBoard  \"4.0 V\"", run.Show(Of("060")));
+        Assert.Contains("Value  \"1.0\"", run.Show(Of("061")));            // 4 V / (3 Ω + 1 Ω)
+        Assert.Contains("Value  \"3.0\"", run.Show(Of("062")));
+        Assert.Equal(10f, Needle("061"), 0);                                // 1 A: 10°
+        Assert.Equal(30f, Needle("062"), 0);                                // 3 V: 30°
+
+        Set(run, "060", "ActionSlider(Clone)/Slider 8");
+        Assert.Contains("Value  \"2.0\"", run.Show(Of("061")));
+        Assert.Contains("Value  \"6.0\"", run.Show(Of("062")));
+
+        run.Do(Stop, "wait 2");
+        Assert.DoesNotContain("Helper", run.Show(Of("061")));
+        Assert.Equal(0f, Needle("061"), 0);
+        Assert.Equal(0f, Needle("062"), 0);
+    }
+
+    [Fact]
+    public void SwitchOpensAndClosesTheCircuitAndTheRheostatSliderSetsTheCurrent()
+    {
+        using var run = Lab(11, (0, "600 540"), (6, "800 540"), (5, "1050 540"), (1, "1300 540"));
+        Wire(run, "060/Plus", "067/Plus", "067/Minus", "065/Plus", "065/Minus", "061/Plus", "061/Minus", "060/Minus");
+        run.Do("key Space");
+        Set(run, "060", "ActionSlider(Clone)/Slider 4");
+        Assert.Contains("Value  \"0.0\"", run.Show(Of("061")));            // the switch starts open
+
+        Set(run, "067", "ActionToggle(Clone) on");
+        Assert.Contains("Value  \"0.8\"", run.Show(Of("061")));            // 4 V / (4 Ω + 1 Ω)
+        Set(run, "065", "ActionSlider(Clone)/Slider 1");
+        Assert.Contains("Value  \"2.0\"", run.Show(Of("061")));            // 4 V / (1 Ω + 1 Ω)
+        Assert.Equal(-3f / 71.4f, Player.Resolve(Of("065/Slider")).transform.localPosition.x, 4);   // the contact moved
+        Set(run, "067", "ActionToggle(Clone) off");
+        Assert.Contains("Value  \"0.0\"", run.Show(Of("061")));
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void BulbWarmsAndGlowsInTheCircuitAndGoesDarkWhenStopped()
+    {
+        using var run = Lab(11, (0, "700 540"), (3, "1100 540"));
+        Wire(run, "060/Plus", "063/Plus", "063/Minus", "060/Minus");
+        var light = Player.Resolve(Of("063/Light")).GetComponent<Light>();
+        run.Do("key Space");
+        Set(run, "060", "ActionSlider(Clone)/Slider 6");
+        var warming = light.range;
+        run.Do("wait 3");
+        Assert.True(warming > 0f && light.range > warming);
+        Assert.True(light.color.r > 0.5f);
+
+        run.Do(Stop);
+        Assert.Equal(0f, light.range);
+        Assert.Equal(Color.black * 0f, Player.Resolve(Of("063/Meshes/Body")).GetComponent<MeshRenderer>().materials[4].GetColor("_EmissionColor"));
+    }
+
+    [Fact]
+    public void PoweredCoilTurnsTheCompassAndTheCoreSliderChangesItsInductance()
+    {
+        using var run = Lab(19, (0, "960 540"), (1, "960 540"), (3, "1030 540"), (6, "700 540"));
+        Wire(run, "060/Plus", "050/Plus", "050/Minus", "060/Minus");
+        var coil = Player.Resolve(Of("050")).GetComponent<Items.Electricity.Coil>();
+        run.Do("key Space", "wait 1");
+        Assert.Equal(162f, Needle("054"), 0);                               // no current: the rest heading
+        Set(run, "060", "ActionSlider(Clone)/Slider 4");
+        run.Do("wait 15");
+        Assert.InRange(Mathf.DeltaAngle(180f, Needle("054")), -5f, 5f);     // 2 A through the coil beside it
+
+        Set(run, "050/Childs/mdl_inv_051(Clone)", "ActionSlider(Clone)/Slider 0");
+        Assert.Equal(80e-9, coil.Inductor.inductance, 12);                  // fully inserted: 40 nH more
+        run.Do(Stop);
+        Assert.Equal(40e-9, coil.Inductor.inductance, 12);
+    }
+
+    [Fact]
+    public void MagnetMovedThroughTheCoilDrivesTheMilliammeter()
+    {
+        using var run = Lab(19, (0, "960 540"), (2, "960 540"), (4, "1250 540"));
+        Wire(run, "050/Plus", "056/Plus", "056/Minus", "050/Minus");
+        const string magnet = "050/Childs/mdl_inv_052(Clone)";
+        run.Do("key Space");
+        float Peak(int button)
+        {
+            Use(run, magnet, "click", $"ActionButton(Clone)[{button}]");
+            var peak = 0f;
+            for (var i = 0; i < 90; i++)
+            {
+                run.Do("wait 0.016");
+                var angle = Mathf.DeltaAngle(0f, Needle("056"));
+                if (Math.Abs(angle) > Math.Abs(peak)) peak = angle;
+            }
+            return peak;
+        }
+        var fastIn = Peak(1);
+        var slowOut = Peak(0);
+        Assert.True(fastIn < -40f && slowOut > 10f && slowOut < 25f, $"{fastIn} {slowOut}");   // -5 mA, then +2 mA: 10° a mA
+        Use(run, magnet, "set", "ActionToggle(Clone) on");
+        Assert.True(Peak(1) > 40f);                                         // turned round: the other way
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void FieldIndicatorOpacityFollowsTheSourceVoltage()
+    {
+        using var run = Lab(19, (6, "700 540"), (5, "1100 540"));
+        Wire(run, "060/Plus", "057/Plus", "057/Minus", "060/Minus");
+        var glow = Player.Resolve(Of("057/Meshes/Body")).GetComponent<MeshRenderer>().materials[5];
+        run.Do("key Space");
+        Set(run, "060", "ActionSlider(Clone)/Slider 6");
+        Assert.Equal(0.5f, glow.GetFloat("_OpacityLevel"), 3);
+        Set(run, "060", "ActionSlider(Clone)/Slider 12");
+        Assert.Equal(1f, glow.GetFloat("_OpacityLevel"), 3);
+        run.Do(Stop);
+        Assert.Equal(0f, glow.GetFloat("_OpacityLevel"));
+    }
+
+    [Fact]
+    public void MetersJoinedInALoopWithNoResistanceStopTheSimulationWithTheSolversMessage()
+    {
+        using var run = Lab(19, (7, "800 540"), (4, "1100 540"));
+        Wire(run, "061/Plus", "056/Plus", "061/Minus", "056/Minus");
+        var log = new List<string>();
+        Application.LogCallback keep = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += keep;
+        run.Do("key Space", "wait 0.5");
+        Application.logMessageReceived -= keep;
+        Assert.Contains("Voltage source/wire loop with no resistance!", log);
+        Assert.False(SimulationManager.IsEnableSimulation);
+    }
+
+    // The rules the meters rest on: series and parallel branches share the source's current, a
+    // current is positive from an element's first lead to its last, and leads of a part with no
+    // ground are measured from the source's positive lead.
+    [Fact]
+    public void SolverSplitsTheCurrentOverParallelBranchesInSeriesWithAResistor()
+    {
+        var c = new Circuit();
+        var source = c.Create<DCVoltageSource>();
+        source.maxVoltage = 10;
+        var series = new SharpCircuit.Resistor(0.8);
+        var a = new SharpCircuit.Resistor(2);
+        var b = new SharpCircuit.Resistor(3);
+        var meter = c.Create<SharpCircuit.Wire>();
+        foreach (var e in new[] { series, a, b }) c.AddElement(e);
+        c.Connect(source.leadPos, meter.leadIn);
+        c.Connect(meter.leadOut, series.leadIn);
+        c.Connect(series.leadOut, a.leadIn);
+        c.Connect(series.leadOut, b.leadIn);
+        c.Connect(a.leadOut, source.leadNeg);
+        c.Connect(b.leadOut, source.leadNeg);
+        c.doTick();
+        Assert.Equal(5, meter.getCurrent(), 9);                              // 10 V / (0.8 Ω + 1.2 Ω)
+        Assert.Equal(3, a.getCurrent(), 9);
+        Assert.Equal(2, b.getCurrent(), 9);
+        Assert.Equal(6, a.getVoltageDelta(), 9);
+        Assert.Equal(-10, a.getLeadVoltage(1), 9);
+    }
+}

@@ -1,0 +1,211 @@
+using System.Linq;
+using Items.Molecular;
+using SharpMoleculae.Matters;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// Molecular physics and heat (`Lab N` of category 2): vessels filled by their action buttons,
+// mixing, ice melting, a metal body in water, the floating test tube, the scale, the psychrometer,
+// the syringe and the tubes; then the heat-balance, melting and displacement rules they rest on.
+public class MolecularTests
+{
+    private const string Content = "LabUI/LabView/InventoryPanel/Root/Scroll/Content";
+    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
+    private const string Calorimeter = "DynamicRoot/mdl_inv_021(Clone)", Glass = "DynamicRoot/mdl_inv_037(Clone)";
+    private const string Cylinder = "DynamicRoot/mdl_inv_019(Clone)", Scale = "DynamicRoot/mdl_inv_106(Clone)";
+    private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";   // the simulation flag is static: end each run
+
+    private static Run Lab(int experiment)
+    {
+        Host.LabScenes.Experiment = experiment;
+        var run = new Run("LabTest");
+        run.Do("wait 1");
+        return run;
+    }
+
+    // Drags the inventory item of that name to a point of the screen (960 540 is the table's centre).
+    private static void Place(Run run, string name, string at = "960 540")
+    {
+        var content = Player.Resolve(Content).transform;
+        var i = Enumerable.Range(0, content.childCount).First(k => content.GetChild(k).GetComponentInChildren<TMP_Text>().text == name);
+        run.Do("mouse 900 500", $"drag {Content}/InventoryElmnt(Clone)[{i}]", "mouse " + at, "drop", "wait 0.2");
+    }
+
+    // Opens the item's action menu and presses its i-th button.
+    private static void Act(Run run, string item, int button = 0, float wait = 1f) =>
+        run.Do("click " + item + Menu, $"click {item}{Menu}/Actions(Clone)/ActionButton(Clone)[{button}]", "wait " + wait);
+
+    [Fact]
+    public void HotAndColdWaterMixInTheCalorimeter()
+    {
+        using var run = Lab(9);
+        Place(run, "Калориметр");
+        Place(run, "Склянка", "1300 540");
+        Place(run, "Термометр");
+        run.Do("key Space", "wait 0.5");
+        Act(run, Calorimeter);                           // 100 ml at 50°
+        Act(run, Glass);                                 // 100 ml at 12°
+        Assert.Contains("temperatureText  \"t\\n50°\"", run.Show(Calorimeter));
+        Act(run, Calorimeter, wait: 3f);                 // pour the glass in
+        var shown = run.Show(Calorimeter);
+        Assert.Contains("temperatureText  \"t\\n31°\"", shown);
+        Assert.Contains("vText  \"V\\n200\"", shown);
+        Assert.Contains("vText  \"V\\n0\"", run.Show(Glass));
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void IceCubesMeltInHotWaterAndCoolIt()
+    {
+        using var run = Lab(10);
+        Place(run, "Калориметр");
+        Place(run, "Склянка", "1300 540");
+        Place(run, "Термометр");
+        run.Do("key Space", "wait 0.5");
+        Act(run, Calorimeter);                           // 250 ml at 84°
+        Act(run, Glass, wait: 4f);                       // 30 cubes of ice
+        Assert.Equal(30, Player.Resolve(Glass + "/Childs").transform.childCount);
+        Act(run, Calorimeter, wait: 6f);                 // one cube moved over; it melts
+        var shown = run.Show(Calorimeter);
+        Assert.Contains("temperatureText  \"t\\n63°\"", shown);
+        Assert.Contains("vText  \"V\\n286\"", shown);
+        Assert.Equal(29, Player.Resolve(Glass + "/Childs").transform.childCount);
+        Assert.Null(Player.Resolve("mdl_inv_022(Clone)"));      // the melted cube is gone
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void CylinderOnTheScaleIsTaredFilledWithWaterPouredOutAndFilledWithOil()
+    {
+        using var run = Lab(23);
+        Place(run, "Мірний циліндр");
+        Place(run, "Терези", "1300 540");
+        run.Do("key Space", "wait 0.5");
+        Act(run, Cylinder, 0, 3f);                       // put on the scale
+        Assert.Contains("massText  \"200\"", run.Show(Scale));
+        Act(run, Scale);                                 // tare
+        Act(run, Cylinder, 1);                           // 59 ml of water
+        Assert.Contains("vText  \"V\\n59\"", run.Show(Cylinder));
+        Assert.Contains("massText  \"59\"", run.Show(Scale));
+        Act(run, Cylinder, 1);                           // pour out
+        Assert.Contains("vText  \"V\\n0\"", run.Show(Cylinder));
+        Assert.Contains("massText  \"0\"", run.Show(Scale));
+        Act(run, Cylinder, 2);                           // 18.8 ml of oil, 925 kg/m3
+        Assert.Contains("vText  \"V\\n19\"", run.Show(Cylinder));
+        Assert.Contains("massText  \"17.3", run.Show(Scale));
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void MetalBodyInHotWaterTakesItsTemperatureAndRaisesTheLevel()
+    {
+        using var run = Lab(25);
+        Place(run, "Склянка");
+        run.Do("key Space", "wait 0.5");
+        Act(run, Glass);                                 // 200 ml at 60°
+        run.Do(Stop, "wait 0.5");
+        Place(run, "Металевий циліндр");                 // 315 g at 24°, 500 J/(kg·K), 40 ml
+        Place(run, "Термометр");
+        run.Do("wait 4");
+        var shown = run.Show(Glass);
+        Assert.Contains("temperatureText  \"t\\n54°\"", shown);
+        Assert.Contains("vText  \"V\\n240\"", shown);
+    }
+
+    [Fact]
+    public void TestTubeMassSetsHowItFloatsAndTheWaterItDisplaces()
+    {
+        using var run = Lab(5);
+        Place(run, "Мірний циліндр");                     // 200 ml of water
+        Place(run, "Пробірка");
+        run.Do("key Space", "wait 0.5", "click " + Cylinder + Menu,
+            $"set {Cylinder}{Menu}/Actions(Clone)/ActionSlider(Clone)/Slider 16", "wait 2");
+        Assert.Contains("vText  \"V\\n216\"", run.Show(Cylinder));
+        var tube = Player.Resolve(Cylinder + "/Childs/mdl_inv_024(Clone)").GetComponent<TestTube>();
+        Assert.Equal(0.125f, tube.transform.localPosition.y, 3);
+        Assert.Equal(25f, tube.itemData.SkinnedMeshRenderers[1].GetBlendShapeWeight(0));
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void PsychrometerColumnsRiseAndTheSyringeCountsItsDrops()
+    {
+        using var run = Lab(27);
+        Place(run, "Психрометр");
+        Place(run, "Шприц", "600 540");
+        Place(run, "Склянка", "1300 540");
+        run.Do("key Space");
+        Act(run, "DynamicRoot/mdl_inv_041(Clone)");      // draw 20 drops
+        Act(run, "DynamicRoot/mdl_inv_041(Clone)", wait: 10.5f);
+        Assert.Contains("_text  \"20\"", run.Show("DynamicRoot/mdl_inv_041(Clone)"));
+        Assert.Equal(20, run.Show().Split('\n').Count(l => l.StartsWith("Drop(Clone)")));
+        var columns = Player.Resolve("DynamicRoot/mdl_inv_042(Clone)").GetComponent<Default.ItemBase>().itemData.MeshRenderers[0].materials;
+        Assert.Equal(0.795f, columns[2].GetFloat("_DisplacementY"), 2);   // dry
+        Assert.Equal(0.695f, columns[11].GetFloat("_DisplacementY"), 2);  // wet
+        run.Do(Stop);
+    }
+
+    [Fact]
+    public void ConnectedWaterTubesAreBroughtTogetherFilledAndKeepOneLevel()
+    {
+        const string stand = "DynamicRoot/mdl_inv_005(Clone)";
+        using var run = Lab(27);
+        Place(run, "Штатив");
+        Place(run, "Штатив", "1300 540");
+        Place(run, "Трубка з водою", "960 600");
+        Place(run, "Трубка з водою", "1300 600");
+        const string note = stand + "[1]/Childs/mdl_inv_039(Clone)/Notification";
+        run.Do("click " + note, "wait 3");               // the tubes go up, the stands together
+        Assert.Contains("Body  @ (0.00, 1.00, -0.40)", run.Show(stand + "[1]"));
+        run.Do("click " + note, "wait 3", "click " + note, "wait 1");   // water in, then the bung
+        Assert.Contains("Bung  @", run.Show(stand + "[1]"));
+        var tubes = Object.FindObjectsOfType<Default.ThermoTube>();
+        Assert.All(tubes, t => Assert.Equal(50f, t._mWater.GetBlendShapeWeight(0), 1));
+    }
+
+    // Heat balance: a solid first takes its heat of fusion; too little heat leaves the mix at 0°.
+    [Fact]
+    public void IceThatTakesMoreHeatThanTheWaterHasLeavesTheMixAtZero()
+    {
+        var water = new Matter(10, 0.1);
+        water.MixWith(new Matter(0, 0.1, 1000, Matter.Phases.Solid));
+        Assert.Equal(0, water.Temperature);
+        Assert.Equal(0.2, water.Volume, 6);
+    }
+
+    // A container keeps what it holds, poured in part or whole, within its own volume.
+    [Fact]
+    public void PouringPartKeepsTheSourceTemperatureAndTheTargetCapsItsVolume()
+    {
+        var glass = SharpMoleculae.Container.Container.Empty(0.25);
+        glass.FillWith(new Matter(80, 0.2));
+        var cup = SharpMoleculae.Container.Container.Empty(0.15);
+        cup.FillWith(new Matter(20, 0.1));
+        glass.PourTo(cup, 0.1);
+        Assert.Equal(80, glass.Matter.Temperature, 6);
+        Assert.Equal(0.1, glass.Matter.Volume, 6);
+        Assert.Equal(50, cup.Matter.Temperature, 6);
+        Assert.Equal(0.15, cup.Matter.Volume, 6);
+    }
+
+    // The body put into the empty calorimeter counts once in the water poured in after it.
+    [Fact]
+    public void BodyInAnEmptyVesselIsCountedOnceInTheWaterPouredAfterIt()
+    {
+        using var run = Lab(10);
+        Place(run, "Калориметр");
+        Place(run, "Склянка", "1300 540");
+        Place(run, "Металевий циліндр");
+        Place(run, "Термометр");
+        run.Do("key Space", "wait 0.5");
+        Act(run, Calorimeter);                           // 250 ml at 84° and the body's 40 ml
+        Assert.Contains("vText  \"V\\n290\"", run.Show(Calorimeter));
+        Act(run, Glass, wait: 4f);
+        Act(run, Calorimeter, wait: 6f);                 // one cube of ice: 36 ml more
+        var shown = run.Show(Calorimeter);
+        Assert.Contains("vText  \"V\\n326\"", shown);
+        Assert.Contains("temperatureText  \"t\\n66°\"", shown);
+        run.Do(Stop);
+    }
+}
