@@ -5,8 +5,8 @@
 // and join their clip at their upper end (pivot 1); bench items stand on the bench's top. Each
 // helper is a world-space canvas under its item, hidden until its item shows it, with the
 // readings as its text children; the parts an item carries (the launcher's gun and ball, the
-// lever with its ring prefab, the bench's turntable, the double clip's jaws) are item prefabs put
-// inside it, as the engine's nested prefabs are.
+// lever with its ring prefab, the rotating table's turntable, the double clip's jaws) are item
+// prefabs put inside it, as the engine's nested prefabs are.
 using System;
 using Assets.Scripts;
 using Default;
@@ -76,7 +76,7 @@ namespace Host
                 }
             }
 
-            // An item prefab put inside another, with the id its prefab carries.
+            // An item prefab (made with the hook of this id) put inside another.
             private static T Nested<T>(GameObject parent, int id, Vector3 at) where T : ItemBase
             {
                 var item = UnityEngine.Object.Instantiate(Item(id, typeof(T)), parent.transform).GetComponent<T>();
@@ -122,23 +122,38 @@ namespace Host
                 }));
             }
 
-            // The stand clip: held on the rod at its own origin, what it holds joins it 0.1 aside;
-            // the jaws turn by the held item. Its child container is the height mark on the stand.
+            // The stand clip: held on the rod at its own origin, it moves up and down the rod; what
+            // it holds joins it 0.1 aside and turns its jaws. Its child container is the height
+            // mark on the stand.
             public static void StandClip(GameObject go)
             {
                 Box(go, new Vector3(0.05f, 0f, 0f), new Vector3(0.16f, 0.05f, 0.06f));
                 Mark(go, "Pivots/Pivot1", Vector3.zero);
                 Mark(go, "Connectors/Connector0", new Vector3(0.1f, 0f, 0f));
                 go.transform.Find("Childs").gameObject.AddComponent<Line>();
+                go.GetComponent<ItemBase>().itemData.DirAxis = ActiveAxis.Y;
             }
 
-            // The double clip's two jaws, items the launcher's gun joins.
+            // The double stand: a rod like the stand's, without the readout.
+            public static void DoubleStand(GameObject go)
+            {
+                Box(go, new Vector3(0f, 0.3f, 0f), new Vector3(0.08f, 0.6f, 0.08f));
+                Mark(go, "Connectors/Connector0", new Vector3(0f, 0.3f, 0f));
+            }
+
+            // The double clip: two jaws aside, items the launcher's gun joins.
             public static void DoubleStandClip(GameObject go)
             {
                 var clip = go.GetComponent<MechanicDoubleStandClip>();
+                Box(go, Vector3.zero, new Vector3(0.1f, 0.05f, 0.06f));
                 Mark(go, "Pivots/Pivot1", Vector3.zero);
-                Build.Set(clip, "_part1", Nested<PickableItem>(go.transform.Find("Childs").gameObject, 0, new Vector3(0.1f, 0f, 0.05f)));
-                Build.Set(clip, "_part2", Nested<PickableItem>(go.transform.Find("Childs").gameObject, 0, new Vector3(0.1f, 0f, -0.05f)));
+                foreach (var (field, z) in new[] { ("_part1", 0.05f), ("_part2", -0.05f) })
+                {
+                    var part = Nested<PickableItem>(go.transform.Find("Childs").gameObject, 0, new Vector3(0.1f, 0f, z));
+                    part.name = "mdl_inv_104";
+                    Box(part.gameObject, Vector3.zero, Vector3.one * 0.04f);
+                    Build.Set(clip, field, part);
+                }
             }
 
             // A trench or the board: 1 long, joined at its upper end (pivot 1, x = 0.5).
@@ -165,19 +180,24 @@ namespace Host
             // where the readout of the ball's flight (across and down) starts.
             public static void CurvedTrench(GameObject go)
             {
-                Box(go, new Vector3(0f, 0.15f, 0f), new Vector3(0.6f, 0.3f, 0.06f));
-                Mark(go, "Pivots/Pivot1", new Vector3(0.3f, 0.3f, 0f));
-                Mark(go, "Connectors/Connector0", new Vector3(0.26f, 0.3f, 0f));
+                Box(go, new Vector3(0f, 0.13f, 0f), new Vector3(0.6f, 0.26f, 0.06f));
+                Mark(go, "Pivots/Pivot1", new Vector3(0.3f, 0.26f, 0f));
+                Mark(go, "Connectors/Connector0", new Vector3(0.26f, 0.26f, 0f));
                 Helper<CurvedTrenchHelper>(go, "_helper", new Vector3(-0.3f, 0.05f, 0f));
             }
 
-            // The board: the block's path (axis Y) and the board's rise (height) are read out.
+            // The board: the block's path from the lower end (axis Y) and the rise of the upper
+            // end (height) are read out.
             public static void Board(GameObject go)
             {
                 Slope(go, 0.02f, 0.15f);
                 Mark(go, "Connectors/Connector0", new Vector3(0f, 0.02f, 0f));
-                var helper = Helper<DirectBoardHelper>(go, "_helper", new Vector3(-0.3f, 0.02f, 0f));
+                var helper = Helper<DirectBoardHelper>(go, "_helper", Vector3.zero);
                 Build.Set(helper, "_canvas", helper.GetComponent<Canvas>());
+                Build.Set(helper, "_axisY", Ui(helper.gameObject, "_axisY").GetComponent<RectTransform>());
+                Build.Set(helper, "_height", Ui(helper.gameObject, "_height").GetComponent<RectTransform>());
+                helper.transform.Find("_axisY").localPosition = new Vector3(-0.5f, 0.02f, 0f);
+                helper.transform.Find("_height").localPosition = new Vector3(0.5f, 0.02f, 0f);
             }
 
             // The ball: 4 cm across, laid on its side in a trench by its centre.
@@ -190,7 +210,8 @@ namespace Host
 
             // The pendulum ball on its holder: the string from the hinge (pivot 1, 0.3 above the
             // ball) to the ball's top (pivot 2); pivot 3 is the ball's centre. Two colliders: the
-            // holder and the ball. The height readout's text lies at Root/_axisY/_txtAxisY.
+            // holder and the ball. The readout (shown, its text empty) has its text at
+            // Root/_axisY/_txtAxisY.
             public static void BallHolder(GameObject go)
             {
                 Box(go, Vector3.zero, Vector3.one * 0.04f);
@@ -201,11 +222,11 @@ namespace Host
                 Mark(go, "Pivots/Pivot2", new Vector3(0f, 0.02f, 0f));
                 Mark(go, "Pivots/Pivot3", Vector3.zero);
                 var line = go.AddComponent<LineRenderer>();
-                line.positionCount = 2;
                 line.enabled = false;
                 var sphere = go.GetComponent<KinematicSphereSupport>();
                 Build.Set(sphere, "_lineRenderer", line);
                 var helper = Helper<KinematicSphereSupportHelper>(go, "_helper", Vector3.zero);
+                helper.gameObject.SetActive(true);
                 Build.Set(sphere, "_helper", helper);
                 var axis = Ui(Ui(helper.gameObject, "Root"), "_axisY");
                 Build.Set(helper, "_axisY", axis.GetComponent<RectTransform>());
@@ -256,6 +277,7 @@ namespace Host
             // from the ring prefab.
             public static void LeverMount(GameObject go)
             {
+                Box(go, Vector3.zero, Vector3.one * 0.04f);
                 Mark(go, "Pivots/Pivot1", Vector3.zero);
                 Mark(go, "Connectors/Connector0", new Vector3(0f, 0f, -0.05f));
                 var lever = Nested<Lever>(go.transform.Find("Childs").gameObject, 31, new Vector3(0f, 0f, -0.05f));
@@ -277,7 +299,7 @@ namespace Host
 
             // The launcher's mount: joined to the stand by its back (pivot 2), carrying the gun,
             // whose barrel points along -x and rises by the angle set on its control (25 at first);
-            // the ball waits in the barrel. The flight readout starts at the ball.
+            // the ball waits in the barrel. The flight readout runs from the ball's start (axis 1).
             public static void LauncherMount(GameObject go)
             {
                 Box(go, Vector3.zero, new Vector3(0.06f, 0.06f, 0.06f));
@@ -289,7 +311,6 @@ namespace Host
                 var helper = Child(go, "_helper", typeof(RectTransform), typeof(Canvas), typeof(BallisticGunHelper)).GetComponent<BallisticGunHelper>();
                 helper.Rotator = Rotator(helper.gameObject, 25f);
                 var axis1 = Ui(helper.gameObject, "_axis1");
-                axis1.transform.position = gun.GetComponentInChildren<KinematicSphere>().transform.position;
                 Build.Set(helper, "_axis1", axis1.GetComponent<RectTransform>());
                 Build.Set(helper, "_axis2", Ui(axis1, "_axis2").GetComponent<RectTransform>());
                 Build.Set(helper, "_canvas", helper.GetComponent<Canvas>());
@@ -314,24 +335,26 @@ namespace Host
                 aquarium._float = Item(8, typeof(MechanicFloat));
             }
 
-            // The optical bench: items slide along its top, 0.04 up; the turntable sits in its middle.
+            // The optical bench: items slide along its top, 0.04 up.
             public static void Bench(GameObject go)
             {
                 Box(go, new Vector3(0f, 0.02f, 0f), new Vector3(1f, 0.04f, 0.1f));
-                var childs = go.transform.Find("Childs").gameObject;
-                childs.transform.localPosition = new Vector3(0f, 0.04f, 0f);
-                Mark(go, "Connectors/Connector0", new Vector3(0.2f, 0f, 0f));
-                Nested<OpticTableRotator>(childs, 102, Vector3.zero);
+                go.transform.Find("Childs").localPosition = new Vector3(0f, 0.04f, 0f);
             }
 
-            // The turntable: a disc the prism stands on (its collider is the disc's own, not one
-            // the item switches off), turned by its control, shown while the simulation runs.
+            // The rotating table: a base sliding on the bench with the turntable in it.
+            public static void RotatingTable(GameObject go)
+            {
+                Box(go, new Vector3(0f, 0.01f, 0f), new Vector3(0.16f, 0.02f, 0.16f));
+                Mark(go, "Pivots/Pivot1", Vector3.zero);
+                Nested<OpticTableRotator>(go.transform.Find("Childs").gameObject, 101, new Vector3(0f, 0.02f, 0f)).itemData.Id = 102;
+            }
+
+            // The turntable: a disc the prism stands on, turned by its control, which shows while
+            // the simulation runs.
             public static void Turntable(GameObject go)
             {
-                var disc = go.transform.Find("Meshes/Body").gameObject;
-                disc.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.02f, 0.15f);
-                disc.GetComponent<BoxCollider>().center = new Vector3(0f, 0.01f, 0f);
-                UnityEngine.Object.DestroyImmediate(go.transform.Find("Colliders/Box").gameObject);
+                Box(go, new Vector3(0f, 0.01f, 0f), new Vector3(0.15f, 0.02f, 0.15f));
                 Mark(go, "Pivots/Pivot1", Vector3.zero);
                 Mark(go, "Connectors/Connector0", new Vector3(0f, 0.02f, 0f));
                 var canvas = Child(go, "Helper", typeof(RectTransform), typeof(Canvas));

@@ -24,7 +24,7 @@ namespace Host
             { 1, typeof(MechanicStandClip) }, { 2, typeof(MechanicSpring) }, { 3, typeof(MechanicWeight) },
             { 4, typeof(OpticLazer) }, { 5, typeof(MechanicSupport) }, { 6, typeof(MechanicDoubleStandClip) },
             { 7, typeof(MechanicSupportDoubleStandClip) }, { 8, typeof(MechanicFloat) }, { 9, typeof(OpticLight) },
-            { 10, typeof(PickableItem) }, { 11, typeof(OpticLens) }, { 12, typeof(OpticTableMain) },
+            { 10, typeof(PickableItem) }, { 11, typeof(OpticLens) }, { 12, typeof(PickableItem) },
             { 13, typeof(OpticPrism) }, { 14, typeof(OpticScreen) }, { 15, typeof(OpticPicture) },
             { 16, typeof(PickableItem) }, { 18, typeof(Dynamometer) }, { 19, typeof(MeasuringCylinder) },
             { 20, typeof(Thermometer) }, { 21, typeof(Calorimeter) }, { 22, typeof(Ice) },
@@ -38,7 +38,7 @@ namespace Host
             { 61, typeof(Ammeter) }, { 62, typeof(Voltmeter) }, { 63, typeof(Bulb) },
             { 64, typeof(Items.Electricity.Resistor) }, { 65, typeof(Rheostat) }, { 66, typeof(MechanicWeight) },
             { 67, typeof(CircuitBreaker) }, { 92, typeof(DirectBoard) }, { 93, typeof(KinematicSphere) },
-            { 94, typeof(KinematicSphereSupport) }, { 102, typeof(OpticTableRotator) }, { 103, typeof(BallisticGun) },
+            { 94, typeof(KinematicSphereSupport) }, { 102, typeof(OpticTableMain) }, { 103, typeof(BallisticGun) },
             { 104, typeof(BindingBallisticGun) }, { 105, typeof(BallisticGunConnectArea) }, { 106, typeof(Weigher) },
         };
 
@@ -46,11 +46,11 @@ namespace Host
         public static readonly Dictionary<int, Action<GameObject>> Specific = new Dictionary<int, Action<GameObject>>
         {
             { 50, Coil }, { 51, Inserted }, { 52, Inserted },
-            { 1, Mech.StandClip }, { 2, Mech.Spring }, { 3, Mech.Weight }, { 5, Mech.Stand }, { 6, Mech.DoubleStandClip }, { 18, Mech.Dynamometer },
+            { 1, Mech.StandClip }, { 2, Mech.Spring }, { 3, Mech.Weight }, { 5, Mech.Stand }, { 6, Mech.DoubleStandClip }, { 7, Mech.DoubleStand }, { 18, Mech.Dynamometer },
             { 30, Mech.Ring }, { 31, Mech.Lever }, { 32, Mech.LeverMount }, { 43, Mech.Aquarium }, { 53, Mech.DirectTrench }, { 55, Mech.CurvedTrench },
             { 66, Mech.Weight }, { 92, Mech.Board }, { 93, Mech.Ball }, { 94, Mech.BallHolder }, { 103, Mech.Gun }, { 104, Mech.LauncherMount },
             { 4, Mech.Laser }, { 9, Mech.Light }, { 10, Mech.Grating }, { 11, Mech.Lens }, { 12, Mech.Bench }, { 13, Mech.Prism }, { 14, Mech.Screen },
-            { 15, Mech.Picture }, { 102, Mech.Turntable },
+            { 15, Mech.Picture }, { 102, Mech.RotatingTable }, { 101, Mech.Turntable },
             { 54, Compass }, { 56, Meter }, { 57, FieldDevice }, { 60, Source }, { 61, Meter }, { 62, Voltmeter }, { 63, Bulb }, { 64, Resistor }, { 65, Rheostat }, { 67, Switch },
             { 19, CylinderHook }, { 20, ThermometerHook }, { 21, CalorimeterHook }, { 22, IceHook }, { 23, MetalHook }, { 24, TestTubeHook },
             { 25, VesselHook }, { 37, GlassHook }, { 39, WaterTubeHook }, { 40, ClosedTubeHook }, { 41, SyringeHook }, { 42, PsychrometerHook }, { 106, ScaleHook },

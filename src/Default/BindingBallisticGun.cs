@@ -66,6 +66,7 @@ namespace Default
 
         public override void EnableSimulation()
         {
+            _helper.SetStartPos(_kinematicSphere.itemData.Transform);
             _helper.Helper2.SetActive(true);
             IsEnableSimulation = true;
         }

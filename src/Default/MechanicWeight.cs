@@ -174,7 +174,8 @@ namespace Default
                 }
                 
                 var _dialog = FindObjectOfType<Dynamometer>();
-                if (_dialog != null)
+                // Only a weight hanging on the balance's spring joint gives its reading.
+                if (_dialog != null && _springJoint != null)
                 {
                     // The reading is the anchor height above 0.1505, scaled by 150; the rest
                     // anchor of 0.1605 reads 1.5.

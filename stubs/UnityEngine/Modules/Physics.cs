@@ -1,7 +1,8 @@
 // Stand-in for the engine's physics module (UnityEngine): colliders whose world box follows their
-// transform (box, sphere, mesh = the box of its mesh), ray and sphere casts against those boxes
-// (enabled colliders on active objects, on a layer of the mask, nearest first), and Rigidbody and
-// joints that only keep their settings. Nothing falls, moves or collides by itself.
+// transform (box, sphere, mesh = the box of its mesh), ray casts against their boxes turned with
+// their transform and sphere casts against the world boxes (enabled colliders on active objects,
+// on a layer of the mask, nearest first), and Rigidbody and joints that only keep their settings.
+// Nothing falls, moves or collides by itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,7 +234,9 @@ namespace UnityEngine
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var box = c.WorldBox;
                 box.extents += Vector3.one * radius;
-                if (Boxes.Enter(ray, box, maxDistance, out var distance, out var normal))
+                if (radius == 0f && !(c is SphereCollider)
+                        ? Boxes.EnterTurned(c.transform, c.LocalBox, ray, maxDistance, out var distance, out var normal)
+                        : Boxes.Enter(ray, box, maxDistance, out distance, out normal))
                     hits.Add(new RaycastHit(c, ray.GetPoint(distance) - normal * radius, normal, distance));
             }
             return hits.OrderBy(h => h.distance);
@@ -279,6 +282,38 @@ namespace UnityEngine
                     (i & 2) == 0 ? local.min.y : local.max.y,
                     (i & 4) == 0 ? local.min.z : local.max.z)));
             return box;
+        }
+
+        /// <summary>
+        /// Where the ray enters a box given in the transform's own space, within maxDistance (in
+        /// world units), and the world normal of the face it enters by; a ray starting inside misses.
+        /// </summary>
+        internal static bool EnterTurned(Transform t, Bounds local, Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        {
+            var m = t.worldToLocalMatrix;
+            Vector3 o = m.MultiplyPoint3x4(ray.origin), d = m.MultiplyVector(ray.direction);
+            float near = float.NegativeInfinity, far = float.PositiveInfinity, sign = 0f;
+            var axis = -1;
+            distance = 0f;
+            normal = Vector3.zero;
+            if (local.Contains(o)) return false;
+            for (var i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-9f)
+                {
+                    if (o[i] < local.min[i] || o[i] > local.max[i]) return false;
+                    continue;
+                }
+                float t1 = (local.min[i] - o[i]) / d[i], t2 = (local.max[i] - o[i]) / d[i], s = -1f;
+                if (t1 > t2) (t1, t2, s) = (t2, t1, 1f);
+                if (t1 > near) (near, axis, sign) = (t1, i, s);
+                far = Mathf.Min(far, t2);
+            }
+            if (axis < 0 || near > far || near < 0f || near > maxDistance) return false;
+            distance = near;
+            normal[axis] = sign;
+            normal = (t.rotation * normal).normalized;
+            return true;
         }
 
         /// <summary>

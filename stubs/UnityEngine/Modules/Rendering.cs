@@ -110,7 +110,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private List<Vector3> m_Points = new List<Vector3>();
+        // Two points at first, as a new line in the engine has.
+        private List<Vector3> m_Points = new List<Vector3> { Vector3.zero, Vector3.forward };
         public float startWidth = 1f;
         public float endWidth = 1f;
 
