@@ -12,18 +12,14 @@ using Xunit;
 // [6] source, [7] ammeter, [8] switch. The source has 1 Ω inside.
 public class ElectricityTests
 {
-    private const string Item = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
     private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
     private const string Actions = Menu + "/Actions(Clone)/";
     private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";
 
     private static Run Lab(int experiment, params (int item, string at)[] items)
     {
-        Host.LabScenes.Experiment = experiment;
-        var run = new Run("LabTest");
-        run.Do("wait 1");
-        foreach (var (i, at) in items)
-            run.Do("mouse 900 500", $"drag {Item}[{i}]", "mouse " + at, "drop", "wait 0.2");
+        var run = Run.Lab(experiment);
+        foreach (var (i, at) in items) run.Place(i, at);
         return run;
     }
 

@@ -10,21 +10,14 @@ using Xunit;
 public class LabTests
 {
     private const string Panel = "LabUI/LabView/InventoryPanel";
-    private const string Item = Panel + "/Root/Scroll/Content/InventoryElmnt(Clone)";
+    private const string Item = Run.Inventory;
     private const string Coil = "DynamicRoot/mdl_inv_050(Clone)";
     private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
 
     // Experiment 19 (electromagnetism): [0] coil, [1] iron core, [2] magnet, [3] compass.
-    private static Run Lab(int experiment = 19)
-    {
-        Host.LabScenes.Experiment = experiment;
-        var run = new Run("LabTest");
-        run.Do("wait 1");
-        return run;
-    }
+    private static Run Lab(int experiment = 19) => Run.Lab(experiment);
 
-    private static void Place(Run run, int item, string at = "960 540") =>
-        run.Do("mouse 900 500", $"drag {Item}[{item}]", "mouse " + at, "drop", "wait 0.2");
+    private static void Place(Run run, int item, string at = "960 540") => run.Place(item, at);
 
     private static string ScreenAt(Vector3 world)
     {

@@ -11,7 +11,6 @@ using Xunit;
 // would make is done here as it would happen (the ball moved, the landing sent).
 public class MechanicsTests
 {
-    private const string Item = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
     private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
     private const string Actions = Menu + "/Actions(Clone)/";
     private const string Stop = "LabUI/LabView/FooterPanel/Root/Simulation/Stop";
@@ -19,30 +18,6 @@ public class MechanicsTests
     private const string Clip = Stand + "/Childs/mdl_inv_001(Clone)";
     private const string Bench = "DynamicRoot/mdl_inv_012(Clone)";
     private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-    // The lab with experiment N; a run left going is stopped at the end, as the next lab needs.
-    private sealed class Lab : IDisposable
-    {
-        private readonly Run _run;
-
-        public Lab(int experiment)
-        {
-            Host.LabScenes.Experiment = experiment;
-            InventoryPointer.currentInventory = null;                           // no clip picked yet
-            _run = new Run("LabTest");
-            _run.Do("wait 1");
-        }
-
-        public string Do(params string[] commands) => _run.Do(commands);
-
-        public string Show(string path) => _run.Show(path);
-
-        public void Dispose()
-        {
-            if (SimulationManager.IsEnableSimulation) _run.Do("click " + Stop);
-            _run.Dispose();
-        }
-    }
 
     private static string ScreenAt(Vector3 world)
     {
@@ -58,11 +33,10 @@ public class MechanicsTests
     // balance, 11 lever mount, 13 trench, 14 curved trench, 15 weight 50 g, 16 board, 17 ball,
     // 18 ball holder, 20 launcher; optics: 0 laser, 1 light, 2 grating, 3 lens, 4 bench, 5 prism,
     // 6 screen, 7 picture, 9 rotating table) to the world point and drops it.
-    private static void Place(Lab run, int index, Vector3 at) =>
-        run.Do("mouse 900 500", $"drag {Item}[{index}]", "mouse " + ScreenAt(at), "drop", "wait 0.2");
+    private static void Place(Run run, int index, Vector3 at) => run.Place(index, ScreenAt(at));
 
     // A stand at x, a clip on its rod at this height above its foot; a held item is dropped 0.1 aside.
-    private static void StandAndClip(Lab run, float x, float height, string stand = Stand)
+    private static void StandAndClip(Run run, float x, float height, string stand = Stand)
     {
         Place(run, 3, new Vector3(x, 1f, 0f));
         Place(run, 0, Find(stand).position + new Vector3(0f, height, -0.04f));
@@ -70,7 +44,7 @@ public class MechanicsTests
 
     private static Vector3 Aside(string clip) => Find(clip).position + new Vector3(0.1f, 0f, -0.03f);
 
-    private static void OnBench(Lab run, int index, float x) => Place(run, index, Find(Bench).TransformPoint(new Vector3(x, 0.04f, -0.05f)));
+    private static void OnBench(Run run, int index, float x) => Place(run, index, Find(Bench).TransformPoint(new Vector3(x, 0.04f, -0.05f)));
 
     private static string Text(string path) => Get<UnityEngine.UI.Text>(path).text;
 
@@ -79,7 +53,7 @@ public class MechanicsTests
     [Fact]
     public void TrenchTakesTheClipsAngleAndItsHelperFollowsTheBallUntilItLands()
     {
-        using var run = new Lab(18);
+        using var run = Run.Lab(18);
         StandAndClip(run, -0.8f, 0.3f);
         Place(run, 13, Aside(Clip));
         const string trench = Clip + "/Childs/mdl_inv_053(Clone)";
@@ -106,7 +80,7 @@ public class MechanicsTests
     [Fact]
     public void CurvedTrenchClipKeepsItsLimitAndTheHelperMeasuresTheFlight()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         StandAndClip(run, -0.8f, 0.4f);
         Place(run, 14, Aside(Clip));
         const string trench = Clip + "/Childs/mdl_inv_055(Clone)";
@@ -128,7 +102,7 @@ public class MechanicsTests
     [Fact]
     public void LauncherAngleTypedOrDraggedTurnsTheGunAndTheShotIsPushedAlongIt()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         Place(run, 3, new Vector3(-0.8f, 1f, 0f));
         Place(run, 20, Find(Stand).position + new Vector3(0f, 0.3f, -0.04f));
         const string mount = Stand + "/Childs/mdl_inv_104(Clone)";
@@ -158,7 +132,7 @@ public class MechanicsTests
     [Fact]
     public void WeightOnTheSpringGetsItsSpringJointAndTheExtensionIsShown()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         StandAndClip(run, -0.8f, 0.45f);
         Place(run, 1, Aside(Clip));
         const string spring = Clip + "/Childs/mdl_inv_002(Clone)";
@@ -178,7 +152,7 @@ public class MechanicsTests
     [Fact]
     public void SpringLaunchedBallStretchesTheSpringAndIsReleasedWithItsImpulse()
     {
-        using var run = new Lab(2);
+        using var run = Run.Lab(2);
         StandAndClip(run, -0.8f, 0.3f);
         Place(run, 1, Aside(Clip));
         const string stand2 = Stand + "[1]", ball = stand2 + "/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_094(Clone)";
@@ -204,7 +178,7 @@ public class MechanicsTests
     [Fact]
     public void PendulumLengthMovesItsPivotAndStartHingesAndPushesIt()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         StandAndClip(run, -0.8f, 0.5f);
         Place(run, 18, Find(Clip).position + new Vector3(0.05f, 0f, -0.03f));
         const string ball = Clip + "/Childs/mdl_inv_094(Clone)";
@@ -223,7 +197,7 @@ public class MechanicsTests
     [Fact]
     public void LeverGetsItsRingsAndJointsOnRun()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         Place(run, 3, new Vector3(-0.8f, 1f, 0f));
         Place(run, 11, Find(Stand).position + new Vector3(0f, 0.3f, -0.04f));
         var rings = Find(Stand + "/Childs/mdl_inv_032(Clone)/Childs/mdl_inv_031/Childs");
@@ -244,7 +218,7 @@ public class MechanicsTests
     [Fact]
     public void SpringBalanceReadsTheWeightInAirAndLessInEachLiquid()
     {
-        using var run = new Lab(4);
+        using var run = Run.Lab(4);
         StandAndClip(run, -0.8f, 0.31f);                                       // the weight hangs 1.07..1.08 high
         Place(run, 7, Aside(Clip));
         const string meter = Clip + "/Childs/mdl_inv_018(Clone)", glass = "DynamicRoot/mdl_inv_037(Clone)";
@@ -270,7 +244,7 @@ public class MechanicsTests
     [Fact]
     public void BalanceOnTheBoardMeasuresByTheBoardsHeightAndSlidesUpIt()
     {
-        using var run = new Lab(3);
+        using var run = Run.Lab(3);
         StandAndClip(run, -0.8f, 0.5f);
         Place(run, 7, Aside(Clip));
         Place(run, 15, Find(Clip + "/Childs/mdl_inv_018(Clone)").position + new Vector3(0f, -0.08f, -0.01f));
@@ -297,7 +271,7 @@ public class MechanicsTests
     [Fact]
     public void AquariumWavesRunTheTimerUntilAClick()
     {
-        using var run = new Lab(21);
+        using var run = Run.Lab(21);
         Place(run, 5, new Vector3(0f, 1f, 0f));
         const string aquarium = "DynamicRoot/mdl_inv_043(Clone)";
         run.Do("key Space", "wait 0.1", "click " + aquarium + Menu, "click " + aquarium + Actions + "ActionButton(Clone)",
@@ -319,7 +293,7 @@ public class MechanicsTests
     [Fact]
     public void LaserBendsInThePrismTurnedByTheRotatingTable()
     {
-        using var run = new Lab(34);
+        using var run = Run.Lab(34);
         Place(run, 4, new Vector3(0f, 1f, 0f));
         OnBench(run, 0, -0.3f);
         OnBench(run, 9, 0.25f);
@@ -342,7 +316,7 @@ public class MechanicsTests
     [Fact]
     public void LensBlurFollowsTheThinLensDistanceAndTheLightAndPictureGlow()
     {
-        using var run = new Lab(17);
+        using var run = Run.Lab(17);
         Place(run, 4, new Vector3(0f, 1f, 0f));
         OnBench(run, 1, -0.4f);
         OnBench(run, 3, -0.2f);
@@ -368,7 +342,7 @@ public class MechanicsTests
     [Fact]
     public void DiffractionPatternScaleFollowsTheGratingScreenDistance()
     {
-        using var run = new Lab(33);
+        using var run = Run.Lab(33);
         Place(run, 4, new Vector3(0f, 1f, 0f));
         OnBench(run, 0, -0.4f);
         OnBench(run, 2, -0.2f);

@@ -16,13 +16,7 @@ public class MolecularTests
     private const string Cylinder = "DynamicRoot/mdl_inv_019(Clone)", Scale = "DynamicRoot/mdl_inv_106(Clone)";
     private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";   // the simulation flag is static: end each run
 
-    private static Run Lab(int experiment)
-    {
-        Host.LabScenes.Experiment = experiment;
-        var run = new Run("LabTest");
-        run.Do("wait 1");
-        return run;
-    }
+    private static Run Lab(int experiment) => Run.Lab(experiment);
 
     // Drags the inventory item of that name to a point of the screen (960 540 is the table's centre).
     private static void Place(Run run, string name, string at = "960 540")

@@ -23,11 +23,14 @@ public sealed class Run : IDisposable
         Host.Program.RegisterScenes();
     }
 
+    public const string Inventory = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
+
     public Run(string scene, bool fresh = true)
     {
         if (fresh && Directory.Exists(Persistent)) Directory.Delete(Persistent, true);
         Directory.CreateDirectory(Persistent);
         Application.QuitRequested = false;
+        Default.InventoryPointer.currentInventory = null;                 // as a new process has it
         Player = new Player(_out);
         Player.Start(scene);
     }
@@ -42,10 +45,25 @@ public sealed class Run : IDisposable
 
     public string Show(string path = "") => Do("show " + path);
 
+    /// <summary>The lab test start (`Lab N`) with experiment N.</summary>
+    public static Run Lab(int experiment)
+    {
+        Host.LabScenes.Experiment = experiment;
+        var run = new Run("LabTest");
+        run.Do("wait 1");
+        return run;
+    }
+
+    /// <summary>Drags inventory item [i] out of the panel to a point of the screen and drops it.</summary>
+    public void Place(int item, string at = "960 540") =>
+        Do("mouse 900 500", $"drag {Inventory}[{item}]", "mouse " + at, "drop", "wait 0.2");
+
     public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Persistent, name));
 
+    // A simulation left running is stopped first: its flag is static, as in a process that goes on.
     public void Dispose()
     {
+        if (Default.SimulationManager.IsEnableSimulation) Default.SimulationManager.Instance.LaunchSimulation(false);
         Engine.Shutdown();
     }
 }

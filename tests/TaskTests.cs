@@ -19,13 +19,7 @@ public class TaskTests
     private const string Results = "LabUI/LabView/TableResultPanel";
     private const string Submit = Results + "/SubmitResultPanel";
 
-    private static Run Lab(int experiment)
-    {
-        Host.LabScenes.Experiment = experiment;
-        var run = new Run("LabTest");
-        run.Do("wait 1");
-        return run;
-    }
+    private static Run Lab(int experiment) => Run.Lab(experiment);
 
     private static string Cell(int table, int row, int column, string kind = "Input") =>
         $"{Sheet}/Table_{table}/Row_{row}/Cell_r{row}_c{column}/{kind}";
