@@ -141,7 +141,8 @@ namespace Host
                 Mark(go, "Connectors/Connector0", new Vector3(0f, 0.3f, 0f));
             }
 
-            // The double clip: two jaws aside, items the launcher's gun joins.
+            // The double clip: two jaws aside, items the launcher's gun joins; a jaw's blend shape
+            // closes it on the tube it holds.
             public static void DoubleStandClip(GameObject go)
             {
                 var clip = go.GetComponent<MechanicDoubleStandClip>();
@@ -152,6 +153,7 @@ namespace Host
                     var part = Nested<PickableItem>(go.transform.Find("Childs").gameObject, 0, new Vector3(0.1f, 0f, z));
                     part.name = "mdl_inv_104";
                     Box(part.gameObject, Vector3.zero, Vector3.one * 0.04f);
+                    Skinned(part.gameObject, "Jaw");
                     Build.Set(clip, field, part);
                 }
             }

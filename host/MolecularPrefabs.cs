@@ -160,6 +160,10 @@ namespace Host
             var tube = go.GetComponent<ThermoTubeTest>();
             var meshes = Skinned(go, "Body", "Joint", "Water", "Cap");
             meshes[1].enabled = meshes[3].enabled = false;
+            // The water: a thin column whose top rises by its level from helperDown to helperUp.
+            var corners = Enumerable.Range(0, 8).Select(i => new Vector3(i % 2 * 0.02f - 0.01f, 0f, i / 2 % 2 * 0.02f - 0.01f)).ToArray();
+            meshes[2].sharedMesh = new Mesh { name = "Water", vertices = corners, bounds = new Bounds(new Vector3(0f, 0.1f, 0f), new Vector3(0.02f, 0.2f, 0.02f)) };
+            meshes[2].sharedMesh.AddBlendShapeFrame("Level", 100f, corners.Select((_, i) => i < 4 ? Vector3.zero : new Vector3(0f, 0.2f, 0f)).ToArray(), null, null);
             go.transform.Find("Pivots/Pivot1").localPosition = new Vector3(0f, 0.3f, 0f);   // held low, as its height slider starts
             Build.Set(tube, "helperUp", Point(go, "HelperUp", new Vector3(0f, 0.2f, 0f)));
             Build.Set(tube, "helperDown", Point(go, "HelperDown", Vector3.zero));

@@ -18,6 +18,12 @@ public class MolecularTests
 
     private static Run Lab(int experiment) => Run.Lab(experiment);
 
+    private static string ScreenAt(Vector3 world)
+    {
+        var p = Camera.main.WorldToScreenPoint(world);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
+    }
+
     // Drags the inventory item of that name to a point of the screen (960 540 is the table's centre).
     private static void Place(Run run, string name, string at = "960 540")
     {
@@ -156,6 +162,30 @@ public class MolecularTests
         Assert.Contains("Bung  @", run.Show(stand + "[1]"));
         var tubes = Object.FindObjectsOfType<Default.ThermoTube>();
         Assert.All(tubes, t => Assert.Equal(50f, t._mWater.GetBlendShapeWeight(0), 1));
+    }
+
+    [Fact]
+    public void RaisingTheOpenTubePushesWaterIntoTheClosedOne()
+    {
+        const string clip = "DynamicRoot/mdl_inv_007(Clone)/Childs/mdl_inv_006(Clone)";
+        using var run = Lab(27);
+        Place(run, "Подвійний штатив");
+        Place(run, "Подвійна лапка штатива", ScreenAt(Player.Resolve("DynamicRoot/mdl_inv_007(Clone)").transform.position + new Vector3(0f, 0.4f, -0.04f)));
+        var jaws = Player.Resolve(clip + "/Childs").transform;
+        Place(run, "Закрита трубка", ScreenAt(jaws.GetChild(0).position + new Vector3(0f, 0f, -0.03f)));
+        Place(run, "Закрита трубка", ScreenAt(jaws.GetChild(1).position + new Vector3(0f, 0f, -0.03f)));
+        string left = clip + "/Childs/mdl_inv_104[0]/Childs/mdl_inv_040(Clone)", right = clip + "/Childs/mdl_inv_104[1]/Childs/mdl_inv_040(Clone)";
+        run.Do("key Space", "wait 0.5");
+        Act(run, left);                                  // connect
+        Act(run, right);                                 // water in both
+        Act(run, left);                                  // close: an air column 72 mm high
+        Assert.Contains("Text  \"72 мм\"", run.Show(left + "/Line"));
+        Assert.Contains("Text  \"0.15 м\"", run.Show(left + "/TestRay"));
+        run.Do("click " + right + Menu, $"set {right}{Menu}/Actions(Clone)/ActionSlider(Clone)/Slider -5", "wait 2");
+        Assert.Contains("Text  \"53 мм\"", run.Show(left + "/Line"));       // 60 of 100 of the water in the closed tube
+        Assert.Contains("Text  \"0.13 м\"", run.Show(left + "/TestRay"));
+        Assert.Contains("Text  \"10 мм\"", run.Show(right + "/Line2"));     // the open tube's level 1 cm above it
+        run.Do(Stop);
     }
 
     // Heat balance: a solid first takes its heat of fusion; too little heat leaves the mix at 0°.

@@ -135,7 +135,8 @@ namespace UnityEngine
         private int[] m_Triangles = new int[0];
         // Texture coordinates: channel 0 is uv, 1..7 are uv2..uv8.
         private Vector2[][] m_Uvs = Enumerable.Range(0, 8).Select(_ => new Vector2[0]).ToArray();
-        private List<string> m_BlendShapes = new List<string>();
+        // Each blend shape: its name, and the offsets of its frame's vertices at the frame's weight.
+        private List<(string name, float weight, Vector3[] deltas)> m_BlendShapes = new List<(string, float, Vector3[])>();
 
         public Rendering.IndexFormat indexFormat { get; set; }
         public Bounds bounds { get; set; }
@@ -176,11 +177,24 @@ namespace UnityEngine
 
         public int blendShapeCount => m_BlendShapes.Count;
 
-        /// <summary>Adds a frame of a blend shape; only the shape's name is kept (nothing is deformed).</summary>
+        /// <summary>Adds a blend shape's frame; one frame a shape is kept, and only its vertex offsets.</summary>
         public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals,
             Vector3[] deltaTangents)
         {
-            if (!m_BlendShapes.Contains(shapeName)) m_BlendShapes.Add(shapeName);
+            if (m_BlendShapes.All(s => s.name != shapeName)) m_BlendShapes.Add((shapeName, frameWeight, Copy(deltaVertices)));
+        }
+
+        /// <summary>The vertices with each blend shape's offsets added in the share of its weight.</summary>
+        internal Vector3[] Blend(Func<int, float> weight)
+        {
+            var blended = vertices;
+            for (var i = 0; i < m_BlendShapes.Count; i++)
+            {
+                var (_, frameWeight, deltas) = m_BlendShapes[i];
+                if (deltas.Length != blended.Length) continue;
+                for (var k = 0; k < blended.Length; k++) blended[k] += deltas[k] * (weight(i) / frameWeight);
+            }
+            return blended;
         }
     }
 }

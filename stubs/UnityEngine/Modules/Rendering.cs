@@ -95,16 +95,17 @@ namespace UnityEngine
 
         internal override Bounds LocalBox => sharedMesh != null ? sharedMesh.bounds : base.LocalBox;
 
-        /// <summary>Copies the mesh as it is drawn now into the given one (blend shapes deform nothing here).</summary>
+        /// <summary>Copies the mesh as it is drawn now, deformed by its blend shapes, into the given one.</summary>
         public void BakeMesh(Mesh mesh)
         {
             mesh.Clear();
             if (sharedMesh == null) return;
-            mesh.vertices = sharedMesh.vertices;
+            mesh.vertices = sharedMesh.Blend(GetBlendShapeWeight);
             mesh.normals = sharedMesh.normals;
             mesh.uv = sharedMesh.uv;
             mesh.triangles = sharedMesh.triangles;
-            mesh.bounds = sharedMesh.bounds;
+            if (mesh.vertices.Length > 0) mesh.RecalculateBounds();
+            else mesh.bounds = sharedMesh.bounds;
         }
     }
 

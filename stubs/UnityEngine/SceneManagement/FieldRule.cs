@@ -3,7 +3,8 @@
 // becomes empty, a [Serializable] class field gets an instance, a string "". A field of an engine
 // object type gets a new child object named after the field carrying that component (for art
 // assets: a blank placeholder); a field whose type is a project class of which the scene already
-// holds one (other than the component itself) gets that one.
+// holds one (other than the component itself) gets that one; one of the component's own class
+// (a link to a peer, made at run time) stays unset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,6 +78,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (IsProjectType(type))
                 {
+                    if (type == target.GetType()) return null;
                     var existing = held.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed && c != target);
                     if (existing != null) return existing;
                 }
