@@ -12,8 +12,7 @@ using Xunit;
 // [6] source, [7] ammeter, [8] switch. The source has 1 Ω inside.
 public class ElectricityTests
 {
-    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
-    private const string Actions = Menu + "/Actions(Clone)/";
+    private const string Actions = Run.Menu + "/Actions(Clone)/";
     private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";
 
     private static Run Lab(int experiment, params (int item, string at)[] items)
@@ -35,7 +34,7 @@ public class ElectricityTests
     private static void Use(Run run, string item, string verb, string control)
     {
         var shown = Player.Resolve(Of(item) + Actions + control.Split(' ')[0]);
-        if (shown == null || !shown.activeInHierarchy) run.Do($"click {Of(item)}{Menu}");
+        if (shown == null || !shown.activeInHierarchy) run.Do($"click {Of(item)}{Run.Menu}");
         run.Do($"{verb} {Of(item)}{Actions}{control}");
     }
 

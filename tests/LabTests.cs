@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Default;
 using UnityEngine;
 using Xunit;
@@ -12,18 +11,11 @@ public class LabTests
     private const string Panel = "LabUI/LabView/InventoryPanel";
     private const string Item = Run.Inventory;
     private const string Coil = "DynamicRoot/mdl_inv_050(Clone)";
-    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
 
     // Experiment 19 (electromagnetism): [0] coil, [1] iron core, [2] magnet, [3] compass.
     private static Run Lab(int experiment = 19) => Run.Lab(experiment);
 
     private static void Place(Run run, int item, string at = "960 540") => run.Place(item, at);
-
-    private static string ScreenAt(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
-    }
 
     private static Transform Find(string path) => Player.Resolve(path).transform;
 
@@ -86,12 +78,12 @@ public class LabTests
         Assert.Contains("x  @", gizmo);
         Assert.Contains("Delete  <button>", gizmo);
 
-        var handle = ScreenAt(Find("Gizmo/Handles/x").position);
-        var right = ScreenAt(Find("Gizmo/Handles/x").position + Vector3.right * 0.5f);
+        var handle = Run.ScreenAt(Find("Gizmo/Handles/x").position);
+        var right = Run.ScreenAt(Find("Gizmo/Handles/x").position + Vector3.right * 0.5f);
         run.Do("mouse " + handle, "down", "mouse " + right, "up", "wait 0.1");
         Assert.Equal(0.5f, Find(Coil).position.x, 1);
 
-        run.Do("mouse " + ScreenAt(Find("Gizmo/Handles/ry").position), "down", "mouse 700 700", "up", "wait 0.1");
+        run.Do("mouse " + Run.ScreenAt(Find("Gizmo/Handles/ry").position), "down", "mouse 700 700", "up", "wait 0.1");
         Assert.NotEqual(0f, Find(Coil).eulerAngles.y, 1);
 
         run.Do("mouse 300 300", "down", "up");
@@ -140,17 +132,17 @@ public class LabTests
         Place(run, 1);
         Place(run, 2);
         const string core = Coil + "/Childs/mdl_inv_051(Clone)", magnet = Coil + "/Childs/mdl_inv_052(Clone)";
-        run.Do("key Space", "wait 0.2", "click " + magnet + Menu);
+        run.Do("key Space", "wait 0.2", "click " + magnet + Run.Menu);
         Assert.Contains("ActionToggle(Clone)  [ ] <toggle>", run.Show(magnet));
 
-        run.Do("click " + magnet + Menu + "/Actions(Clone)/ActionButton(Clone)[0]", "wait 1");
+        run.Do("click " + magnet + Run.Menu + "/Actions(Clone)/ActionButton(Clone)[0]", "wait 1");
         Assert.Equal(0f, Find(magnet).localPosition.x, 2);              // moved into the coil
-        run.Do("click " + magnet + Menu, "set " + magnet + Menu + "/Actions(Clone)/ActionToggle(Clone) on");
+        run.Do("click " + magnet + Run.Menu, "set " + magnet + Run.Menu + "/Actions(Clone)/ActionToggle(Clone) on");
         Assert.Equal(180f, Find(magnet).localEulerAngles.y, 1);          // turned round
 
-        run.Do("click " + core + Menu, "set " + core + Menu + "/Actions(Clone)/ActionSlider(Clone)/Slider 0.05");
+        run.Do("click " + core + Run.Menu, "set " + core + Run.Menu + "/Actions(Clone)/ActionSlider(Clone)/Slider 0.05");
         Assert.Equal(0.05f, Find(core).localPosition.x, 3);
-        Assert.Contains("\"0.1 \"", run.Show(core + Menu));
+        Assert.Contains("\"0.1 \"", run.Show(core + Run.Menu));
         run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Stop");
     }
 

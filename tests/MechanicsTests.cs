@@ -11,19 +11,12 @@ using Xunit;
 // would make is done here as it would happen (the ball moved, the landing sent).
 public class MechanicsTests
 {
-    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
-    private const string Actions = Menu + "/Actions(Clone)/";
+    private const string Actions = Run.Menu + "/Actions(Clone)/";
     private const string Stop = "LabUI/LabView/FooterPanel/Root/Simulation/Stop";
     private const string Stand = "DynamicRoot/mdl_inv_005(Clone)";
     private const string Clip = Stand + "/Childs/mdl_inv_001(Clone)";
     private const string Bench = "DynamicRoot/mdl_inv_012(Clone)";
     private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-    private static string ScreenAt(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return string.Format(CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
-    }
 
     private static Transform Find(string path) => Player.Resolve(path).transform;
 
@@ -33,7 +26,7 @@ public class MechanicsTests
     // balance, 11 lever mount, 13 trench, 14 curved trench, 15 weight 50 g, 16 board, 17 ball,
     // 18 ball holder, 20 launcher; optics: 0 laser, 1 light, 2 grating, 3 lens, 4 bench, 5 prism,
     // 6 screen, 7 picture, 9 rotating table) to the world point and drops it.
-    private static void Place(Run run, int index, Vector3 at) => run.Place(index, ScreenAt(at));
+    private static void Place(Run run, int index, Vector3 at) => run.Place(index, Run.ScreenAt(at));
 
     // A stand at x, a clip on its rod at this height above its foot; a held item is dropped 0.1 aside.
     private static void StandAndClip(Run run, float x, float height, string stand = Stand)
@@ -87,7 +80,7 @@ public class MechanicsTests
         Place(run, 17, Find(trench).TransformPoint(new Vector3(0f, 0.15f, -0.03f)));
         run.Do("click " + Clip);
         var handle = Find("Gizmo/Handles/y").position;
-        run.Do("mouse " + ScreenAt(handle), "down", "mouse " + ScreenAt(handle + Vector3.down * 0.3f), "up", "wait 0.1",
+        run.Do("mouse " + Run.ScreenAt(handle), "down", "mouse " + Run.ScreenAt(handle + Vector3.down * 0.3f), "up", "wait 0.1",
             "mouse 300 300", "down", "up");
         Assert.Equal(0.266f, Find(Clip).localPosition.y, 3);                   // no lower with a curved trench
 
@@ -114,8 +107,8 @@ public class MechanicsTests
         run.Do("type " + rotator + "/Angle 40");
         Assert.Equal(320f, gun.localEulerAngles.z, 2);
         var c = Find(rotator).position;
-        run.Do("mouse " + ScreenAt(c), "drag " + rotator, "mouse " + ScreenAt(c + Vector3.up * 0.05f),
-            "mouse " + ScreenAt(c + Vector3.up * 0.1f), "drop");
+        run.Do("mouse " + Run.ScreenAt(c), "drag " + rotator, "mouse " + Run.ScreenAt(c + Vector3.up * 0.05f),
+            "mouse " + Run.ScreenAt(c + Vector3.up * 0.1f), "drop");
         var angle = float.Parse(Get<UnityEngine.UI.InputField>(rotator + "/Angle").text, CultureInfo.InvariantCulture);
         Assert.True(angle > 40f);
         Assert.Equal(360f - angle, gun.localEulerAngles.z, 0);
@@ -158,11 +151,11 @@ public class MechanicsTests
         const string stand2 = Stand + "[1]", ball = stand2 + "/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_094(Clone)";
         StandAndClip(run, 0.8f, 0.3f, stand2);
         Place(run, 18, Aside(stand2 + "/Childs/mdl_inv_001(Clone)"));
-        run.Do("key Space", "wait 0.1", "click " + ball + Menu, "click " + ball + Actions + "ActionButton(Clone)[0]",
-            "click " + ball + Menu, "click " + ball + Actions + "ActionButton(Clone)[1]", "wait 3");
+        run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[0]",
+            "click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[1]", "wait 3");
         Assert.Equal("0.0458 м\\n2.02 Н", Quoted(run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
 
-        run.Do("click " + ball + Menu, "click " + ball + Actions + "ActionButton(Clone)[2]", "wait 0.1");
+        run.Do("click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[2]", "wait 0.1");
         var body = Get<Rigidbody>("DynamicRoot/mdl_inv_094(Clone)");
         Assert.Equal(0.068f / 0.043f, body.velocity.magnitude, 3);
         var start = Find(stand2 + "/Childs/mdl_inv_001(Clone)/Connectors/Connector0").position;
@@ -182,7 +175,7 @@ public class MechanicsTests
         StandAndClip(run, -0.8f, 0.5f);
         Place(run, 18, Find(Clip).position + new Vector3(0.05f, 0f, -0.03f));
         const string ball = Clip + "/Childs/mdl_inv_094(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + ball + Menu);
+        run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu);
         Assert.Equal("0.30 м", Text(ball + "/_helper/Root/_axisY/_txtAxisY"));
         run.Do("set " + ball + Actions + "ActionSlider(Clone)/Slider 0.2", "wait 0.1");
         Assert.Equal("0.20 м", Text(ball + "/_helper/Root/_axisY/_txtAxisY"));
@@ -229,13 +222,13 @@ public class MechanicsTests
 
         run.Do("click " + Stop);
         Place(run, 12, new Vector3(0.5f, 1f, 0f));
-        run.Do("key Space", "wait 0.6", "click " + glass + Menu);
+        run.Do("key Space", "wait 0.6", "click " + glass + Run.Menu);
         Assert.Equal("1.206 Н", Text(meter + "/helper/Value"));                // water: 1.5 - 0.294
         Assert.Contains("V\\n220", run.Show(glass));
         var readings = new List<string>();
         for (var i = 1; i < 4; i++)
         {
-            run.Do("click " + glass + Actions + $"ActionButton(Clone)[{i}]", "wait 0.1", "click " + glass + Menu);
+            run.Do("click " + glass + Actions + $"ActionButton(Clone)[{i}]", "wait 0.1", "click " + glass + Run.Menu);
             readings.Add(Text(meter + "/helper/Value"));
         }
         Assert.Equal(new[] { "1.235 Н", "1.227 Н", "1.265 Н" }, readings);    // kerosene, oil, alcohol
@@ -254,9 +247,9 @@ public class MechanicsTests
         Assert.Equal(50f, Find(clip + "/_part2").localEulerAngles.y, 2);      // the jaws open for the board
         var height = Find(clip).localPosition.y;
         const string meter = board + "/Childs/mdl_inv_018(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Menu,
+        run.Do("key Space", "wait 0.1", "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Run.Menu,
             "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Actions + "ActionButton(Clone)", "wait 0.1",
-            "click " + meter + Menu, "click " + meter + Actions + "ActionButton(Clone)", "wait 0.2");
+            "click " + meter + Run.Menu, "click " + meter + Actions + "ActionButton(Clone)", "wait 0.2");
         var counting = float.Parse(Text(meter + "/helper/Value"), CultureInfo.InvariantCulture);
         run.Do("wait 8");
         var value = height / 0.52f * 1.5600001f + 0.18f;
@@ -274,8 +267,8 @@ public class MechanicsTests
         using var run = Run.Lab(21);
         Place(run, 5, new Vector3(0f, 1f, 0f));
         const string aquarium = "DynamicRoot/mdl_inv_043(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + aquarium + Menu, "click " + aquarium + Actions + "ActionButton(Clone)",
-            "click " + aquarium + Menu, "set " + aquarium + Actions + "ActionSlider(Clone)/Slider 50");
+        run.Do("key Space", "wait 0.1", "click " + aquarium + Run.Menu, "click " + aquarium + Actions + "ActionButton(Clone)",
+            "click " + aquarium + Run.Menu, "set " + aquarium + Actions + "ActionSlider(Clone)/Slider 50");
         Assert.Equal(-0.1f, Find(aquarium + "/mdl_inv_008(Clone)").localPosition.x, 3); // 0.4 - 50 cm
         run.Do("click " + aquarium + Actions + "ActionButton(Clone)", "wait 2");
         var time = Text(aquarium + "/_timer");

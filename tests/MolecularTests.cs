@@ -11,18 +11,11 @@ using Xunit;
 public class MolecularTests
 {
     private const string Content = "LabUI/LabView/InventoryPanel/Root/Scroll/Content";
-    private const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";
     private const string Calorimeter = "DynamicRoot/mdl_inv_021(Clone)", Glass = "DynamicRoot/mdl_inv_037(Clone)";
     private const string Cylinder = "DynamicRoot/mdl_inv_019(Clone)", Scale = "DynamicRoot/mdl_inv_106(Clone)";
     private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";   // the simulation flag is static: end each run
 
     private static Run Lab(int experiment) => Run.Lab(experiment);
-
-    private static string ScreenAt(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
-    }
 
     // Drags the inventory item of that name to a point of the screen (960 540 is the table's centre).
     private static void Place(Run run, string name, string at = "960 540")
@@ -34,7 +27,7 @@ public class MolecularTests
 
     // Opens the item's action menu and presses its i-th button.
     private static void Act(Run run, string item, int button = 0, float wait = 1f) =>
-        run.Do("click " + item + Menu, $"click {item}{Menu}/Actions(Clone)/ActionButton(Clone)[{button}]", "wait " + wait);
+        run.Do("click " + item + Run.Menu, $"click {item}{Run.Menu}/Actions(Clone)/ActionButton(Clone)[{button}]", "wait " + wait);
 
     [Fact]
     public void HotAndColdWaterMixInTheCalorimeter()
@@ -119,8 +112,8 @@ public class MolecularTests
         using var run = Lab(5);
         Place(run, "Мірний циліндр");                     // 200 ml of water
         Place(run, "Пробірка");
-        run.Do("key Space", "wait 0.5", "click " + Cylinder + Menu,
-            $"set {Cylinder}{Menu}/Actions(Clone)/ActionSlider(Clone)/Slider 16", "wait 2");
+        run.Do("key Space", "wait 0.5", "click " + Cylinder + Run.Menu,
+            $"set {Cylinder}{Run.Menu}/Actions(Clone)/ActionSlider(Clone)/Slider 16", "wait 2");
         Assert.Contains("vText  \"V\\n216\"", run.Show(Cylinder));
         var tube = Player.Resolve(Cylinder + "/Childs/mdl_inv_024(Clone)").GetComponent<TestTube>();
         Assert.Equal(0.125f, tube.transform.localPosition.y, 3);
@@ -170,10 +163,10 @@ public class MolecularTests
         const string clip = "DynamicRoot/mdl_inv_007(Clone)/Childs/mdl_inv_006(Clone)";
         using var run = Lab(27);
         Place(run, "Подвійний штатив");
-        Place(run, "Подвійна лапка штатива", ScreenAt(Player.Resolve("DynamicRoot/mdl_inv_007(Clone)").transform.position + new Vector3(0f, 0.4f, -0.04f)));
+        Place(run, "Подвійна лапка штатива", Run.ScreenAt(Player.Resolve("DynamicRoot/mdl_inv_007(Clone)").transform.position + new Vector3(0f, 0.4f, -0.04f)));
         var jaws = Player.Resolve(clip + "/Childs").transform;
-        Place(run, "Закрита трубка", ScreenAt(jaws.GetChild(0).position + new Vector3(0f, 0f, -0.03f)));
-        Place(run, "Закрита трубка", ScreenAt(jaws.GetChild(1).position + new Vector3(0f, 0f, -0.03f)));
+        Place(run, "Закрита трубка", Run.ScreenAt(jaws.GetChild(0).position + new Vector3(0f, 0f, -0.03f)));
+        Place(run, "Закрита трубка", Run.ScreenAt(jaws.GetChild(1).position + new Vector3(0f, 0f, -0.03f)));
         string left = clip + "/Childs/mdl_inv_104[0]/Childs/mdl_inv_040(Clone)", right = clip + "/Childs/mdl_inv_104[1]/Childs/mdl_inv_040(Clone)";
         run.Do("key Space", "wait 0.5");
         Act(run, left);                                  // connect
@@ -181,7 +174,7 @@ public class MolecularTests
         Act(run, left);                                  // close: an air column 72 mm high
         Assert.Contains("Text  \"72 мм\"", run.Show(left + "/Line"));
         Assert.Contains("Text  \"0.15 м\"", run.Show(left + "/TestRay"));
-        run.Do("click " + right + Menu, $"set {right}{Menu}/Actions(Clone)/ActionSlider(Clone)/Slider -5", "wait 2");
+        run.Do("click " + right + Run.Menu, $"set {right}{Run.Menu}/Actions(Clone)/ActionSlider(Clone)/Slider -5", "wait 2");
         Assert.Contains("Text  \"53 мм\"", run.Show(left + "/Line"));       // 60 of 100 of the water in the closed tube
         Assert.Contains("Text  \"0.13 м\"", run.Show(left + "/TestRay"));
         Assert.Contains("Text  \"10 мм\"", run.Show(right + "/Line2"));     // the open tube's level 1 cm above it

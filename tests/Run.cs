@@ -24,6 +24,14 @@ public sealed class Run : IDisposable
     }
 
     public const string Inventory = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
+    public const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";   // a placed item's action menu
+
+    /// <summary>The screen point "x y" where the main camera sees the world point.</summary>
+    public static string ScreenAt(Vector3 world)
+    {
+        var p = Camera.main.WorldToScreenPoint(world);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
+    }
 
     public Run(string scene, bool fresh = true)
     {
