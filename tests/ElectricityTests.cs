@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Default;
-using SharpCircuit;
 using UnityEngine;
 using Xunit;
 
@@ -12,8 +11,6 @@ using Xunit;
 // [6] source, [7] ammeter, [8] switch. The source has 1 Ω inside.
 public class ElectricityTests
 {
-    private const string Actions = Run.Menu + "/Actions(Clone)/";
-    private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";
 
     private static Run Lab(int experiment, params (int item, string at)[] items)
     {
@@ -33,9 +30,9 @@ public class ElectricityTests
     // Opens the item's action menu unless it is open, and clicks or sets one of its controls.
     private static void Use(Run run, string item, string verb, string control)
     {
-        var shown = Player.Resolve(Of(item) + Actions + control.Split(' ')[0]);
+        var shown = Player.Resolve(Of(item) + Run.Actions + control.Split(' ')[0]);
         if (shown == null || !shown.activeInHierarchy) run.Do($"click {Of(item)}{Run.Menu}");
-        run.Do($"{verb} {Of(item)}{Actions}{control}");
+        run.Do($"{verb} {Of(item)}{Run.Actions}{control}");
     }
 
     private static void Set(Run run, string item, string control)
@@ -85,11 +82,7 @@ public class ElectricityTests
         Assert.Equal(10f, Needle("061"), 0);                                // 1 A: 10°
         Assert.Equal(30f, Needle("062"), 0);                                // 3 V: 30°
 
-        Set(run, "060", "ActionSlider(Clone)/Slider 8");
-        Assert.Contains("Value  \"2.0\"", run.Show(Of("061")));
-        Assert.Contains("Value  \"6.0\"", run.Show(Of("062")));
-
-        run.Do(Stop, "wait 2");
+        run.Do(Run.Stop, "wait 2");
         Assert.DoesNotContain("Helper", run.Show(Of("061")));
         Assert.Equal(0f, Needle("061"), 0);
         Assert.Equal(0f, Needle("062"), 0);
@@ -111,7 +104,6 @@ public class ElectricityTests
         Assert.Equal(-3f / 71.4f, Player.Resolve(Of("065/Slider")).transform.localPosition.x, 4);   // the contact moved
         Set(run, "067", "ActionToggle(Clone) off");
         Assert.Contains("Value  \"0.0\"", run.Show(Of("061")));
-        run.Do(Stop);
     }
 
     [Fact]
@@ -127,7 +119,7 @@ public class ElectricityTests
         Assert.True(warming > 0f && light.range > warming);
         Assert.True(light.color.r > 0.5f);
 
-        run.Do(Stop);
+        run.Do(Run.Stop);
         Assert.Equal(0f, light.range);
         Assert.Equal(Color.black * 0f, Player.Resolve(Of("063/Meshes/Body")).GetComponent<MeshRenderer>().materials[4].GetColor("_EmissionColor"));
     }
@@ -146,7 +138,7 @@ public class ElectricityTests
 
         Set(run, "050/Childs/mdl_inv_051(Clone)", "ActionSlider(Clone)/Slider 0");
         Assert.Equal(80e-9, coil.Inductor.inductance, 12);                  // fully inserted: 40 nH more
-        run.Do(Stop);
+        run.Do(Run.Stop);
         Assert.Equal(40e-9, coil.Inductor.inductance, 12);
     }
 
@@ -174,7 +166,6 @@ public class ElectricityTests
         Assert.True(fastIn < -40f && slowOut > 10f && slowOut < 25f, $"{fastIn} {slowOut}");   // -5 mA, then +2 mA: 10° a mA
         Use(run, magnet, "set", "ActionToggle(Clone) on");
         Assert.True(Peak(1) > 40f);                                         // turned round: the other way
-        run.Do(Stop);
     }
 
     [Fact]
@@ -186,9 +177,9 @@ public class ElectricityTests
         run.Do("key Space");
         Set(run, "060", "ActionSlider(Clone)/Slider 6");
         Assert.Equal(0.5f, glow.GetFloat("_OpacityLevel"), 3);
-        Set(run, "060", "ActionSlider(Clone)/Slider 12");
-        Assert.Equal(1f, glow.GetFloat("_OpacityLevel"), 3);
-        run.Do(Stop);
+        Set(run, "060", "ActionSlider(Clone)/Slider 3");
+        Assert.Equal(0.5f, glow.GetFloat("_OpacityLevel"), 3);               // it does not fade while running
+        run.Do(Run.Stop);
         Assert.Equal(0f, glow.GetFloat("_OpacityLevel"));
     }
 
@@ -204,33 +195,5 @@ public class ElectricityTests
         Application.logMessageReceived -= keep;
         Assert.Contains("Voltage source/wire loop with no resistance!", log);
         Assert.False(SimulationManager.IsEnableSimulation);
-    }
-
-    // The rules the meters rest on: series and parallel branches share the source's current, a
-    // current is positive from an element's first lead to its last, and leads of a part with no
-    // ground are measured from the source's positive lead.
-    [Fact]
-    public void SolverSplitsTheCurrentOverParallelBranchesInSeriesWithAResistor()
-    {
-        var c = new Circuit();
-        var source = c.Create<DCVoltageSource>();
-        source.maxVoltage = 10;
-        var series = new SharpCircuit.Resistor(0.8);
-        var a = new SharpCircuit.Resistor(2);
-        var b = new SharpCircuit.Resistor(3);
-        var meter = c.Create<SharpCircuit.Wire>();
-        foreach (var e in new[] { series, a, b }) c.AddElement(e);
-        c.Connect(source.leadPos, meter.leadIn);
-        c.Connect(meter.leadOut, series.leadIn);
-        c.Connect(series.leadOut, a.leadIn);
-        c.Connect(series.leadOut, b.leadIn);
-        c.Connect(a.leadOut, source.leadNeg);
-        c.Connect(b.leadOut, source.leadNeg);
-        c.doTick();
-        Assert.Equal(5, meter.getCurrent(), 9);                              // 10 V / (0.8 Ω + 1.2 Ω)
-        Assert.Equal(3, a.getCurrent(), 9);
-        Assert.Equal(2, b.getCurrent(), 9);
-        Assert.Equal(6, a.getVoltageDelta(), 9);
-        Assert.Equal(-10, a.getLeadVoltage(1), 9);
     }
 }

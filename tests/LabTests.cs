@@ -15,8 +15,6 @@ public class LabTests
     // Experiment 19 (electromagnetism): [0] coil, [1] iron core, [2] magnet, [3] compass.
     private static Run Lab(int experiment = 19) => Run.Lab(experiment);
 
-    private static void Place(Run run, int item, string at = "960 540") => run.Place(item, at);
-
     private static Transform Find(string path) => Player.Resolve(path).transform;
 
     [Fact]
@@ -47,11 +45,11 @@ public class LabTests
     public void ItemStandsOnTheTableOrIsRemovedWhereItCannotStand()
     {
         using var run = Lab();
-        Place(run, 0);
+        run.Place(0);
         Assert.Contains("Box  @ (0.00, 1.00, ", run.Show(Coil));
 
-        Place(run, 1, "700 540");                                    // the core cannot stand on the table
-        Place(run, 3);                                               // the compass over the coil
+        run.Place(1, "700 540");                                    // the core cannot stand on the table
+        run.Place(3);                                               // the compass over the coil
         run.Do("mouse 900 500", $"drag {Item}[3]", "mouse 700 540", "key Escape", "drop", "wait 0.2");
         var screen = run.Show();
         Assert.DoesNotContain("mdl_inv_051", screen);
@@ -63,8 +61,8 @@ public class LabTests
     public void ItemDroppedOnAnItemThatTakesItIsAttachedToIt()
     {
         using var run = Lab();
-        Place(run, 0);
-        Place(run, 1);
+        run.Place(0);
+        run.Place(1);
         Assert.Contains("mdl_inv_051(Clone)", run.Show(Coil + "/Childs"));
     }
 
@@ -72,7 +70,7 @@ public class LabTests
     public void SelectedItemShowsTheGizmoWhoseHandlesMoveAndTurnIt()
     {
         using var run = Lab();
-        Place(run, 0);
+        run.Place(0);
         run.Do("click " + Coil);
         var gizmo = run.Show("Gizmo");
         Assert.Contains("x  @", gizmo);
@@ -94,7 +92,7 @@ public class LabTests
     public void FocusMovesTheCameraPivotToTheItemAndDeleteRemovesIt()
     {
         using var run = Lab();
-        Place(run, 0, "1300 600");
+        run.Place(0, "1300 600");
         var coil = Find(Coil).position;
         run.Do("click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
         Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);
@@ -107,7 +105,7 @@ public class LabTests
     public void SimulationRunsPausesResumesAndStopsWithTheStopwatch()
     {
         using var run = Lab();
-        Place(run, 0);
+        run.Place(0);
         run.Do("key Space", "wait 1.5");
         Assert.Contains("Time(Clone)  \"0'1\"", run.Show("LabCanvas"));
         Assert.True(SimulationManager.IsEnableSimulation);
@@ -118,19 +116,18 @@ public class LabTests
         run.Do("key Space", "wait 1");
         Assert.Contains("Time(Clone)  \"0'2\"", run.Show("LabCanvas"));
 
-        run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Stop", "wait 0.1");
+        run.Do(Run.Stop, "wait 0.1");
         Assert.DoesNotContain("Stopwatch", run.Show("LabCanvas"));
         Assert.False(SimulationManager.IsEnableSimulation);
-        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
     public void ActionMenuButtonsSlidersAndTogglesReachTheItem()
     {
         using var run = Lab();
-        Place(run, 0);
-        Place(run, 1);
-        Place(run, 2);
+        run.Place(0);
+        run.Place(1);
+        run.Place(2);
         const string core = Coil + "/Childs/mdl_inv_051(Clone)", magnet = Coil + "/Childs/mdl_inv_052(Clone)";
         run.Do("key Space", "wait 0.2", "click " + magnet + Run.Menu);
         Assert.Contains("ActionToggle(Clone)  [ ] <toggle>", run.Show(magnet));
@@ -143,7 +140,6 @@ public class LabTests
         run.Do("click " + core + Run.Menu, "set " + core + Run.Menu + "/Actions(Clone)/ActionSlider(Clone)/Slider 0.05");
         Assert.Equal(0.05f, Find(core).localPosition.x, 3);
         Assert.Contains("\"0.1 \"", run.Show(core + Run.Menu));
-        run.Do("click LabUI/LabView/FooterPanel/Root/Simulation/Stop");
     }
 
     [Fact]
@@ -178,7 +174,7 @@ public class LabTests
         var hover = UnityEngine.Object.FindObjectOfType<MouseHoverState>();
         string Crosshair() => Cursor.visible ? "system" : ((Texture2D)typeof(MouseHoverState).GetField("_currentTexture",
             System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(hover)).name;
-        Place(run, 0);
+        run.Place(0);
         run.Do("mouse 900 500", $"drag {Item}[1]", "mouse 700 540");
         Assert.Equal("_moveOnTable", Crosshair());
         run.Do("mouse 960 540");

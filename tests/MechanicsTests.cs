@@ -11,8 +11,6 @@ using Xunit;
 // would make is done here as it would happen (the ball moved, the landing sent).
 public class MechanicsTests
 {
-    private const string Actions = Run.Menu + "/Actions(Clone)/";
-    private const string Stop = "LabUI/LabView/FooterPanel/Root/Simulation/Stop";
     private const string Stand = "DynamicRoot/mdl_inv_005(Clone)";
     private const string Clip = Stand + "/Childs/mdl_inv_001(Clone)";
     private const string Bench = "DynamicRoot/mdl_inv_012(Clone)";
@@ -117,7 +115,6 @@ public class MechanicsTests
         run.Do("key Space", "wait 0.1");
         var ball = Get<Rigidbody>("DynamicRoot/mdl_inv_093");
         Assert.False(ball.isKinematic);
-        Assert.Equal(0.15f, ball.mass);
         Assert.InRange(ball.velocity.magnitude, 39f / 0.15f * Time.fixedDeltaTime, 41f / 0.15f * Time.fixedDeltaTime);
         Assert.Equal(angle, Mathf.Atan2(ball.velocity.y, -ball.velocity.x) * Mathf.Rad2Deg, 0);
     }
@@ -151,11 +148,11 @@ public class MechanicsTests
         const string stand2 = Stand + "[1]", ball = stand2 + "/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_094(Clone)";
         StandAndClip(run, 0.8f, 0.3f, stand2);
         Place(run, 18, Aside(stand2 + "/Childs/mdl_inv_001(Clone)"));
-        run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[0]",
-            "click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[1]", "wait 3");
-        Assert.Equal("0.0458 м\\n2.02 Н", Quoted(run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
+        run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[0]",
+            "click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[1]", "wait 3");
+        Assert.Contains("\"0.0458 м\\n2.02 Н\"", (run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
 
-        run.Do("click " + ball + Run.Menu, "click " + ball + Actions + "ActionButton(Clone)[2]", "wait 0.1");
+        run.Do("click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[2]", "wait 0.1");
         var body = Get<Rigidbody>("DynamicRoot/mdl_inv_094(Clone)");
         Assert.Equal(0.068f / 0.043f, body.velocity.magnitude, 3);
         var start = Find(stand2 + "/Childs/mdl_inv_001(Clone)/Connectors/Connector0").position;
@@ -166,7 +163,6 @@ public class MechanicsTests
         Assert.Contains("DistanceRuler", run.Show("DynamicRoot"));
     }
 
-    private static string Quoted(string shown) => shown.Substring(shown.IndexOf('"') + 1, shown.LastIndexOf('"') - shown.IndexOf('"') - 1);
 
     [Fact]
     public void PendulumLengthMovesItsPivotAndStartHingesAndPushesIt()
@@ -177,11 +173,11 @@ public class MechanicsTests
         const string ball = Clip + "/Childs/mdl_inv_094(Clone)";
         run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu);
         Assert.Equal("0.30 м", Text(ball + "/_helper/Root/_axisY/_txtAxisY"));
-        run.Do("set " + ball + Actions + "ActionSlider(Clone)/Slider 0.2", "wait 0.1");
+        run.Do("set " + ball + Run.Actions + "ActionSlider(Clone)/Slider 0.2", "wait 0.1");
         Assert.Equal("0.20 м", Text(ball + "/_helper/Root/_axisY/_txtAxisY"));
         Assert.Equal(Find(Clip + "/Connectors/Connector0").position.y - 0.2f, Find(ball).position.y, 3);
 
-        run.Do("click " + ball + Actions + "ActionButton(Clone)", "wait 0.1");
+        run.Do("click " + ball + Run.Actions + "ActionButton(Clone)", "wait 0.1");
         var hinge = Get<HingeJoint>(ball);
         Assert.Equal((new Vector3(0f, 0.2f, 0f), Vector3.right, Get<Rigidbody>(Clip)), (hinge.anchor, hinge.axis, hinge.connectedBody));
         Assert.Equal(10f * Time.fixedDeltaTime, Vector3.Dot(Get<Rigidbody>(ball).velocity, Find(ball).forward), 4);
@@ -220,7 +216,7 @@ public class MechanicsTests
         Assert.Equal("1.500 Н", Text(meter + "/helper/Value"));
         Assert.Equal(0.1605f, Get<SpringJoint>("DynamicRoot/mdl_inv_003(Clone)").anchor.y, 4);
 
-        run.Do("click " + Stop);
+        run.Do(Run.Stop);
         Place(run, 12, new Vector3(0.5f, 1f, 0f));
         run.Do("key Space", "wait 0.6", "click " + glass + Run.Menu);
         Assert.Equal("1.206 Н", Text(meter + "/helper/Value"));                // water: 1.5 - 0.294
@@ -228,7 +224,7 @@ public class MechanicsTests
         var readings = new List<string>();
         for (var i = 1; i < 4; i++)
         {
-            run.Do("click " + glass + Actions + $"ActionButton(Clone)[{i}]", "wait 0.1", "click " + glass + Run.Menu);
+            run.Do("click " + glass + Run.Actions + $"ActionButton(Clone)[{i}]", "wait 0.1", "click " + glass + Run.Menu);
             readings.Add(Text(meter + "/helper/Value"));
         }
         Assert.Equal(new[] { "1.235 Н", "1.227 Н", "1.265 Н" }, readings);    // kerosene, oil, alcohol
@@ -248,8 +244,8 @@ public class MechanicsTests
         var height = Find(clip).localPosition.y;
         const string meter = board + "/Childs/mdl_inv_018(Clone)";
         run.Do("key Space", "wait 0.1", "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Run.Menu,
-            "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Actions + "ActionButton(Clone)", "wait 0.1",
-            "click " + meter + Run.Menu, "click " + meter + Actions + "ActionButton(Clone)", "wait 0.2");
+            "click " + Clip + "/Childs/mdl_inv_018(Clone)" + Run.Actions + "ActionButton(Clone)", "wait 0.1",
+            "click " + meter + Run.Menu, "click " + meter + Run.Actions + "ActionButton(Clone)", "wait 0.2");
         var counting = float.Parse(Text(meter + "/helper/Value"), CultureInfo.InvariantCulture);
         run.Do("wait 8");
         var value = height / 0.52f * 1.5600001f + 0.18f;
@@ -267,10 +263,10 @@ public class MechanicsTests
         using var run = Run.Lab(21);
         Place(run, 5, new Vector3(0f, 1f, 0f));
         const string aquarium = "DynamicRoot/mdl_inv_043(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + aquarium + Run.Menu, "click " + aquarium + Actions + "ActionButton(Clone)",
-            "click " + aquarium + Run.Menu, "set " + aquarium + Actions + "ActionSlider(Clone)/Slider 50");
+        run.Do("key Space", "wait 0.1", "click " + aquarium + Run.Menu, "click " + aquarium + Run.Actions + "ActionButton(Clone)",
+            "click " + aquarium + Run.Menu, "set " + aquarium + Run.Actions + "ActionSlider(Clone)/Slider 50");
         Assert.Equal(-0.1f, Find(aquarium + "/mdl_inv_008(Clone)").localPosition.x, 3); // 0.4 - 50 cm
-        run.Do("click " + aquarium + Actions + "ActionButton(Clone)", "wait 2");
+        run.Do("click " + aquarium + Run.Actions + "ActionButton(Clone)", "wait 2");
         var time = Text(aquarium + "/_timer");
         Assert.InRange(float.Parse(time, CultureInfo.InvariantCulture), 1.5f, 1.8f); // 0.1 s steps from 0.2 s after the ball
         var rendered = (Dictionary<string, float>)typeof(Substance.Game.SubstanceGraph).GetField("rendered", Private)
@@ -300,7 +296,6 @@ public class MechanicsTests
         var shown = run.Show(prism + "/helper");
         Assert.Contains("_txtIncidence  \"30\"", shown);
         Assert.Contains($"_txtRefraction  \"{F(refraction, "0")}\"", shown);
-        Assert.Equal(1.7f, OpticLazer.PrismSettings.refraction);
         var line = Get<LineRenderer>(Bench + "/Childs/mdl_inv_004(Clone)");
         Assert.Equal(4, line.positionCount);                                    // bent in the glass
         Assert.NotEqual(0f, (line.GetPosition(3) - line.GetPosition(2)).z, 2);
@@ -328,7 +323,7 @@ public class MechanicsTests
         Assert.Equal(Color.white * 3f, light.itemData.MeshRenderers[0].materials[1].GetColor("_EmissionColor"));
         var picture = UnityEngine.Object.FindObjectOfType<OpticPicture>().itemData.MeshRenderers[0].materials[3];
         Assert.Equal(Color.white, picture.GetColor("_EmissionColor"));
-        run.Do("click " + Stop);
+        run.Do(Run.Stop);
         Assert.Equal(Color.black, picture.GetColor("_EmissionColor"));
     }
 

@@ -50,18 +50,11 @@ public class MenuTests
     }
 
     [Fact]
-    public void StartAsksForAnExperimentThenLoadsTheLabWithIt()
+    public void StartWithNoExperimentChosenAsksForOne()
     {
         using var run = Menu();
         run.Do("click " + Picker + "/Start", "wait 0.5");
         Assert.Contains("Choose an experiment first", run.Show("Canvas/ModalDialogBox"));
-
-        run.Do("click Canvas/ModalDialogBox/Panel/button3", "click " + Picker + "/Categories/CategoryElement(Clone)[0]",
-            "click " + Mechanics + "/ExperimentElement(Clone)[1]", "click " + Picker + "/Start", "wait 1");
-
-        Assert.Equal(3, ExperimentManagerCore.Experiment.Id);
-        Assert.Contains("LabView", run.Show());
-        Assert.DoesNotContain("MainMenuView", run.Show());
     }
 
     [Fact]

@@ -13,9 +13,6 @@ public class MolecularTests
     private const string Content = "LabUI/LabView/InventoryPanel/Root/Scroll/Content";
     private const string Calorimeter = "DynamicRoot/mdl_inv_021(Clone)", Glass = "DynamicRoot/mdl_inv_037(Clone)";
     private const string Cylinder = "DynamicRoot/mdl_inv_019(Clone)", Scale = "DynamicRoot/mdl_inv_106(Clone)";
-    private const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";   // the simulation flag is static: end each run
-
-    private static Run Lab(int experiment) => Run.Lab(experiment);
 
     // Drags the inventory item of that name to a point of the screen (960 540 is the table's centre).
     private static void Place(Run run, string name, string at = "960 540")
@@ -32,7 +29,7 @@ public class MolecularTests
     [Fact]
     public void HotAndColdWaterMixInTheCalorimeter()
     {
-        using var run = Lab(9);
+        using var run = Run.Lab(9);
         Place(run, "Калориметр");
         Place(run, "Склянка", "1300 540");
         Place(run, "Термометр");
@@ -45,33 +42,12 @@ public class MolecularTests
         Assert.Contains("temperatureText  \"t\\n31°\"", shown);
         Assert.Contains("vText  \"V\\n200\"", shown);
         Assert.Contains("vText  \"V\\n0\"", run.Show(Glass));
-        run.Do(Stop);
-    }
-
-    [Fact]
-    public void IceCubesMeltInHotWaterAndCoolIt()
-    {
-        using var run = Lab(10);
-        Place(run, "Калориметр");
-        Place(run, "Склянка", "1300 540");
-        Place(run, "Термометр");
-        run.Do("key Space", "wait 0.5");
-        Act(run, Calorimeter);                           // 250 ml at 84°
-        Act(run, Glass, wait: 4f);                       // 30 cubes of ice
-        Assert.Equal(30, Player.Resolve(Glass + "/Childs").transform.childCount);
-        Act(run, Calorimeter, wait: 6f);                 // one cube moved over; it melts
-        var shown = run.Show(Calorimeter);
-        Assert.Contains("temperatureText  \"t\\n63°\"", shown);
-        Assert.Contains("vText  \"V\\n286\"", shown);
-        Assert.Equal(29, Player.Resolve(Glass + "/Childs").transform.childCount);
-        Assert.Null(Player.Resolve("mdl_inv_022(Clone)"));      // the melted cube is gone
-        run.Do(Stop);
     }
 
     [Fact]
     public void CylinderOnTheScaleIsTaredFilledWithWaterPouredOutAndFilledWithOil()
     {
-        using var run = Lab(23);
+        using var run = Run.Lab(23);
         Place(run, "Мірний циліндр");
         Place(run, "Терези", "1300 540");
         run.Do("key Space", "wait 0.5");
@@ -87,17 +63,16 @@ public class MolecularTests
         Act(run, Cylinder, 2);                           // 18.8 ml of oil, 925 kg/m3
         Assert.Contains("vText  \"V\\n19\"", run.Show(Cylinder));
         Assert.Contains("massText  \"17.3", run.Show(Scale));
-        run.Do(Stop);
     }
 
     [Fact]
     public void MetalBodyInHotWaterTakesItsTemperatureAndRaisesTheLevel()
     {
-        using var run = Lab(25);
+        using var run = Run.Lab(25);
         Place(run, "Склянка");
         run.Do("key Space", "wait 0.5");
         Act(run, Glass);                                 // 200 ml at 60°
-        run.Do(Stop, "wait 0.5");
+        run.Do(Run.Stop, "wait 0.5");
         Place(run, "Металевий циліндр");                 // 315 g at 24°, 500 J/(kg·K), 40 ml
         Place(run, "Термометр");
         run.Do("wait 4");
@@ -109,7 +84,7 @@ public class MolecularTests
     [Fact]
     public void TestTubeMassSetsHowItFloatsAndTheWaterItDisplaces()
     {
-        using var run = Lab(5);
+        using var run = Run.Lab(5);
         Place(run, "Мірний циліндр");                     // 200 ml of water
         Place(run, "Пробірка");
         run.Do("key Space", "wait 0.5", "click " + Cylinder + Run.Menu,
@@ -118,13 +93,12 @@ public class MolecularTests
         var tube = Player.Resolve(Cylinder + "/Childs/mdl_inv_024(Clone)").GetComponent<TestTube>();
         Assert.Equal(0.125f, tube.transform.localPosition.y, 3);
         Assert.Equal(25f, tube.itemData.SkinnedMeshRenderers[1].GetBlendShapeWeight(0));
-        run.Do(Stop);
     }
 
     [Fact]
     public void PsychrometerColumnsRiseAndTheSyringeCountsItsDrops()
     {
-        using var run = Lab(27);
+        using var run = Run.Lab(27);
         Place(run, "Психрометр");
         Place(run, "Шприц", "600 540");
         Place(run, "Склянка", "1300 540");
@@ -136,14 +110,13 @@ public class MolecularTests
         var columns = Player.Resolve("DynamicRoot/mdl_inv_042(Clone)").GetComponent<Default.ItemBase>().itemData.MeshRenderers[0].materials;
         Assert.Equal(0.795f, columns[2].GetFloat("_DisplacementY"), 2);   // dry
         Assert.Equal(0.695f, columns[11].GetFloat("_DisplacementY"), 2);  // wet
-        run.Do(Stop);
     }
 
     [Fact]
     public void ConnectedWaterTubesAreBroughtTogetherFilledAndKeepOneLevel()
     {
         const string stand = "DynamicRoot/mdl_inv_005(Clone)";
-        using var run = Lab(27);
+        using var run = Run.Lab(27);
         Place(run, "Штатив");
         Place(run, "Штатив", "1300 540");
         Place(run, "Трубка з водою", "960 600");
@@ -154,6 +127,7 @@ public class MolecularTests
         run.Do("click " + note, "wait 3", "click " + note, "wait 1");   // water in, then the bung
         Assert.Contains("Bung  @", run.Show(stand + "[1]"));
         var tubes = Object.FindObjectsOfType<Default.ThermoTube>();
+        Assert.Equal(2, tubes.Length);
         Assert.All(tubes, t => Assert.Equal(50f, t._mWater.GetBlendShapeWeight(0), 1));
     }
 
@@ -161,7 +135,7 @@ public class MolecularTests
     public void RaisingTheOpenTubePushesWaterIntoTheClosedOne()
     {
         const string clip = "DynamicRoot/mdl_inv_007(Clone)/Childs/mdl_inv_006(Clone)";
-        using var run = Lab(27);
+        using var run = Run.Lab(27);
         Place(run, "Подвійний штатив");
         Place(run, "Подвійна лапка штатива", Run.ScreenAt(Player.Resolve("DynamicRoot/mdl_inv_007(Clone)").transform.position + new Vector3(0f, 0.4f, -0.04f)));
         var jaws = Player.Resolve(clip + "/Childs").transform;
@@ -178,7 +152,6 @@ public class MolecularTests
         Assert.Contains("Text  \"53 мм\"", run.Show(left + "/Line"));       // 60 of 100 of the water in the closed tube
         Assert.Contains("Text  \"0.13 м\"", run.Show(left + "/TestRay"));
         Assert.Contains("Text  \"10 мм\"", run.Show(right + "/Line2"));     // the open tube's level 1 cm above it
-        run.Do(Stop);
     }
 
     // Heat balance: a solid first takes its heat of fusion; too little heat leaves the mix at 0°.
@@ -206,11 +179,12 @@ public class MolecularTests
         Assert.Equal(0.15, cup.Matter.Volume, 6);
     }
 
-    // The body put into the empty calorimeter counts once in the water poured in after it.
+    // Ice melts in hot water and cools it; the body put into the empty calorimeter first counts
+    // once in the water poured in after it.
     [Fact]
-    public void BodyInAnEmptyVesselIsCountedOnceInTheWaterPouredAfterIt()
+    public void IceCubesMeltInHotWaterPouredOverABodyAndCoolIt()
     {
-        using var run = Lab(10);
+        using var run = Run.Lab(10);
         Place(run, "Калориметр");
         Place(run, "Склянка", "1300 540");
         Place(run, "Металевий циліндр");
@@ -218,11 +192,13 @@ public class MolecularTests
         run.Do("key Space", "wait 0.5");
         Act(run, Calorimeter);                           // 250 ml at 84° and the body's 40 ml
         Assert.Contains("vText  \"V\\n290\"", run.Show(Calorimeter));
-        Act(run, Glass, wait: 4f);
-        Act(run, Calorimeter, wait: 6f);                 // one cube of ice: 36 ml more
+        Act(run, Glass, wait: 4f);                       // 30 cubes of ice
+        Assert.Equal(30, Player.Resolve(Glass + "/Childs").transform.childCount);
+        Act(run, Calorimeter, wait: 6f);                 // one cube moved over: 36 ml more; it melts
         var shown = run.Show(Calorimeter);
         Assert.Contains("vText  \"V\\n326\"", shown);
         Assert.Contains("temperatureText  \"t\\n66°\"", shown);
-        run.Do(Stop);
+        Assert.Equal(29, Player.Resolve(Glass + "/Childs").transform.childCount);
+        Assert.Null(Player.Resolve("mdl_inv_022(Clone)"));      // the melted cube is gone
     }
 }

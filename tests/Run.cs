@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,6 +24,8 @@ public sealed class Run : IDisposable
 
     public const string Inventory = "LabUI/LabView/InventoryPanel/Root/Scroll/Content/InventoryElmnt(Clone)";
     public const string Menu = "/AnchorUI/InventoryActionsSimModePanel(Clone)/Root/ActionsMenu/Button";   // a placed item's action menu
+    public const string Actions = Menu + "/Actions(Clone)/";
+    public const string Stop = "click LabUI/LabView/FooterPanel/Root/Simulation/Stop";
 
     /// <summary>The screen point "x y" where the main camera sees the world point.</summary>
     public static string ScreenAt(Vector3 world)
@@ -38,7 +39,8 @@ public sealed class Run : IDisposable
         if (fresh && Directory.Exists(Persistent)) Directory.Delete(Persistent, true);
         Directory.CreateDirectory(Persistent);
         Application.QuitRequested = false;
-        Default.InventoryPointer.currentInventory = null;                 // as a new process has it
+        Default.InventoryPointer.currentInventory = null;                 // as a new process has them
+        Data.AppData.SetNormalMode();
         Player = new Player(_out);
         Player.Start(scene);
     }

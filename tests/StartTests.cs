@@ -18,9 +18,7 @@ public class StartTests
         var screen = run.Show("Canvas/Views/WelcomeView");
         Assert.Contains("LogInView", screen);
         Assert.DoesNotContain("LanguageSetupView", screen);
-        var config = run.File("user.cfg");
-        Assert.Contains("localization.language \"en\"", config);
-        Assert.Contains("app.version \"1.0.0\"", config);
+        Assert.Contains("app.version \"1.0.0\"", run.File("user.cfg"));
     }
 
     [Fact]

@@ -19,8 +19,6 @@ public class TaskTests
     private const string Results = "LabUI/LabView/TableResultPanel";
     private const string Submit = Results + "/SubmitResultPanel";
 
-    private static Run Lab(int experiment) => Run.Lab(experiment);
-
     private static string Cell(int table, int row, int column, string kind = "Input") =>
         $"{Sheet}/Table_{table}/Row_{row}/Cell_r{row}_c{column}/{kind}";
 
@@ -46,7 +44,7 @@ public class TaskTests
     [Fact]
     public void TaskSheetShowsTextFormulaImageTableAndConclusions()
     {
-        using var run = Lab(3);
+        using var run = Run.Lab(3);
         var sheet = run.Show(Sheet);
         Assert.Contains("\"\\n2. Виміряти прискорення кульки, що скочується прямим жолобом.\"", sheet);
         Assert.Contains("TEXDraw  \"a = \\frac{2s}{t^2}\"", sheet);
@@ -61,7 +59,7 @@ public class TaskTests
     [Fact]
     public void TableComputesRowsAverageAndRatiosFromTypedValues()
     {
-        using var run = Lab(11);
+        using var run = Run.Lab(11);
         run.Do($"type {Cell(11, 1, 1)} 2", $"type {Cell(11, 1, 2)} 0.5", $"type {Cell(11, 2, 1)} 4", $"type {Cell(11, 2, 2)} 1",
             $"type {Cell(11, 3, 1)} x");
         Assert.Equal(new[] { "4", "4", "-" }, new[] { 1, 2, 3 }.Select(r => Text(Cell(11, r, 3, "Text"))));
@@ -73,7 +71,7 @@ public class TaskTests
     [Fact]
     public void CheckWithRightValuesAndConclusionScoresFullAndCheckingAgainGivesTheSame()
     {
-        using var run = Lab(15);
+        using var run = Run.Lab(15);
         run.Do($"type {Cell(15, 1, 0)} 6", $"type {Cell(15, 1, 1)} 0.5");
         Conclude(run, "Потужність лампи дорівнює добутку напруги на силу струму.");
         var results = Check(run);
@@ -89,7 +87,7 @@ public class TaskTests
     [Fact]
     public void CheckWithWrongAndMissingAnswersShowsCorrectionsAndALowerScore()
     {
-        using var run = Lab(19);
+        using var run = Run.Lab(19);
         run.Do($"set {Cell(19, 1, 1, "Dropdown")} 1", $"set {Cell(19, 2, 1, "Dropdown")} 1");
         Conclude(run, "Магніт не створює струму в котушці.");
         var results = Check(run).Replace("\r", "");
@@ -105,7 +103,7 @@ public class TaskTests
     [Fact]
     public void RangeBoundsAreInclusiveAndAValueOutsideGetsTheTarget()
     {
-        using var run = Lab(15);
+        using var run = Run.Lab(15);
         run.Do($"type {Cell(15, 1, 0)} 3.3", $"type {Cell(15, 1, 1)} 1");
         var results = Check(run).Replace("\r", "");
         Assert.Contains("Actual  \"Потужність P = 3.3 Вт\"\n      MarkRight", results);
@@ -125,7 +123,7 @@ public class TaskTests
         Environment.SetEnvironmentVariable("LAB_SMTP_SERVER", "127.0.0.1:" + ((System.Net.IPEndPoint)smtp.LocalEndpoint).Port);
         try
         {
-            using var run = Lab(19);
+            using var run = Run.Lab(19);
             run.Do($"set {Cell(19, 1, 1, "Dropdown")} 1", "key F12", "type ConsoleGUI(Clone)/input settings.email.receiver teacher@school.example", "key F12");
             Check(run);
             Check(run);
@@ -166,7 +164,7 @@ public class TaskTests
     public void CalculatorAddsDividesByZeroAndClears()
     {
         const string calculator = "LabCanvas/Calculator";
-        using var run = Lab(3);
+        using var run = Run.Lab(3);
         run.Do("click LabCanvas/CalculatorButton");
         foreach (var key in new[] { "1", "2", "plus", "3", "equal" }) run.Do($"click {calculator}/button_{key}");
         Assert.Contains("mainText  \"15\"", run.Show(calculator));
@@ -185,7 +183,7 @@ public class TaskTests
         string Number(int digit) => $"click {panel}/Palette/Numbers/ElementButton(Clone)[{digit}]";
         string Operator(string op) => $"click {panel}/Palette/Operators/ElementButton(Clone)[" +
                                       Array.IndexOf(new[] { "+", "-", "*", "(", ")", "sin(", "Division", "Radical", "Square", "=" }, op) + "]";
-        using var run = Lab(3);
+        using var run = Run.Lab(3);
         run.Do("click LabCanvas/FormulaButton", Operator("Division"), $"click {formula}/Division/Top", Operator("Radical"),
             $"click {formula}/Division/Top/Radical/Radicand", Number(6), Number(4), $"click {formula}/Division/Bottom", Number(2),
             Operator("Square"), $"click {formula}", Operator("+"), Operator("sin("), Number(0), Operator(")"), Operator("="));
