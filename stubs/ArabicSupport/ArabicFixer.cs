@@ -11,21 +11,17 @@ namespace ArabicSupport
 {
     public static class ArabicFixer
     {
-        /// <summary>showTashkeel keeps the Arabic vowel marks (else they are removed);
-        /// useHinduNumbers writes the digits 0-9 as Arabic-Indic digits.</summary>
+        /// <summary>The callers keep the vowel marks and the Latin digits (true, false), which is
+        /// all this stand-in does.</summary>
         public static string Fix(string str, bool showTashkeel, bool useHinduNumbers)
         {
             if (string.IsNullOrEmpty(str)) return str;
-            return string.Join("\n", str.Split('\n').Select(line => FixLine(line, showTashkeel, useHinduNumbers)));
+            return string.Join("\n", str.Split('\n').Select(FixLine));
         }
 
-        private static string FixLine(string line, bool showTashkeel, bool useHinduNumbers)
+        private static string FixLine(string text)
         {
-            if (!line.Any(IsRightToLeft)) return line;
-            var text = new StringBuilder(line.Length);
-            foreach (var c in line)
-                if (showTashkeel || !(c >= '\u064B' && c <= '\u065F' || c == '\u0670'))
-                    text.Append(useHinduNumbers && c >= '0' && c <= '9' ? (char)('\u0660' + (c - '0')) : c);
+            if (!text.Any(IsRightToLeft)) return text;
 
             // Walk from the end: single characters come out reversed, left-to-right runs whole. A
             // run reaches back over left-to-right characters and the spaces between them.
@@ -36,7 +32,7 @@ namespace ArabicSupport
                 if (IsLeftToRight(text[end]))
                     for (var scan = end - 1; scan >= 0 && (IsLeftToRight(text[scan]) || char.IsWhiteSpace(text[scan])); scan--)
                         if (IsLeftToRight(text[scan])) start = scan;
-                result.Append(text.ToString(start, end - start + 1));
+                result.Append(text, start, end - start + 1);
                 end = start - 1;
             }
             return result.ToString();

@@ -36,13 +36,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Places the tween at the end of the sequence.</summary>
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            s.Append(t);
-            return s;
-        }
-
         /// <summary>Stops the tween where it is, until it is played again.</summary>
         public static Tweener Pause(this Tweener t)
         {

@@ -20,10 +20,7 @@ namespace DG.Tweening
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode) =>
             new Tweener(target, duration, () =>
             {
-                var start = target.rotation;
-                if (mode == RotateMode.Fast)
-                    return (e, k) => target.rotation = Quaternion.Slerp(start, Quaternion.Euler(endValue), e);
-                var startEuler = start.eulerAngles;
+                var startEuler = target.rotation.eulerAngles;
                 var change = endValue - startEuler;
                 return (e, k) => target.rotation = Quaternion.Euler(startEuler + change * (e + k));
             });

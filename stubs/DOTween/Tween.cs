@@ -18,7 +18,7 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
 
     public abstract class Tween
     {
@@ -146,13 +146,14 @@ namespace DG.Tweening
 
         internal Sequence() : base(null, 0f) { }
 
-        internal void Append(Tween tween)
+        /// <summary>Places the tween at the end of the sequence.</summary>
+        public Sequence Append(Tween tween)
         {
-            if (tween == null || tween.inSequence || !tween.active || tween.loops < 0) return;
             TweenManager.Tweens.Remove(tween);
             tween.inSequence = true;
             _items.Add((duration, tween));
             duration += tween.Length;
+            return this;
         }
 
         internal override void Startup() { }

@@ -106,7 +106,6 @@ namespace Pixeye.Actors
         {
             components[id] = component;
             owned[id] = true;
-            LayerKernel.Version++;
         }
 
         internal override void Free(int id)
@@ -116,7 +115,6 @@ namespace Pixeye.Actors
             catch (Exception e) { Debug.LogException(e); }
             components[id] = default;
             owned[id] = false;
-            LayerKernel.Version++;
         }
 
         internal override void Grow(int capacity)
@@ -147,21 +145,12 @@ namespace Pixeye.Actors
     public abstract class GroupCore : IEnumerable<ent>
     {
         private readonly StorageBase[] _storages;
-        private List<ent> _entities;
-        private int _version = -1;
 
         protected GroupCore(params StorageBase[] storages) { _storages = storages; }
 
-        public List<ent>.Enumerator GetEnumerator()
-        {
-            // A new list after each change, so a loop still running over the old one is not disturbed.
-            if (_version != LayerKernel.Version)
-            {
-                _entities = LayerKernel.Alive().Where(e => _storages.All(s => s.Owns(e.id))).ToList();
-                _version = LayerKernel.Version;
-            }
-            return _entities.GetEnumerator();
-        }
+        // A new list each loop, so a change made while looping does not disturb it.
+        public List<ent>.Enumerator GetEnumerator() =>
+            LayerKernel.Alive().Where(e => _storages.All(s => s.Owns(e.id))).ToList().GetEnumerator();
 
         IEnumerator<ent> IEnumerable<ent>.GetEnumerator() => GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

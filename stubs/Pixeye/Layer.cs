@@ -188,17 +188,12 @@ namespace Pixeye.Actors
 
         internal ObjFactory(Layer layer) { _layer = layer; }
 
-        /// <summary>The entity of this game object: an actor's own entity (made now if it has none
-        /// yet), the entity already bound to the object, or a new one bound to it.</summary>
+        /// <summary>The entity of the game object's actor, made now if it has none yet.</summary>
         public ent Init(GameObject go)
         {
             var actor = go.GetComponent<Actor>();
-            if (actor != null)
-            {
-                actor.Layer = _layer;
-                return actor.MakeEntity();
-            }
-            return LayerKernel.TryFind(go, out var existing) ? existing : LayerKernel.Create(go);
+            actor.Layer = _layer;
+            return actor.MakeEntity();
         }
     }
 }

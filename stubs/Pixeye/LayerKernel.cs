@@ -29,9 +29,6 @@ namespace Pixeye.Actors
         private static GameObject[] _objects = new GameObject[0];
         private static int _next = 1;
 
-        /// <summary>Changes whenever an entity is made or released or gains or loses a component.</summary>
-        internal static int Version;
-
         static LayerKernel()
         {
             Grow(Math.Max(2, Settings.SizeEntities));
@@ -44,26 +41,12 @@ namespace Pixeye.Actors
             if (id >= _alive.Length) Grow(_alive.Length * 2);
             _alive[id] = true;
             _objects[id] = bound;
-            Version++;
             return new ent(id);
         }
 
         internal static bool IsAlive(int id) => id > 0 && id < _next && _alive[id];
 
         internal static GameObject ObjectOf(int id) => IsAlive(id) ? _objects[id] : null;
-
-        /// <summary>The live entity bound to this game object, if there is one.</summary>
-        internal static bool TryFind(GameObject go, out ent entity)
-        {
-            for (var id = 1; id < _next; id++)
-                if (_alive[id] && ReferenceEquals(_objects[id], go))
-                {
-                    entity = new ent(id);
-                    return true;
-                }
-            entity = default;
-            return false;
-        }
 
         internal static IEnumerable<ent> Alive()
         {
@@ -78,7 +61,6 @@ namespace Pixeye.Actors
             var go = _objects[id];
             _alive[id] = false;
             _objects[id] = null;
-            Version++;
             if (destroyObject && go != null) Object.Destroy(go);
         }
 

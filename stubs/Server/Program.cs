@@ -26,9 +26,8 @@
 //                                       with System.Net.WebClient, which the engine stand-in does
 //                                       not redirect.
 //   POST /api/physics/check/status      translations server: {"physics_interface_translation":"yyyy-MM-dd HH:mm:ss"},
-//                                       the date the translations last changed.
-//   POST /api/physics/get/translations  translations server: the translations file, or, without
-//                                       one, no new translations: {"lang":[],"TextField":[]}.
+//                                       the date the server's data folder was made.
+//   POST /api/physics/get/translations  translations server: no new translations: {"lang":[],"TextField":[]}.
 //   POST /api/wd/password/reset         password reset (accounts.example): field email.
 //                                       {"success":true,"message":...} for a stored user, else
 //                                       {"success":false,"message":...}.
@@ -43,12 +42,8 @@
 //                                                printed on the first line).
 //   --data DIR          LAB_SERVER_DATA          data folder for users.json and the update files
 //                                                (default: a new temporary folder, removed on stop).
-//   --versions LIST     LAB_SERVER_VERSIONS      the versions the update route offers: a path to a
-//                                                JSON file (["1.0.0","1.1.0"] or
-//                                                [{"version":"1.1.0","linkType":"windows_final"}])
-//                                                or a list such as "1.0.0,1.1.0" (default "1.0.0").
-//   --translations FILE LAB_SERVER_TRANSLATIONS  a translations JSON file ({"lang":[...],"TextField":[...]})
-//                                                to serve; its write time is the status date.
+//   --versions LIST     LAB_SERVER_VERSIONS      the versions the update route offers, such as
+//                                                "1.0.0,1.1.0" (default "1.0.0").
 //   --smtp N            LAB_SMTP_PORT            also the SMTP stand-in (Smtp.cs) on this port of
 //                                                127.0.0.1 (0 = a free one), mail kept in DATA/mail;
 //                                                its address is printed on the second line.
@@ -86,7 +81,6 @@ namespace LabServer
         private static UserStore _store;
         private static List<VersionEntry> _versions;
         private static string _baseUrl;
-        private static string _translationsFile;
 
         public static int Main(string[] args)
         {
@@ -95,7 +89,6 @@ namespace LabServer
                 ["--port"] = Environment.GetEnvironmentVariable("LAB_SERVER_PORT"),
                 ["--data"] = Environment.GetEnvironmentVariable("LAB_SERVER_DATA"),
                 ["--versions"] = Environment.GetEnvironmentVariable("LAB_SERVER_VERSIONS"),
-                ["--translations"] = Environment.GetEnvironmentVariable("LAB_SERVER_TRANSLATIONS"),
                 ["--smtp"] = Environment.GetEnvironmentVariable("LAB_SMTP_PORT"),
             };
             for (var i = 0; i < args.Length; i++)
@@ -103,7 +96,7 @@ namespace LabServer
                 var option = args[i].Split('=', 2);
                 if (!settings.ContainsKey(option[0]) || option.Length == 1 && i + 1 >= args.Length)
                 {
-                    Console.Error.WriteLine("usage: Server [--port N] [--data DIR] [--versions FILE|LIST] [--translations FILE] [--smtp N]");
+                    Console.Error.WriteLine("usage: Server [--port N] [--data DIR] [--versions LIST] [--smtp N]");
                     return 2;
                 }
                 settings[option[0]] = option.Length == 2 ? option[1] : args[++i];
@@ -125,12 +118,6 @@ namespace LabServer
                 _baseUrl = "http://127.0.0.1:" + port;
                 _store = new UserStore(dataFolder);
                 _versions = ReadVersions(string.IsNullOrEmpty(settings["--versions"]) ? "1.0.0" : settings["--versions"], dataFolder);
-                if (!string.IsNullOrEmpty(settings["--translations"]))
-                {
-                    _translationsFile = Path.GetFullPath(settings["--translations"]);
-                    // Read once now so a broken file stops the start instead of a later request.
-                    JsonNode.Parse(File.ReadAllText(_translationsFile));
-                }
                 listener.Prefixes.Add(_baseUrl + "/");
                 listener.Start();
             }
@@ -150,8 +137,7 @@ namespace LabServer
             using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, Stop);
             using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, Stop);
             Console.WriteLine("stand-in server listening on " + _baseUrl + "/ (data " + dataFolder + ", " + _store.UserCount +
-                              " users, versions " + string.Join(",", _versions.Select(v => v.Version)) +
-                              (_translationsFile != null ? ", translations " + _translationsFile : "") + ")");
+                              " users, versions " + string.Join(",", _versions.Select(v => v.Version)) + ")");
             if (!string.IsNullOrEmpty(settings["--smtp"]))
                 Console.WriteLine("stand-in SMTP listening on 127.0.0.1:" + ((IPEndPoint)Smtp.Start(int.Parse(settings["--smtp"]),
                     Path.Combine(dataFolder, "mail")).LocalEndpoint).Port + " (mail kept in " + Path.Combine(dataFolder, "mail") + ")");
@@ -256,18 +242,10 @@ namespace LabServer
                         download.Add(new JsonObject { ["version"] = v.Version, ["link"] = v.Link, ["linkType"] = v.LinkType });
                     return Ok(new JsonObject { ["version"] = _versions[0].Version, ["windows_beta"] = _versions[0].Link, ["download"] = download });
                 case "/api/physics/check/status":
-                    // With a translations file the date is its last change; without one nothing has
-                    // changed since the server's data folder was made.
-                    return Ok(new JsonObject
-                    {
-                        ["physics_interface_translation"] = _translationsFile != null
-                            ? File.GetLastWriteTimeUtc(_translationsFile).ToString(UserStore.DateFormat)
-                            : _store.CreatedAt
-                    });
+                    // Nothing has changed since the server's data folder was made.
+                    return Ok(new JsonObject { ["physics_interface_translation"] = _store.CreatedAt });
                 case "/api/physics/get/translations":
-                    return _translationsFile != null
-                        ? new Reply(200, File.ReadAllText(_translationsFile))
-                        : Ok(new JsonObject { ["lang"] = new JsonArray(), ["TextField"] = new JsonArray() });
+                    return Ok(new JsonObject { ["lang"] = new JsonArray(), ["TextField"] = new JsonArray() });
                 case "/api/wd/password/reset":
                     return _store.IsUser(Field("email"))
                         ? Ok(new JsonObject { ["success"] = true, ["message"] = "We have emailed your password reset link." })
@@ -286,23 +264,11 @@ namespace LabServer
             new Reply(status, new JsonObject { ["success"] = false, ["message"] = message }.ToJsonString(ReplyOptions));
 
         // The version list, newest first (the scripts take the first entry as the latest release);
-        // a version without a link gets an update file in the data folder, served under /downloads/.
+        // each version gets an update file in the data folder, served under /downloads/.
         private static List<VersionEntry> ReadVersions(string source, string dataFolder)
         {
-            var entries = new List<VersionEntry>();
-            if (File.Exists(source))
-                foreach (var item in JsonNode.Parse(File.ReadAllText(source)).AsArray())
-                    entries.Add(item is JsonObject o
-                        ? new VersionEntry
-                        {
-                            Version = (string)o["version"] ?? throw new FormatException("a version entry has no \"version\""),
-                            Link = (string)o["link"],
-                            LinkType = (string)o["linkType"]
-                        }
-                        : new VersionEntry { Version = item.GetValue<string>() });
-            else
-                foreach (var version in source.Split(new[] { ',', ';', ' ', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries))
-                    entries.Add(new VersionEntry { Version = version });
+            var entries = source.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(version => new VersionEntry { Version = version, LinkType = "windows_final" }).ToList();
             if (entries.Count == 0) throw new FormatException("no versions in " + source);
             entries.Sort((x, y) => CompareVersions(y.Version, x.Version));
 
@@ -310,8 +276,6 @@ namespace LabServer
             Directory.CreateDirectory(folder);
             foreach (var entry in entries)
             {
-                entry.LinkType ??= "windows_final";
-                if (entry.Link != null) continue;
                 var name = "update-" + Regex.Replace(entry.Version, "[^A-Za-z0-9.-]", "_") + ".bin";
                 entry.FilePath = Path.Combine(folder, name);
                 entry.Link = _baseUrl + "/downloads/" + name;

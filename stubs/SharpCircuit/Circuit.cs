@@ -31,7 +31,6 @@ namespace SharpCircuit
 
         private readonly List<(Lead a, Lead b)> _connections = new List<(Lead, Lead)>();
         private bool _analyzed;
-        private double _time;
         private int[] _nodeVar;   // matrix column of a node, -1 for a reference node
         private int _varCount;    // node columns; branch currents follow them
         private int _branchCount;
@@ -59,7 +58,8 @@ namespace SharpCircuit
 
         public void needAnalyze() => _analyzed = false;
 
-        public void resetTime() => _time = 0;
+        /// <summary>The circuit keeps no clock of its own: each tick is one step from the state it holds.</summary>
+        public void resetTime() { }
 
         public void doTick()
         {
@@ -76,7 +76,6 @@ namespace SharpCircuit
                 if (e.isVoltageSource) e.current = x[_varCount + e.branch];
                 e.commit(this);
             }
-            _time += TimeStep;
         }
 
         // Numbers the nodes, checks for loops of zero-resistance branches and picks the reference nodes.
