@@ -12,18 +12,12 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
@@ -41,31 +35,26 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-        public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
     }
 
     public static class Time
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         /// <summary>The simulated length of one frame in seconds (unscaled).</summary>
-        public static float FrameLength { get; set; } = 1f / 60f;
+        public static float FrameLength { get; } = 1f / 60f;
 
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = FrameLength;
             unscaledTime += FrameLength;
             deltaTime = FrameLength * timeScale;
             time += deltaTime;
@@ -76,23 +65,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
-        public static void LogException(Exception e, Object context) => Write(LogType.Exception, e);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
         // Drawing helpers of the editor's scene view: there is no scene view here.
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 
         private static void Write(LogType type, object message)
@@ -103,10 +81,6 @@ namespace UnityEngine
             Application.RaiseLog(text, type == LogType.Exception ? (message as Exception)?.StackTrace ?? "" : "", type);
         }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, OSXPlayer, WindowsEditor }
-    public enum SystemLanguage { English, Russian, Ukrainian, Unknown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -125,19 +99,10 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath { get; set; } = Setting("LAB_STREAMING_ASSETS_DIR",
             Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
-        public static string dataPath => AppContext.BaseDirectory;
         public static string version { get; set; } = Setting("LAB_APP_VERSION", "1.0.0");
         public static string unityVersion => "2021.3.0f1";
-        public static string productName => "Lab";
-        public static string companyName => "Lab";
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Set by Quit; the player ends its run.</summary>
         public static bool QuitRequested { get; set; }
         /// <summary>The URLs that OpenURL was asked to open, last one last.</summary>
@@ -197,25 +162,17 @@ namespace UnityEngine
         private static float _scroll, _pendingScroll;
 
         public static Vector3 mousePosition => _mouse;
-        public static Vector2 mouseScrollDelta => new Vector2(0, _scroll);
-        public static bool anyKey => Held.Count > 0;
-        public static bool anyKeyDown => Down.Count > 0;
         public static bool touchSupported => false;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool mousePresent => true;
 
         public static bool GetKey(KeyCode k) => Held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => Down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => Up.Contains(k);
-        public static bool GetKey(string k) => GetKey(Parse(k));
-        public static bool GetKeyDown(string k) => GetKeyDown(Parse(k));
         public static bool GetMouseButton(int b) => Held.Contains(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => Down.Contains(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => Up.Contains(KeyCode.Mouse0 + b);
-
-        private static KeyCode Parse(string k) => (KeyCode)Enum.Parse(typeof(KeyCode), k, true);
 
         // "Mouse X"/"Mouse Y": the movement since the last frame, in the engine's axis units.
         public static float GetAxis(string axis)
@@ -230,8 +187,6 @@ namespace UnityEngine
                 default: return 0f;
             }
         }
-
-        public static float GetAxisRaw(string axis) => GetAxis(axis);
 
         /// <summary>The player: a key or button goes down (true) or up (false) at the next frame.</summary>
         public static void Queue(KeyCode key, bool down) => Pending.Add((key, down));
@@ -270,10 +225,7 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
     }
-
-    public enum CursorLockMode { None, Locked, Confined }
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
@@ -296,11 +248,10 @@ namespace UnityEngine
 
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static Resolution[] resolutions => _resolutions.ToArray();
         public static Resolution currentResolution => _resolutions[_resolutions.Length - 1];
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+        public static FullScreenMode fullScreenMode { set => fullScreen = value != FullScreenMode.Windowed; }
 
         // The window's show state, as the native stand-in of user32 (stubs/Native) keeps it.
         [DllImport("user32.dll")] private static extern int WindowState();
@@ -311,14 +262,6 @@ namespace UnityEngine
             width = w;
             height = h;
             fullScreen = full;
-        }
-
-        public static void SetResolution(int w, int h, FullScreenMode mode)
-        {
-            width = w;
-            height = h;
-            fullScreenMode = mode;
-            fullScreen = mode != FullScreenMode.Windowed;
         }
     }
 
@@ -338,7 +281,6 @@ namespace UnityEngine
     {
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static string deviceName => Environment.MachineName;
-        public static string deviceUniqueIdentifier => Environment.MachineName;
         public static string graphicsDeviceName => "Stand-in graphics";
         public static string processorType => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? "x86_64";
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
@@ -359,7 +301,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
         {
@@ -387,12 +328,7 @@ namespace UnityEngine
             return placeholder;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object =>
-            Registry.Where(p => p.Key.StartsWith(path) && p.Value is T).Select(p => (T)p.Value).ToArray();
-
-        public static T GetBuiltinResource<T>(string path) where T : Object => Load<T>(path);
         public static Object GetBuiltinResource(Type type, string path) => Load(path, type);
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class PlayerPrefs
@@ -428,15 +364,13 @@ namespace UnityEngine
         };
 
         public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, Settings);
-        public static string ToJson(object obj, bool pretty) =>
-            JsonConvert.SerializeObject(obj, pretty ? Formatting.Indented : Formatting.None, Settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, Settings);
 
         // The engine's JSON uses the public and [SerializeField] fields, not properties.
         private sealed class FieldsResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
         {
             protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType) =>
-                FieldSerializer.SerializedFields(objectType, false).Cast<System.Reflection.MemberInfo>().ToList();
+                FieldSerializer.SerializedFields(objectType).Cast<System.Reflection.MemberInfo>().ToList();
 
             protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member,
                 MemberSerialization memberSerialization)

@@ -48,7 +48,7 @@ namespace UnityEngine
             foreach (var b in list)
                 if (b._started && b.isActiveAndEnabled)
                     CallMessage(b, "Update", null);
-            ResumeCoroutines(c => !(c.Waiting is WaitForEndOfFrame) && !(c.Waiting is WaitForFixedUpdate));
+            ResumeCoroutines(c => !(c.Waiting is WaitForEndOfFrame));
             Context.Drain();
             foreach (var b in Snapshot())
                 if (b._started && b.isActiveAndEnabled)
@@ -69,7 +69,6 @@ namespace UnityEngine
                 foreach (var b in Snapshot())
                     if (b._started && b.isActiveAndEnabled)
                         CallMessage(b, "FixedUpdate", null);
-                ResumeCoroutines(c => c.Waiting is WaitForFixedUpdate);
             }
         }
 
@@ -275,13 +274,6 @@ namespace UnityEngine
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var c in Coroutines.Where(c => c.Owner == owner)) c.Done = true;
-        }
-
-        internal static void StopInvokes(MonoBehaviour owner, string method)
-        {
-            foreach (var c in Coroutines.Where(c => c.Owner == owner))
-                if (c.InvokeName != null && (method == null || c.InvokeName == method))
-                    c.Done = true;
         }
 
         private static void ResumeCoroutines(Func<Coroutine, bool> phase)

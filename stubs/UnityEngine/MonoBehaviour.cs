@@ -11,8 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool _awoken, _started, _onEnabled;
         [NonSerialized] internal int _order, _sequence;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -24,31 +22,8 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)GetType().GetMethod(methodName,
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
-                System.Reflection.BindingFlags.NonPublic).Invoke(this, null));
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-
-        public void Invoke(string methodName, float time) =>
-            Engine.StartCoroutine(this, InvokeLater(methodName, time, -1f)).InvokeName = methodName;
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.StartCoroutine(this, InvokeLater(methodName, time, repeatRate)).InvokeName = methodName;
-        public void CancelInvoke() => Engine.StopInvokes(this, null);
-        public void CancelInvoke(string methodName) => Engine.StopInvokes(this, methodName);
-
-        internal IEnumerator InvokeLater(string methodName, float time, float repeat)
-        {
-            yield return new WaitForSeconds(time);
-            do
-            {
-                Engine.CallMessage(this, methodName, null);
-                if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-            } while (repeat >= 0f);
-        }
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -75,7 +50,6 @@ namespace UnityEngine
         internal object Waiting;
         internal float WaitUntilTime;
         internal bool Done;
-        internal string InvokeName;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -83,8 +57,6 @@ namespace UnityEngine
             Routine = routine;
             Stack.Push(routine);
         }
-
-        internal void Stop() => Done = true;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -94,52 +66,11 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
-        private bool _isDone;
-        public bool allowSceneActivation { get; set; } = true;
-        public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool isDone => _isDone;
-        public event Action<AsyncOperation> completed;
+        public bool isDone { get; private set; }
 
-        internal void Complete()
-        {
-            if (_isDone) return;
-            _isDone = true;
-            progress = 1f;
-            completed?.Invoke(this);
-        }
+        internal void Complete() => isDone = true;
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
             (T)Instantiate((Object)original, position, rotation, parent);
 
         public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) =>
             Clone(original, parent, worldPositionStays, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
@@ -86,7 +85,7 @@ namespace UnityEngine
                 var map = new Dictionary<object, object>();
                 var copy = (Object)CreateInstance(original.GetType());
                 map[original] = copy;
-                FieldSerializer.CopyFields(original, copy, map, true);
+                FieldSerializer.CopyFields(original, copy, map);
                 copy.name = original.name + "(Clone)";
                 if (copy is ScriptableObject so) Engine.Awaken(so);
                 return copy;
@@ -96,7 +95,7 @@ namespace UnityEngine
             var clone = CloneHierarchy(sourceGo, mapping);
             foreach (var pair in mapping.ToList())
                 if (pair.Key is Component)
-                    FieldSerializer.CopyFields(pair.Key, pair.Value, mapping, false);
+                    FieldSerializer.CopyFields(pair.Key, pair.Value, mapping);
             clone.name = sourceGo.name + "(Clone)";
             var t = clone.transform;
             if (parent != null)
@@ -132,13 +131,10 @@ namespace UnityEngine
         internal static object CreateInstance(Type t) => Activator.CreateInstance(t, true);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive) =>
             Engine.AllComponents(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
-            Engine.AllComponents(includeInactive).Where(c => c is T).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) =>
             Engine.AllComponents(false).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
     }
@@ -151,7 +147,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, FieldInfo[]> Fields = new Dictionary<Type, FieldInfo[]>();
         private static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
-        internal static FieldInfo[] SerializedFields(Type type, bool engineOwn)
+        internal static FieldInfo[] SerializedFields(Type type)
         {
             lock (Fields)
             {
@@ -164,8 +160,7 @@ namespace UnityEngine
                     {
                         if (f.IsNotSerialized || f.IsInitOnly && !(t.Assembly == EngineAssembly)) continue;
                         var own = t.Assembly == EngineAssembly;
-                        if (own || f.IsPublic || f.IsDefined(typeof(SerializeField), true) ||
-                            f.IsDefined(typeof(SerializeReference), true))
+                        if (own || f.IsPublic || f.IsDefined(typeof(SerializeField), true))
                             list.Add(f);
                     }
                 }
@@ -173,18 +168,17 @@ namespace UnityEngine
             }
         }
 
-        internal static void CopyFields(object from, object to, Dictionary<object, object> map, bool engineOwn)
+        internal static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
-            foreach (var f in SerializedFields(from.GetType(), engineOwn))
+            foreach (var f in SerializedFields(from.GetType()))
             {
                 if (f.IsInitOnly && f.FieldType.IsValueType) continue;
                 var value = f.GetValue(from);
-                if (TryCopyValue(value, f.FieldType, map, 0, out var copy)) f.SetValue(to, copy);
+                if (TryCopyValue(value, map, 0, out var copy)) f.SetValue(to, copy);
             }
         }
 
-        private static bool TryCopyValue(object value, Type declared, Dictionary<object, object> map, int depth,
-            out object copy)
+        private static bool TryCopyValue(object value, Dictionary<object, object> map, int depth, out object copy)
         {
             copy = value;
             if (value == null) return true;
@@ -201,16 +195,15 @@ namespace UnityEngine
                 var et = type.GetElementType();
                 var a = Array.CreateInstance(et, array.Length);
                 for (var i = 0; i < array.Length; i++)
-                    if (TryCopyValue(array.GetValue(i), et, map, depth + 1, out var e)) a.SetValue(e, i);
+                    if (TryCopyValue(array.GetValue(i), map, depth + 1, out var e)) a.SetValue(e, i);
                 copy = a;
                 return true;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var et = type.GetGenericArguments()[0];
                 var l = (IList)Activator.CreateInstance(type);
                 foreach (var item in (IList)value)
-                    l.Add(TryCopyValue(item, et, map, depth + 1, out var e) ? e : null);
+                    l.Add(TryCopyValue(item, map, depth + 1, out var e) ? e : null);
                 copy = l;
                 return true;
             }
@@ -220,10 +213,10 @@ namespace UnityEngine
                 object instance;
                 try { instance = Object.CreateInstance(type); }
                 catch (MissingMethodException) { instance = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
-                foreach (var f in SerializedFields(type, type.Assembly == EngineAssembly))
+                foreach (var f in SerializedFields(type))
                 {
                     if (f.IsInitOnly && f.FieldType.IsValueType) continue;
-                    if (TryCopyValue(f.GetValue(value), f.FieldType, map, depth + 1, out var e)) f.SetValue(instance, e);
+                    if (TryCopyValue(f.GetValue(value), map, depth + 1, out var e)) f.SetValue(instance, e);
                 }
                 copy = instance;
                 return true;

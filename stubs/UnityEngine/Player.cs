@@ -276,25 +276,9 @@ namespace UnityEngine
         private void Type(string rest)
         {
             var (go, text) = FindWithValue(rest);
-            var field = go.GetComponent<InputField>();
-            var tmp = go.GetComponent<TMP_InputField>();
-            if (field == null && tmp == null) throw new PlayerException("not an input field: " + go.name);
-            Events.SetSelectedGameObject(go);
-            if (field != null)
-            {
-                field.ActivateInputField();
-                field.SelectAll();
-                field.TypeText(text);
-                field.DeactivateInputField();
-            }
-            else
-            {
-                tmp.ActivateInputField();
-                tmp.SelectAll();
-                tmp.TypeText(text);
-                tmp.DeactivateInputField();
-            }
-            Events.SetSelectedGameObject(null);
+            var field = go.GetComponent<TextEntry>();
+            if (field == null) throw new PlayerException("not an input field: " + go.name);
+            field.Type(text);
         }
 
         private void Set(string rest)
@@ -302,8 +286,7 @@ namespace UnityEngine
             var (go, value) = FindWithValue(rest);
             var toggle = go.GetComponent<Toggle>();
             var slider = go.GetComponent<Slider>();
-            var dropdown = go.GetComponent<Dropdown>();
-            var tmpDropdown = go.GetComponent<TMP_Dropdown>();
+            var dropdown = go.GetComponent<TMP_Dropdown>();
             if (toggle != null)
             {
                 var on = value == "on" || value == "1" || value == "true";
@@ -311,7 +294,6 @@ namespace UnityEngine
             }
             else if (slider != null) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (dropdown != null) dropdown.value = int.Parse(value);
-            else if (tmpDropdown != null) tmpDropdown.value = int.Parse(value);
             else throw new PlayerException("nothing to set on " + go.name);
         }
 
@@ -331,14 +313,6 @@ namespace UnityEngine
                     Describe(root, 0, sb);
             }
             _out.Write(sb.ToString());
-        }
-
-        /// <summary>The same as show, as text.</summary>
-        public static string Screen(string path)
-        {
-            var w = new StringWriter();
-            new Player(w).Show(path);
-            return w.ToString();
         }
 
         private static bool Describe(GameObject go, int depth, StringBuilder sb)
@@ -368,8 +342,7 @@ namespace UnityEngine
             if (group != null && group.alpha < 0.01f) parts.Add("(transparent)");
             else if (group != null && group.alpha < 0.99f)
                 parts.Add(string.Format(CultureInfo.InvariantCulture, "(alpha {0:0.00})", group.alpha));
-            if (go.GetComponent<InputField>() is InputField field) parts.Add($"[input \"{field.text}\"]");
-            else if (go.GetComponent<TMP_InputField>() is TMP_InputField tmpField) parts.Add($"[input \"{tmpField.text}\"]");
+            if (go.GetComponent<TextEntry>() is TextEntry field) parts.Add($"[input \"{field.text}\"]");
             else if (go.GetComponent<Text>() is Text text && text.enabled) parts.Add(Quote(text.text));
             else if (go.GetComponent<TMP_Text>() is TMP_Text tmp && tmp.enabled) parts.Add(Quote(tmp.text));
             else if (go.GetComponent<TEXDraw>() is TEXDraw tex && tex.enabled) parts.Add(Quote(tex.text));
@@ -377,10 +350,8 @@ namespace UnityEngine
             if (go.GetComponent<Slider>() is Slider slider)
                 parts.Add(string.Format(CultureInfo.InvariantCulture, "[slider {0:0.###} of {1:0.###}..{2:0.###}]",
                     slider.value, slider.minValue, slider.maxValue));
-            if (go.GetComponent<Dropdown>() is Dropdown dropdown)
+            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
                 parts.Add(Choice(dropdown.value, dropdown.options.Select(o => o.text)));
-            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown tmpDropdown)
-                parts.Add(Choice(tmpDropdown.value, tmpDropdown.options.Select(o => o.text)));
             if (go.GetComponent<Image>() is Image image && image.type == Image.Type.Filled && image.enabled)
                 parts.Add(string.Format(CultureInfo.InvariantCulture, "[fill {0:0.##}]", image.fillAmount));
             if (go.GetComponent<Selectable>() is Selectable selectable)

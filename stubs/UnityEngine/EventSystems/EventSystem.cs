@@ -2,7 +2,7 @@
 // the player names the object under the pointer and calls PointerEnter/Down/Move/Up, and the
 // EventSystem turns that into the handler calls a real pointer produces, in the same order
 // (enter/exit, down, up, click when released over the pressed object, begin drag past the drag
-// threshold, drag, drop, end drag). Each event goes to the nearest object up the parents that has
+// threshold, drag, end drag). Each event goes to the nearest object up the parents that has
 // an enabled handler for it; enter and exit go to every object between the old and new target.
 using System;
 using System.Collections.Generic;
@@ -16,11 +16,7 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public EventSystem eventSystem { get; }
-    }
+    public class BaseEventData { }
 
     /// <summary>What the pointer hit: the object and where on the screen.</summary>
     public struct RaycastResult
@@ -32,8 +28,6 @@ namespace UnityEngine.EventSystems
     /// <summary>The pointer's state, handed to every pointer handler.</summary>
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
@@ -54,14 +48,12 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> Enabled = new List<EventSystem>();
 
         public int pixelDragThreshold = 10;
-        [NonSerialized] private GameObject selected;
         [NonSerialized] private PointerEventData pointerState;
 
         /// <summary>The first event system that was enabled and still is.</summary>
@@ -74,11 +66,8 @@ namespace UnityEngine.EventSystems
 
         private void OnDisable() => Enabled.Remove(this);
 
-        public GameObject currentSelectedGameObject => selected;
-        public void SetSelectedGameObject(GameObject value) => selected = value;
-
         /// <summary>The mouse pointer.</summary>
-        public PointerEventData pointer => pointerState ?? (pointerState = new PointerEventData(this));
+        public PointerEventData pointer => pointerState ?? (pointerState = new PointerEventData());
 
         /// <summary>Whether the pointer is over a shown UI object.</summary>
         public bool IsPointerOverGameObject() => pointer.pointerEnter != null && pointer.pointerEnter.activeInHierarchy;
@@ -142,11 +131,7 @@ namespace UnityEngine.EventSystems
             Send<IPointerUpHandler>(p.pointerPress, h => h.OnPointerUp(p));
             if (p.eligibleForClick && p.pointerClick != null && p.pointerClick == HandlerOf<IPointerClickHandler>(target))
                 Send<IPointerClickHandler>(p.pointerClick, h => h.OnPointerClick(p));
-            if (p.dragging)
-            {
-                Send<IDropHandler>(HandlerOf<IDropHandler>(target), h => h.OnDrop(p));
-                Send<IEndDragHandler>(p.pointerDrag, h => h.OnEndDrag(p));
-            }
+            if (p.dragging) Send<IEndDragHandler>(p.pointerDrag, h => h.OnEndDrag(p));
             p.pointerPress = p.pointerClick = p.pointerDrag = null;
             p.dragging = p.eligibleForClick = false;
             PointerEnter(target);
@@ -201,11 +186,10 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, BeginDrag, EndDrag }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown }
 
     /// <summary>Calls the callbacks of its entries for the pointer events the object receives.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
     {
         [Serializable]
         public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
@@ -213,7 +197,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -229,11 +213,5 @@ namespace UnityEngine.EventSystems
         public void OnPointerEnter(PointerEventData eventData) => Fire(EventTriggerType.PointerEnter, eventData);
         public void OnPointerExit(PointerEventData eventData) => Fire(EventTriggerType.PointerExit, eventData);
         public void OnPointerDown(PointerEventData eventData) => Fire(EventTriggerType.PointerDown, eventData);
-        public void OnPointerUp(PointerEventData eventData) => Fire(EventTriggerType.PointerUp, eventData);
-        public void OnPointerClick(PointerEventData eventData) => Fire(EventTriggerType.PointerClick, eventData);
-        public void OnBeginDrag(PointerEventData eventData) => Fire(EventTriggerType.BeginDrag, eventData);
-        public void OnDrag(PointerEventData eventData) => Fire(EventTriggerType.Drag, eventData);
-        public void OnEndDrag(PointerEventData eventData) => Fire(EventTriggerType.EndDrag, eventData);
-        public void OnDrop(PointerEventData eventData) => Fire(EventTriggerType.Drop, eventData);
     }
 }

@@ -84,7 +84,7 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) => Slot(name).textureOffset = value;
 
         /// <summary>The texture of the shader's main texture property.</summary>
-        public Texture mainTexture { get => Get("_MainTex")?.texture; set => Slot("_MainTex").texture = value; }
+        public Texture mainTexture { set => Slot("_MainTex").texture = value; }
 
         public void EnableKeyword(string keyword)
         {
@@ -105,28 +105,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        private Texture2D m_Texture;
-        private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
-        private float m_PixelsPerUnit = 100f;
-        private Vector4 m_Border;
-
         internal Sprite() { }
-
-        /// <summary>The part of the texture the sprite shows, in pixels.</summary>
-        public Rect rect => m_Rect;
-        public float pixelsPerUnit => m_PixelsPerUnit;
-        /// <summary>The edges kept unstretched when the sprite is sliced (left, bottom, right, top).</summary>
-        public Vector4 border => m_Border;
-
-        /// <summary>The texture the sprite is cut from (a placeholder sprite comes with its own).</summary>
-        public Texture2D texture => m_Texture ?? (m_Texture = new Texture2D { name = name });
     }
 
-    public sealed class Font : Object
-    {
-        /// <summary>Whether the font draws the character: every printable one.</summary>
-        public bool HasCharacter(char c) => !char.IsControl(c);
-    }
+    public sealed class Font : Object { }
 
     public sealed class Mesh : Object
     {

@@ -1,6 +1,6 @@
 // Stand-in for the engine's audio (UnityEngine, UnityEngine.Audio): an AudioSource keeps its
 // settings and counts as playing for its clip's length (divided by the pitch) on the unscaled
-// clock; a mixer holds named groups under "Master". No sound is made.
+// clock; a mixer holds its "Master" group. No sound is made.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,17 +15,9 @@ namespace UnityEngine.Audio
     {
         private List<AudioMixerGroup> m_Groups = new List<AudioMixerGroup>();
 
-        public AudioMixer() => AddGroup("Master");
+        public AudioMixer() => m_Groups.Add(new AudioMixerGroup { name = "Master" });
 
-        /// <summary>The host: adds a group of that name under Master, as the mixer asset would hold it.</summary>
-        public AudioMixerGroup AddGroup(string groupName)
-        {
-            var group = m_Groups.FirstOrDefault(g => g.name == groupName);
-            if (group == null) m_Groups.Add(group = new AudioMixerGroup { name = groupName });
-            return group;
-        }
-
-        /// <summary>The groups whose name contains the text (Master first).</summary>
+        /// <summary>The groups whose name contains the text.</summary>
         public AudioMixerGroup[] FindMatchingGroups(string subPath) =>
             m_Groups.Where(g => string.IsNullOrEmpty(subPath) || g.name.Contains(subPath)).ToArray();
     }

@@ -157,16 +157,10 @@ namespace UnityEngine
         public float range = 10f;
     }
 
-    /// <summary>The legacy animation player: it keeps which clip was last asked to play (poses are not computed).</summary>
+    /// <summary>The legacy animation player: poses are not computed, so playing a clip changes nothing.</summary>
     public sealed class Animation : Behaviour
     {
-        internal string Playing { get; private set; }
-
-        public bool Play(string animation)
-        {
-            Playing = animation;
-            return true;
-        }
+        public void Play(string animation) { }
     }
 
     // Realtime global illumination: nothing is lit here, so there is nothing to recompute.

@@ -44,7 +44,7 @@ namespace UnityEngine.SceneManagement
         private static void FillObject(object target, GameObject owner, List<Component> held, Queue<Component> queue, int depth)
         {
             if (depth > 6) return;
-            foreach (var f in FieldSerializer.SerializedFields(target.GetType(), false))
+            foreach (var f in FieldSerializer.SerializedFields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == EngineAssembly || f.IsInitOnly) continue;
                 var value = f.GetValue(target);

@@ -14,11 +14,6 @@ namespace UnityEngine.SceneManagement
         internal SceneData Data;
         internal Scene(SceneData data) { Data = data; }
         public string name => Data?.Name;
-        public bool isLoaded => Data != null && Data.Loaded;
-        public bool IsValid() => Data != null;
-        public int handle => Data?.Handle ?? 0;
-        public int buildIndex => Data?.Handle ?? -1;
-        public int rootCount => Data?.Roots.Count ?? 0;
         public GameObject[] GetRootGameObjects() => Data?.Roots.Where(r => !r._destroyed).ToArray() ?? new GameObject[0];
         public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
         public static bool operator !=(Scene a, Scene b) => a.Data != b.Data;
@@ -45,33 +40,22 @@ namespace UnityEngine.SceneManagement
         private static SceneData _active;
         private static SceneData _building;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCount => Scenes.Count;
-
         /// <summary>The host registers how each scene is built (the engine's scene files).</summary>
         public static void Register(string name, Action builder) => Builders[name] = builder;
 
         public static Scene GetActiveScene() => new Scene(_active);
-        public static Scene GetSceneAt(int index) => new Scene(Scenes[index]);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.FirstOrDefault(s => s.Name == name));
 
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.Data == null || !scene.Data.Loaded) return false;
-            var old = _active;
             _active = scene.Data;
-            activeSceneChanged?.Invoke(new Scene(old), scene);
             return true;
         }
 
         public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
 
         public static void LoadScene(string name, LoadSceneMode mode) => Load(name, mode);
-
-        public static AsyncOperation LoadSceneAsync(string name) => LoadSceneAsync(name, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
@@ -85,14 +69,6 @@ namespace UnityEngine.SceneManagement
         {
             var op = new AsyncOperation();
             Unload(Scenes.FirstOrDefault(s => s.Name == name));
-            op.Complete();
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var op = new AsyncOperation();
-            Unload(scene.Data);
             op.Complete();
             return op;
         }
@@ -118,7 +94,6 @@ namespace UnityEngine.SceneManagement
             data.Loaded = true;
             if (_active == null || mode == LoadSceneMode.Single) _active = data;
             Engine.AwakeAll(data.Roots.ToList());
-            sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
         private static void Unload(SceneData data)
@@ -128,7 +103,6 @@ namespace UnityEngine.SceneManagement
             data.Loaded = false;
             Scenes.Remove(data);
             if (_active == data) _active = Scenes.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(data));
         }
 
         /// <summary>Unloads everything (a new run of the player).</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the engine's text input field (UnityEngine.UI.InputField), and the editing that the
-// TextMeshPro input field shares with it (TextEntry). There is no keyboard: the player activates
-// the field, selects all, types text (which replaces the selection, honours the character limit
-// and fires onValueChanged after each change) and deactivates it, which fires onEndEdit.
+// TextMeshPro input field shares with it (TextEntry). There is no keyboard: the player types text
+// over the whole field, which honours the character limit, fires onValueChanged after each
+// character and then onEndEdit.
 using System;
 using UnityEngine.Events;
 
@@ -15,10 +15,6 @@ namespace UnityEngine.UI
         public UnityEvent<string> onValueChanged = new UnityEvent<string>();
         public UnityEvent<string> onEndEdit = new UnityEvent<string>();
 
-        // While editing: the caret, and the selection, which runs from selectionStart to the caret.
-        [NonSerialized] private bool editing;
-        [NonSerialized] private int caret, selectionStart;
-
         /// <summary>The text; a longer one than the character limit is cut to it.</summary>
         public string text
         {
@@ -29,7 +25,6 @@ namespace UnityEngine.UI
                 if (limit > 0 && input.Length > limit) input = input.Substring(0, limit);
                 if (input == content) return;
                 content = input;
-                caret = selectionStart = Math.Min(caret, content.Length);
                 onValueChanged.Invoke(content);
             }
         }
@@ -41,46 +36,20 @@ namespace UnityEngine.UI
             set => limit = Math.Max(0, value);
         }
 
-        /// <summary>Starts editing, with the caret at the end (only when the field can be used).</summary>
-        public void ActivateInputField()
+        /// <summary>The player types text in place of the field's text (only when the field can be
+        /// used): character by character up to the limit, then onEndEdit gets the text.</summary>
+        internal void Type(string typed)
         {
-            if (editing || !Usable) return;
-            editing = true;
-            caret = selectionStart = content.Length;
-        }
-
-        public void SelectAll()
-        {
-            if (!editing) return;
-            selectionStart = 0;
-            caret = content.Length;
-        }
-
-        /// <summary>Types the characters at the caret, each replacing the selection; past the limit they are dropped.</summary>
-        public void TypeText(string typed)
-        {
-            if (!editing || typed == null) return;
+            if (!Usable) return;
+            var built = "";
             foreach (var c in typed)
             {
-                var from = Math.Min(caret, selectionStart);
-                var rest = content.Remove(from, Math.Abs(caret - selectionStart));
-                if (limit > 0 && rest.Length >= limit) continue;
-                content = rest.Insert(from, c.ToString());
-                caret = selectionStart = from + 1;
+                if (limit > 0 && built.Length >= limit) break;
+                content = built += c;
                 onValueChanged.Invoke(content);
             }
-        }
-
-        /// <summary>Ends editing: onEndEdit gets the text.</summary>
-        public void DeactivateInputField()
-        {
-            if (!editing) return;
-            editing = false;
-            caret = selectionStart = 0;
             onEndEdit.Invoke(content);
         }
-
-        private void OnDisable() => DeactivateInputField();
     }
 
     public class InputField : TextEntry { }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's UI controls (UnityEngine.UI): Selectable (the interactable switch, which
-// the canvas groups above can override), Button, Toggle with ToggleGroup, Slider and Dropdown. They
-// keep their values and fire their events as the engine's do: a click reaches a button or toggle
-// only when it is active and interactable; a value event fires only when the value changes.
+// the canvas groups above can override), Button, Toggle with ToggleGroup and Slider. They keep
+// their values and fire their events as the engine's do: a click reaches a button or toggle only
+// when it is active and interactable; a value event fires only when the value changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,71 +151,6 @@ namespace UnityEngine.UI
             if (v == current) return;
             current = v;
             onValueChanged.Invoke(v);
-        }
-    }
-
-    /// <summary>One choice of a dropdown.</summary>
-    [Serializable]
-    public class DropdownOption
-    {
-        public string text;
-
-        public DropdownOption() { }
-        public DropdownOption(string text) { this.text = text; }
-    }
-
-    /// <summary>What the two dropdowns share: the options, the chosen index and its event.</summary>
-    public abstract class DropdownControl<TOption> : Selectable where TOption : DropdownOption
-    {
-        [SerializeField] private List<TOption> choices = new List<TOption>();
-        [SerializeField] private int chosen;
-        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
-
-        public List<TOption> options
-        {
-            get => choices ?? (choices = new List<TOption>());
-            set
-            {
-                choices = value ?? new List<TOption>();
-                RefreshShownValue();
-            }
-        }
-
-        /// <summary>The index of the chosen option, kept within the options.</summary>
-        public int value
-        {
-            get => chosen;
-            set
-            {
-                var v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
-                if (v == chosen) return;
-                chosen = v;
-                RefreshShownValue();
-                onValueChanged.Invoke(v);
-            }
-        }
-
-        /// <summary>Puts the chosen option's text in the caption.</summary>
-        public void RefreshShownValue() =>
-            ShowCaption(chosen >= 0 && chosen < options.Count ? options[chosen]?.text ?? "" : "");
-
-        protected abstract void ShowCaption(string caption);
-    }
-
-    public class Dropdown : DropdownControl<Dropdown.OptionData>
-    {
-        [Serializable]
-        public class OptionData : DropdownOption
-        {
-            public OptionData() { }
-            public OptionData(string text) : base(text) { }
-        }
-
-        public Text captionText;
-
-        protected override void ShowCaption(string caption)
-        {
-            if (captionText != null) captionText.text = caption;
         }
     }
 }
