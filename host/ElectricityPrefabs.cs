@@ -129,6 +129,7 @@ namespace Host
             return helper;
         }
 
+        // The body drawn with this many materials (the classes index their slots).
         private static void Materials(GameObject go, int count)
         {
             var materials = new Material[count];
@@ -137,7 +138,7 @@ namespace Host
         }
 
         // A wire: its line and the spline that draws it between the two plugs.
-        private static GameObject Wire()
+        internal static GameObject Wire()
         {
             var go = new GameObject("Wire", typeof(LineRenderer));
             var spline = go.AddComponent<SplineForWire>();

@@ -30,11 +30,11 @@ namespace Host
         public static void Lab()
         {
             Prefabs.Register();
-            LabViews.Build(Build.Canvas("LabUI"), true);
+            LabViews.Build(Build.Canvas("LabUI"));
             var app = Build.Root("LabSceneApp", typeof(LabSceneStart), typeof(LayerLab), typeof(SimulationManager),
                 typeof(CameraManager), typeof(WireManager), typeof(CircuitManager));
-            foreach (var (field, name) in new[] { ("_prefPlugLine", "PlugLine"), ("_prefWire", "Wire") })
-                if (Prefabs.Named.TryGetValue(name, out var prefab)) Build.Set(app.GetComponent<WireManager>(), field, Prefabs.Asset(prefab));
+            Build.Set(app.GetComponent<WireManager>(), "_prefPlugLine", Prefabs.Asset(Prefabs.PlugLine));
+            Build.Set(app.GetComponent<WireManager>(), "_prefWire", Prefabs.Asset(Prefabs.Wire));
             Build.Root("DynamicRoot", typeof(DynamicRoot));
             Build.Root("MouseHoverState", typeof(MouseHoverState));
             Build.Root("ItemController", typeof(ItemController)).SetActive(false);
@@ -115,13 +115,9 @@ namespace Host
             handle.GetComponent<BoxCollider>().size = new Vector3(0.02f, length, 0.02f);
         }
 
-        public static void RoomLow() => Room();
-
-        public static void RoomHigh() => Room();
-
         // The room: the marker board (its second material shows the experiment's picture, else the
         // board text), the floor and the table, whose top is at height 1.
-        private static void Room()
+        public static void Room()
         {
             var app = Build.Root("RoomSceneApp", typeof(RoomSceneStart));
             var start = app.GetComponent<RoomSceneStart>();

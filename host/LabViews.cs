@@ -10,9 +10,9 @@ namespace Host
 {
     internal static class LabViews
     {
-        public static LabView Build(GameObject canvas, bool shown)
+        public static void Build(GameObject canvas)
         {
-            var lab = Host.Build.View<LabView>(canvas, "LabView", shown);
+            var lab = Host.Build.View<LabView>(canvas, "LabView", true);
             var go = lab.gameObject;
 
             var header = Host.Build.View<HeaderPanel>(go, "HeaderPanel", true);
@@ -25,7 +25,6 @@ namespace Host
             Host.Build.Set(lab, "controlAppPanel", ControlApp(go));
             Host.Build.Set(lab, "tableResultPanel", TaskViews.Results(go));
             Host.Build.Set(lab, "footerPanel", Footer(go));
-            return lab;
         }
 
         /// <summary>
@@ -45,7 +44,7 @@ namespace Host
 
         // A panel that slides: its root with a scroll list, and the button (with its arrow) that
         // slides it.
-        private static (GameObject root, ScrollRect scroll, Button button, Image arrow) Sliding(GameObject panel)
+        internal static (GameObject root, ScrollRect scroll, Button button, Image arrow) Sliding(GameObject panel)
         {
             var root = Host.Build.Child(panel, "Root");
             ((RectTransform)root.transform).sizeDelta = new Vector2(400f, 900f);

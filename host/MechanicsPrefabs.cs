@@ -54,28 +54,6 @@ namespace Host
                 return helper.GetComponent<T>();
             }
 
-            // The body drawn with this many materials (the classes index their slots).
-            private static void Materials(GameObject go, int count)
-            {
-                var materials = new Material[count];
-                for (var i = 0; i < count; i++) materials[i] = new Material(Shader.Find("Standard")) { name = "mtl_" + go.name + "_" + i };
-                go.transform.Find("Meshes/Body").GetComponent<MeshRenderer>().materials = materials;
-            }
-
-            // The body drawn by skinned meshes, one per name, whose first blend shape is the stretch or level.
-            private static void Skinned(GameObject go, params string[] names)
-            {
-                var meshes = go.transform.Find("Meshes").gameObject;
-                UnityEngine.Object.DestroyImmediate(meshes.transform.Find("Body").gameObject);
-                foreach (var n in names)
-                {
-                    var renderer = Child(meshes, n, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-                    renderer.sharedMesh = new Mesh { name = n, bounds = new Bounds(Vector3.zero, Vector3.one * 0.1f) };
-                    renderer.sharedMesh.AddBlendShapeFrame("Stretch", 100f, new Vector3[0], null, null);
-                    renderer.materials = new[] { new Material(Shader.Find("Standard")) { name = "mtl_" + n } };
-                }
-            }
-
             // An item prefab (made with the hook of this id) put inside another.
             private static T Nested<T>(GameObject parent, int id, Vector3 at) where T : ItemBase
             {
@@ -233,7 +211,7 @@ namespace Host
                 var axis = Ui(Ui(helper.gameObject, "Root"), "_axisY");
                 Build.Set(helper, "_axisY", axis.GetComponent<RectTransform>());
                 Build.Set(helper, "_txtAxisY", Text(axis, "_txtAxisY"));
-                Ui(axis, "Arrow1");
+                Ui(axis, "Arrow1");                  // the axis' children 1 and 2, which the support hides
                 Ui(axis, "Arrow2");
             }
 
@@ -245,8 +223,7 @@ namespace Host
                 Box(go, new Vector3(0f, -0.03f, 0f), new Vector3(0.03f, 0.06f, 0.03f));
                 Mark(go, "Pivots/Pivot1", Vector3.zero);
                 Mark(go, "Connectors/Connector0", new Vector3(0f, -0.05741f, 0f));
-                var helper = Helper<MechanicSpringHelper>(go, "_helper", new Vector3(-0.1f, 0.05f, 0f));
-                Build.Set(helper, "_axisY", Ui(helper.gameObject, "_axisY").GetComponent<RectTransform>());
+                Helper<MechanicSpringHelper>(go, "_helper", new Vector3(-0.1f, 0.05f, 0f));
             }
 
             // A weight: hung by its hook (pivot 1, 3.5 cm above its centre), stands on its base

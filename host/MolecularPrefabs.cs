@@ -80,13 +80,9 @@ namespace Host
         // The thermometer's column is its body's third material; pivot 2 is where it lies on the table.
         private static void ThermometerHook(GameObject go)
         {
-            Columns(go, 3);
+            Materials(go, 3);
             Point(go, "Pivots", "Pivot2", 0f);
         }
-
-        private static void Columns(GameObject go, int count) =>
-            go.transform.Find("Meshes/Body").GetComponent<MeshRenderer>().materials =
-                Enumerable.Range(0, count).Select(i => new Material(Shader.Find("Standard")) { name = "mtl_column" + i }).ToArray();
 
         // An ice cube: small, held by its centre.
         private static void IceHook(GameObject go)
@@ -122,7 +118,7 @@ namespace Host
             go.GetComponent<Weigher>().componentWeigher = new ComponentWeigher { collider = box };
         }
 
-        private static void PsychrometerHook(GameObject go) => Columns(go, 12);
+        private static void PsychrometerHook(GameObject go) => Materials(go, 12);
 
         // The syringe lets its drops (falling at 0.5 a second) go at pivot 2, its spout.
         private static void SyringeHook(GameObject go)

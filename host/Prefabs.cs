@@ -56,13 +56,6 @@ namespace Host
             { 25, VesselHook }, { 37, GlassHook }, { 39, WaterTubeHook }, { 40, ClosedTubeHook }, { 41, SyringeHook }, { 42, PsychrometerHook }, { 106, ScaleHook },
         };
 
-        /// <summary>Other prefabs the lab's scene fields take, by name ("PlugLine", "Wire"): an area may add or replace one.</summary>
-        public static readonly Dictionary<string, Func<GameObject>> Named = new Dictionary<string, Func<GameObject>>
-        {
-            { "PlugLine", PlugLine },
-            { "Wire", Wire },
-        };
-
         private static bool _registered;
 
         /// <summary>Registers every prefab once; called by the lab's scene builders.</summary>
@@ -140,7 +133,7 @@ namespace Host
             return go;
         }
 
-        private static GameObject PlugLine()
+        internal static GameObject PlugLine()
         {
             var go = new GameObject("PlugLine", typeof(LineRenderer));
             go.AddComponent<PlugLine>()._line = go.GetComponent<LineRenderer>();
@@ -153,9 +146,5 @@ namespace Host
             button.SetActive(false);
             return button.GetComponent<Button>();
         }
-
-        /// <summary>A text prefab (an asset).</summary>
-        public static TextMeshProUGUI TextAsset(string name) =>
-            Asset(() => new GameObject(name, typeof(RectTransform), typeof(TextMeshProUGUI))).GetComponent<TextMeshProUGUI>();
     }
 }

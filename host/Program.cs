@@ -14,8 +14,8 @@ namespace Host
         {
             SceneManager.Register("Main", MainScene.Load);
             SceneManager.Register("_Lab", LabScenes.Lab);
-            SceneManager.Register("_Room_Low", LabScenes.RoomLow);
-            SceneManager.Register("_Room_High", LabScenes.RoomHigh);
+            SceneManager.Register("_Room_Low", LabScenes.Room);
+            SceneManager.Register("_Room_High", LabScenes.Room);
             SceneManager.Register("LabTest", LabScenes.Test);
         }
 

@@ -19,20 +19,16 @@ namespace Host
     internal static class TaskViews
     {
         // String ids of the labels.
-        private const int Name = 9110, Close = 6, Surname = 9600, Class = 9601, Submit = 9602, Next = 9603, Calculate = 9604, Formulas = 9605;
+        private const int Close = 6, Surname = 9600, Class = 9601, Submit = 9602, Next = 9603, Calculate = 9604, Formulas = 9605;
 
         public static TaskPanel Task(GameObject lab)
         {
             var task = Build.View<TaskPanel>(lab, "TaskPanel", true);
             var tables = task.gameObject.AddComponent<TableManager>();
             var checker = task.gameObject.AddComponent<TaskChecker>();
-            var root = Build.Child(task.gameObject, "Root");
-            ((RectTransform)root.transform).sizeDelta = new Vector2(400f, 900f);
-            var scroll = Build.Child<ScrollRect>(root, "Scroll");
-            scroll.content = Build.Child(scroll.gameObject, "Content", typeof(VerticalLayoutGroup)).GetComponent<RectTransform>();
-            var button = Build.Child<Button>(task.gameObject, "ShowHide");
-            task._settings = new TaskPanel.ManageSettings { root = root, scrollRect = scroll, btnShowHide = button, imgShowHide = Build.Child<Image>(button.gameObject, "Arrow") };
-            Build.Set(task, "_prefTextTask", Prefabs.TextAsset("TaskText"));
+            var (root, scroll, button, arrow) = LabViews.Sliding(task.gameObject);
+            task._settings = new TaskPanel.ManageSettings { root = root, scrollRect = scroll, btnShowHide = button, imgShowHide = arrow };
+            Build.Set(task, "_prefTextTask", Prefabs.Asset(() => new GameObject("TaskText", typeof(RectTransform), typeof(TextMeshProUGUI))).GetComponent<TextMeshProUGUI>());
             Build.Set(task, "_prefImage", Prefabs.Asset(() => new GameObject("TaskImage", typeof(RectTransform), typeof(Image))).GetComponent<Image>());
             Build.Set(task, "_conclusionUI", Prefabs.Asset(() =>
             {
@@ -77,7 +73,7 @@ namespace Host
             panel._resultPercentage = Build.Text(go, "Score");
             Build.Set(panel, "nextButton", Build.Button(go, "Next", Next));
             var submit = Build.View<SubmitResultPanel>(go, "SubmitResultPanel");
-            foreach (var (field, name, id) in new[] { ("_inputName", "Name", Name), ("_inputSurname", "Surname", Surname), ("_inputClass", "Class", Class) })
+            foreach (var (field, name, id) in new[] { ("_inputName", "Name", Ids.Name), ("_inputSurname", "Surname", Surname), ("_inputClass", "Class", Class) })
             {
                 var input = Build.Child<TMP_InputField>(submit.gameObject, name);
                 Build.Label(input.gameObject, "Label", id);
