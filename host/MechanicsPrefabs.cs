@@ -20,14 +20,6 @@ namespace Host
     {
         private static class Mech
         {
-            private static BoxCollider Box(GameObject go, Vector3 center, Vector3 size)
-            {
-                var box = go.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
-                box.center = center;
-                box.size = size;
-                return box;
-            }
-
             private static Transform Mark(GameObject go, string path, Vector3 at)
             {
                 var t = go.transform.Find(path);

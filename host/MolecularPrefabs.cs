@@ -31,7 +31,15 @@ namespace Host
             }).ToArray();
         }
 
-        private static Collider Box(GameObject go) => go.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+        private static BoxCollider Box(GameObject go) => go.transform.Find("Colliders/Box").GetComponent<BoxCollider>();
+
+        private static BoxCollider Box(GameObject go, Vector3 center, Vector3 size)
+        {
+            var box = Box(go);
+            box.center = center;
+            box.size = size;
+            return box;
+        }
 
         private static Transform Point(GameObject go, string parent, string name, float y) =>
             Point(go.transform.Find(parent).gameObject, name, new Vector3(0f, y, 0f));
@@ -87,10 +95,7 @@ namespace Host
         // An ice cube: small, held by its centre.
         private static void IceHook(GameObject go)
         {
-            var box = (BoxCollider)Box(go);
-            box.center = Vector3.zero;
-            box.size = Vector3.one * 0.02f;
-            go.GetComponent<Ice>().collider = box;
+            go.GetComponent<Ice>().collider = Box(go, Vector3.zero, Vector3.one * 0.02f);
         }
 
         // The metal body hangs into a vessel from its top.
@@ -110,12 +115,9 @@ namespace Host
         // The scale: a flat pan, what stands on it stands on its top (connectors 0 and 1).
         private static void ScaleHook(GameObject go)
         {
-            var box = (BoxCollider)Box(go);
-            box.center = new Vector3(0f, 0.03f, 0f);
-            box.size = new Vector3(0.3f, 0.06f, 0.3f);
+            go.GetComponent<Weigher>().componentWeigher = new ComponentWeigher { collider = Box(go, new Vector3(0f, 0.03f, 0f), new Vector3(0.3f, 0.06f, 0.3f)) };
             go.transform.Find("Connectors/Connector0").localPosition = new Vector3(0f, 0.05f, 0f);
             Point(go, "Connectors", "Connector1", 0.05f);
-            go.GetComponent<Weigher>().componentWeigher = new ComponentWeigher { collider = box };
         }
 
         private static void PsychrometerHook(GameObject go) => Materials(go, 12);

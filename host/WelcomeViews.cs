@@ -16,11 +16,9 @@ namespace Host
 
             var login = view.logInView = View<LogInView>(welcome, "LogInView");
             Label(login.gameObject, "Title", Ids.LogIn);
-            Input(login, "emailInput", Ids.Email);
-            Tip(login, "emailTip", Ids.EmailTip);
+            Input(login, "email", Ids.Email, Ids.EmailTip);
             Tip(login, "emptyEmailTip", Ids.EmptyEmailTip);
-            Input(login, "passwordInput", Ids.Password);
-            Tip(login, "passwordTip", Ids.PasswordTip);
+            Input(login, "password", Ids.Password, Ids.PasswordTip);
             var remember = Child<UnityEngine.UI.Toggle>(login.gameObject, "rememberMeToggle");
             Label(remember.gameObject, "Label", Ids.RememberMe);
             Set(login, "rememberMeToggle", remember);
@@ -31,27 +29,25 @@ namespace Host
 
             var signUp = view.signUpView = View<SignUpView>(welcome, "SignUpView");
             Label(signUp.gameObject, "Title", Ids.SignUp);
-            Input(signUp, "nameInput", Ids.Name);
-            Tip(signUp, "nameTip", Ids.NameTip);
-            Input(signUp, "emailInput", Ids.Email);
-            Tip(signUp, "emailTip", Ids.EmailTip);
-            Input(signUp, "passwordInput", Ids.Password);
-            Tip(signUp, "passwordTip", Ids.PasswordTip);
+            Input(signUp, "name", Ids.Name, Ids.NameTip);
+            Input(signUp, "email", Ids.Email, Ids.EmailTip);
+            Input(signUp, "password", Ids.Password, Ids.PasswordTip);
             Caption(signUp, "signUpButton", Ids.SignUp);
             Caption(signUp, "backButton", Ids.Back);
 
             var key = view.activationKeyView = View<ActivationKeyView>(welcome, "ActivationKeyView");
-            Input(key, "activationKeyInput", Ids.ActivationKey);
-            Tip(key, "activationKeyTip", Ids.ActivationKeyTip);
+            Input(key, "activationKey", Ids.ActivationKey, Ids.ActivationKeyTip);
             Caption(key, "activateButton", Ids.Activate);
             Caption(key, "backButton", Ids.Back);
         }
 
-        private static void Input(Component view, string field, int textId)
+        // The input field "{name}Input" with its label, and its tip "{name}Tip".
+        private static void Input(Component view, string name, int textId, int tipId)
         {
-            var input = Child<TMP_InputField>(view.gameObject, field);
+            var input = Child<TMP_InputField>(view.gameObject, name + "Input");
             Label(input.gameObject, "Label", textId);
-            Set(view, field, input);
+            Set(view, name + "Input", input);
+            Tip(view, name + "Tip", tipId);
         }
 
         private static void Tip(Component view, string field, int textId)
