@@ -8,6 +8,7 @@ using Default;
 using Items.Electricity;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.Build;
 
 namespace Host
 {

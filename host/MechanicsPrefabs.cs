@@ -13,6 +13,7 @@ using Default;
 using Substance.Game;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.Build;
 
 namespace Host
 {
@@ -20,18 +21,6 @@ namespace Host
     {
         private static class Mech
         {
-            private static Transform Mark(GameObject go, string path, Vector3 at)
-            {
-                var t = go.transform.Find(path);
-                if (t == null)
-                {
-                    var slash = path.LastIndexOf('/');
-                    t = Child(go.transform.Find(path.Substring(0, slash)).gameObject, path.Substring(slash + 1)).transform;
-                }
-                t.localPosition = at;
-                return t;
-            }
-
             private static GameObject Ui(GameObject parent, string name, params Type[] components) =>
                 Child(parent, name, components.Length == 0 ? new[] { typeof(RectTransform) } : components);
 

@@ -11,6 +11,7 @@ using Sandbox.Scripts.Actors;
 using SplineMesh;
 using UnityEngine;
 using UnityEngine.UI;
+using static Host.Build;
 
 namespace Host
 {
@@ -41,8 +42,18 @@ namespace Host
             return box;
         }
 
-        private static Transform Point(GameObject go, string parent, string name, float y) =>
-            Point(go.transform.Find(parent).gameObject, name, new Vector3(0f, y, 0f));
+        // The point at this path of the item (made if it is not there yet) moved to its place.
+        private static Transform Mark(GameObject go, string path, Vector3 at)
+        {
+            var t = go.transform.Find(path);
+            if (t == null)
+            {
+                var slash = path.LastIndexOf('/');
+                t = Child(go.transform.Find(path.Substring(0, slash)).gameObject, path.Substring(slash + 1)).transform;
+            }
+            t.localPosition = at;
+            return t;
+        }
 
         private static Transform Point(GameObject parent, string name, Vector3 at)
         {
@@ -58,9 +69,9 @@ namespace Host
         private static void Vessel(GameObject go, params string[] meshes)
         {
             Skinned(go, meshes);
-            go.transform.Find("Connectors/Connector0").localPosition = new Vector3(0f, 0.1f, 0f);
-            Point(go, "Connectors", "Connector1", 0.02f);
-            Point(go, "Connectors", "Connector2", 0.05f);
+            Mark(go, "Connectors/Connector0", new Vector3(0f, 0.1f, 0f));
+            Mark(go, "Connectors/Connector1", new Vector3(0f, 0.02f, 0f));
+            Mark(go, "Connectors/Connector2", new Vector3(0f, 0.05f, 0f));
             go.GetComponent<ContainerItem>().componentContainer = new ComponentContainer { collider = Box(go) };
         }
 
@@ -89,7 +100,7 @@ namespace Host
         private static void ThermometerHook(GameObject go)
         {
             Materials(go, 3);
-            Point(go, "Pivots", "Pivot2", 0f);
+            Mark(go, "Pivots/Pivot2", Vector3.zero);
         }
 
         // An ice cube: small, held by its centre.
@@ -101,7 +112,7 @@ namespace Host
         // The metal body hangs into a vessel from its top.
         private static void MetalHook(GameObject go)
         {
-            go.transform.Find("Pivots/Pivot1").localPosition = new Vector3(0f, 0.1f, 0f);
+            Mark(go, "Pivots/Pivot1", new Vector3(0f, 0.1f, 0f));
             go.GetComponent<SolidCylindricalBody>().componentMass = new ComponentMass { collider = Box(go) };
         }
 
@@ -109,15 +120,15 @@ namespace Host
         private static void TestTubeHook(GameObject go)
         {
             Skinned(go, "Body", "Depth");
-            go.transform.Find("Pivots/Pivot1").localPosition = new Vector3(0f, 0.1f, 0f);
+            Mark(go, "Pivots/Pivot1", new Vector3(0f, 0.1f, 0f));
         }
 
         // The scale: a flat pan, what stands on it stands on its top (connectors 0 and 1).
         private static void ScaleHook(GameObject go)
         {
             go.GetComponent<Weigher>().componentWeigher = new ComponentWeigher { collider = Box(go, new Vector3(0f, 0.03f, 0f), new Vector3(0.3f, 0.06f, 0.3f)) };
-            go.transform.Find("Connectors/Connector0").localPosition = new Vector3(0f, 0.05f, 0f);
-            Point(go, "Connectors", "Connector1", 0.05f);
+            Mark(go, "Connectors/Connector0", new Vector3(0f, 0.05f, 0f));
+            Mark(go, "Connectors/Connector1", new Vector3(0f, 0.05f, 0f));
         }
 
         private static void PsychrometerHook(GameObject go) => Materials(go, 12);
@@ -162,7 +173,7 @@ namespace Host
             var corners = Enumerable.Range(0, 8).Select(i => new Vector3(i % 2 * 0.02f - 0.01f, 0f, i / 2 % 2 * 0.02f - 0.01f)).ToArray();
             meshes[2].sharedMesh = new Mesh { name = "Water", vertices = corners, bounds = new Bounds(new Vector3(0f, 0.1f, 0f), new Vector3(0.02f, 0.2f, 0.02f)) };
             meshes[2].sharedMesh.AddBlendShapeFrame("Level", 100f, corners.Select((_, i) => i < 4 ? Vector3.zero : new Vector3(0f, 0.2f, 0f)).ToArray(), null, null);
-            go.transform.Find("Pivots/Pivot1").localPosition = new Vector3(0f, 0.3f, 0f);   // held low, as its height slider starts
+            Mark(go, "Pivots/Pivot1", new Vector3(0f, 0.3f, 0f));   // held low, as its height slider starts
             Build.Set(tube, "helperUp", Point(go, "HelperUp", new Vector3(0f, 0.2f, 0f)));
             Build.Set(tube, "helperDown", Point(go, "HelperDown", Vector3.zero));
             Build.Set(tube, "atmAmount", 2f);

@@ -13,6 +13,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Host.Build;
 
 namespace Host
 {
@@ -106,17 +107,9 @@ namespace Host
             return go;
         });
 
-        public static GameObject Child(GameObject parent, string name, params Type[] components)
-        {
-            var go = new GameObject(name, components);
-            if (parent.transform is RectTransform && go.GetComponent<RectTransform>() == null) go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         // Items that go into another (the core and the magnet into the coil): joined at their end.
         private static void Inserted(GameObject go) =>
-            go.transform.Find("Pivots/Pivot1").localPosition = Vector3.zero;
+            Mark(go, "Pivots/Pivot1", Vector3.zero);
 
         // The sim-mode panel an item carries at its AnchorUI: its actions button and camera-view
         // button, both hidden until the item shows them.
