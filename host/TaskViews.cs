@@ -1,10 +1,7 @@
 // The task sheet and what hangs on it in the lab scene: the task panel (its text, formula, image and
 // conclusion prefabs, and the cell prefabs its tables are built from), the results panel with its
 // rows and the submit form, the calculator, and the formula panel: formula blocks put together from
-// a palette, and a hand-built table whose cells compute per row. The formula panel's palette actions
-// and input events stand where the scene's own wiring would: they put blocks and numbers in, and the
-// program's classes compute.
-using System.Globalization;
+// a palette, and a hand-built table whose cells compute per row.
 using System.Reflection;
 using Default;
 using ExpressionCells;
@@ -108,32 +105,20 @@ namespace Host
             Build.Button(canvas, "CalculatorButton", Calculate).onClick.AddListener(() => calculator.gameObject.SetActive(true));
         }
 
-        // The formula panel: the block palette, the formula the blocks make and its result, and the
-        // hand-built table.
+        // The formula panel: the block palette and the block prefabs, the formula the blocks make
+        // and its result, and the hand-built table with its inputs.
         private static void FormulaPanel(GameObject canvas)
         {
             var panel = Build.Child(canvas, "FormulaPanel").AddComponent<FormulaPanel>();
             panel._root = Build.Child(panel.gameObject, "Root");
             panel._root.SetActive(false);
             Build.Button(canvas, "FormulaButton", Formulas).onClick.AddListener(() => panel.SetActivePanel(!panel._root.activeSelf));
-            var numerable = panel._root.AddComponent<NumerableManager>();
-            Blocks(panel._root, numerable);
-            Table(panel._root, numerable);
-        }
+            panel._formulaNumeration = panel._root.AddComponent<FormulaNumeration>();
+            panel._formulaNumeration._numerableManager = panel._root.AddComponent<NumerableManager>();
+            panel._formula = Build.Child(panel._root, "Formula", typeof(ContentController), typeof(Unit), typeof(Button)).GetComponent<Unit>();
+            panel._result = Build.Child<Text>(panel._root, "Result");
 
-        // Blocks go into the container last clicked (the formula itself at first); "=" shows what
-        // the blocks make.
-        private static void Blocks(GameObject root, NumerableManager numerable)
-        {
-            var numeration = root.AddComponent<FormulaNumeration>();
-            numeration._numerableManager = numerable;
-            var formula = Build.Child(root, "Formula", typeof(ContentController), typeof(Unit), typeof(Button));
-            var target = formula.GetComponent<Unit>();
-            void Selects(Unit container) => container.GetComponent<Button>().onClick.AddListener(() => target = container);
-            Selects(target);
-            var result = Build.Text(root, "Result");
-
-            var palette = Build.Child(root, "Palette").AddComponent<ElementContainer>();
+            var palette = Build.Child(panel._root, "Palette").AddComponent<ElementContainer>();
             palette._transform = palette.transform;
             palette._containerOperator = Build.Child(palette.gameObject, "Operators").transform;
             palette._containerNumber = Build.Child(palette.gameObject, "Numbers").transform;
@@ -146,68 +131,43 @@ namespace Host
                 element._text = Build.Child<Text>(go, "Text");
                 return go;
             }).GetComponent<ElementButton>();
-
-            // A block: its sign, then its parts (a part that holds blocks is a Unit the user selects
-            // by clicking it).
-            var blocks = new System.Collections.Generic.Dictionary<string, GameObject>();
-            void Block<T>(string name, string sign, params string[] parts) where T : Unit => blocks[name] = Prefabs.Asset(() =>
-            {
-                var go = new GameObject(name, typeof(RectTransform));
-                var text = sign == null ? null : Build.Child<Text>(go, "Text");
-                if (text != null) text.text = sign;
-                foreach (var part in parts) Build.Child(go, part, part == "Top" || part == "Bottom" || part == "Radicand" ? new[] { typeof(Unit), typeof(Button) } : new[] { typeof(Image) });
-                var unit = go.AddComponent<T>();
-                foreach (var (field, value) in new (string, object)[] { ("_text", text), ("_top", Part(go, "Top")), ("_bot", Part(go, "Bottom")),
-                             ("_container", Part(go, "Radicand")), ("_middleLineRect", go.transform.Find("Line")) })
-                    if (typeof(T).GetField(field) != null) Build.Set(unit, field, value);
-                return go;
-            });
-            for (var digit = 0; digit <= 9; digit++) Block<UnitNumber>("Number:" + digit, digit.ToString());
-            foreach (var op in new[] { "+", "-", "*", "(", ")", "sin(" }) Block<UnitOperator>(op, op);
-            Block<UnitDivision>("Division", null, "Line", "Top", "Bottom");
-            Block<UnitRoot>("Radical", "√", "Tail", "Line", "Radicand");
-            Block<UnitSquare>("Square", "²");
-            void Put(string name)
-            {
-                var block = Object.Instantiate(blocks[name]);
-                block.name = name;
-                foreach (var container in block.GetComponentsInChildren<Unit>())
-                    if (container.gameObject != block) Selects(container);
-                target.AddChild(block.GetComponent<Unit>(), target._childs.Count);
-            }
-
-            for (var digit = 0; digit <= 9; digit++)
-            {
-                var name = "Number:" + digit;
-                palette.AddNumber(digit.ToString(), () => Put(name));
-            }
-            foreach (var op in new[] { "+", "-", "*", "(", ")", "sin(", "Division", "Radical", "Square" })
-                palette.AddOperator(op, () => Put(op));
-            palette.AddOperator("=", () => result.text =
-                numerable.SolveString(numeration.Numerate(formula.transform)).ToString(CultureInfo.InvariantCulture));
+            panel._elementContainer = palette;
+            panel._pUnitNumber = Block<UnitNumber>("Number", "");
+            panel._pUnitOperator = Block<UnitOperator>("Operator", "");
+            panel._pUnitDivision = Block<UnitDivision>("Division", null, "Line", "Top", "Bottom");
+            panel._pUnitRoot = Block<UnitRoot>("Radical", "√", "Tail", "Line", "Radicand");
+            panel._pUnitSquare = Block<UnitSquare>("Square", "²");
+            Table(panel);
         }
+
+        // A block: its sign, then its parts (a part that holds blocks is a Unit the user selects by
+        // clicking it).
+        private static T Block<T>(string name, string sign, params string[] parts) where T : Unit => Prefabs.Asset(() =>
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            var text = sign == null ? null : Build.Child<Text>(go, "Text");
+            if (text != null) text.text = sign;
+            foreach (var part in parts) Build.Child(go, part, part == "Top" || part == "Bottom" || part == "Radicand" ? new[] { typeof(Unit), typeof(Button) } : new[] { typeof(Image) });
+            var unit = go.AddComponent<T>();
+            foreach (var (field, value) in new (string, object)[] { ("_text", text), ("_top", Part(go, "Top")), ("_bot", Part(go, "Bottom")),
+                         ("_container", Part(go, "Radicand")), ("_middleLineRect", go.transform.Find("Line")) })
+                if (typeof(T).GetField(field) != null) Build.Set(unit, field, value);
+            return go;
+        }).GetComponent<T>();
 
         private static Unit Part(GameObject block, string name) => block.transform.Find(name)?.GetComponent<Unit>();
 
-        // The hand-built table: per row, the distance and time typed in and the speed s / t; under
-        // them the average speed. Typing a value hands it to the table and asks its cells to recompute.
-        private static void Table(GameObject root, NumerableManager numerable)
+        // The hand-built table: per row, the distance and time typed in (each input named by its
+        // cell's id) and the speed s / t; under them the average speed.
+        private static void Table(FormulaPanel panel)
         {
-            var table = Build.Child(root, "Table", typeof(VerticalLayoutGroup)).AddComponent<TableEditor>();
-            table.Init(Object.FindObjectOfType<TaskPanel>(), numerable);
+            var table = Build.Child(panel._root, "Table", typeof(VerticalLayoutGroup)).AddComponent<TableEditor>();
+            panel._tableEditor = table;
             var average = new System.Collections.Generic.List<string>();
             for (var row = 1; row <= 3; row++)
             {
                 var line = Build.Child(table.gameObject, "Row" + row, typeof(HorizontalLayoutGroup));
-                foreach (var id in new[] { "s", "t" })
-                {
-                    var cell = id + row;
-                    Build.Child<InputField>(line, id).onEndEdit.AddListener(text =>
-                    {
-                        table.AddNumber(cell, double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : 0);
-                        numerable.ChangeValues();
-                    });
-                }
+                foreach (var id in new[] { "s", "t" }) panel._tableInputs.Add(Build.Child<InputField>(line, id + row));
                 var speed = Build.Child(line, "v").AddComponent<TableSimple>();
                 speed._tableEditor = table;
                 (speed._lineId, speed._id, speed._action) = (row.ToString(), "v" + row, "[s] / [t]");

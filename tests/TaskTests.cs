@@ -189,7 +189,7 @@ public class TaskTests
             Operator("Square"), $"click {formula}", Operator("+"), Operator("sin("), Number(0), Operator(")"), Operator("="));
         Assert.Contains("Result  \"2\"", run.Show(panel));
 
-        run.Do($"type {panel}/Table/Row1/s 3", $"type {panel}/Table/Row1/t 2", $"type {panel}/Table/Row2/s 4", $"type {panel}/Table/Row2/t 2");
+        run.Do($"type {panel}/Table/Row1/s1 3", $"type {panel}/Table/Row1/t1 2", $"type {panel}/Table/Row2/s2 4", $"type {panel}/Table/Row2/t2 2");
         var table = run.Show(panel + "/Table").Replace("\r", "");
         Assert.Contains("v\n      Text  \"1.5\"", table);
         Assert.Contains("Average\n    Text  \"1.75\"", table);
