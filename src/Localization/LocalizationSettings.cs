@@ -254,6 +254,9 @@ namespace Localization
             return int.TryParse(id, out var number) ? GetLocalizedString(number) : id;
         }
 
+        /// <summary>
+        /// No fallback and no "/n" conversion, unlike the single-argument overload.
+        /// </summary>
         public static string GetLocalizedString(int id, string languageCode)
         {
             try

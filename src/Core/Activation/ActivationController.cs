@@ -151,8 +151,8 @@ namespace Core.Activation
 
         /// <summary>
         /// Handles registration results. The handler stays subscribed on failures so the user can
-        /// retry from the login view, and is removed only on AuthValid before the key entry view
-        /// opens.
+        /// retry from the login view, and is removed only on AuthSuccess or AuthSuccessKey before the
+        /// key entry view opens.
         /// </summary>
         IEnumerator CorAddNewUser(EActivationKey eActivationKey)
         {

@@ -18,12 +18,11 @@ namespace Core.Activation
         AuthCheck,
         AuthFailed,
         AuthValid,
-        AuthSuccess,
-        AuthSuccessKey,
         AuthDemo,
         AuthExist,
         NetworkError,
-
+        AuthSuccess,
+        AuthSuccessKey,
         None
     }
 }
