@@ -9,11 +9,8 @@ using UnityEngine;
 
 public static class AppDebug
 {
-    private static readonly object Lock = new object();
     private static StreamWriter _logFile;
     private static int _frameCount;
-
-    public static string LogFilePath { get; private set; }
 
     /// <summary>
     /// Opens logDirectory/logName.log. With append false the file starts empty; otherwise new lines
@@ -27,11 +24,7 @@ public static class AppDebug
         try
         {
             Directory.CreateDirectory(logDirectory);
-            lock (Lock)
-            {
-                _logFile = new StreamWriter(path, append) { AutoFlush = true };
-                LogFilePath = path;
-            }
+            _logFile = new StreamWriter(path, append) { AutoFlush = true };
         }
         catch (Exception e)
         {
@@ -46,13 +39,10 @@ public static class AppDebug
     public static void Shutdown()
     {
         Application.logMessageReceived -= LogCallback;
-        lock (Lock)
+        if (_logFile != null)
         {
-            if (_logFile != null)
-            {
-                _logFile.Close();
-                _logFile = null;
-            }
+            _logFile.Close();
+            _logFile = null;
         }
     }
 
@@ -69,16 +59,13 @@ public static class AppDebug
 
     private static void LogCallback(string message, string stackTrace, LogType type)
     {
-        lock (Lock)
-        {
-            if (_logFile == null)
-                return;
+        if (_logFile == null)
+            return;
 
-            var prefix = type == LogType.Log ? "" : type + ": ";
-            _logFile.WriteLine("[" + _frameCount + "] " + prefix + message);
-            if ((type == LogType.Exception || type == LogType.Error || type == LogType.Assert) &&
-                !string.IsNullOrEmpty(stackTrace))
-                _logFile.WriteLine(stackTrace);
-        }
+        var prefix = type == LogType.Log ? "" : type + ": ";
+        _logFile.WriteLine("[" + _frameCount + "] " + prefix + message);
+        if ((type == LogType.Exception || type == LogType.Error || type == LogType.Assert) &&
+            !string.IsNullOrEmpty(stackTrace))
+            _logFile.WriteLine(stackTrace);
     }
 }

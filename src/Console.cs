@@ -1,9 +1,8 @@
 /*
- * The in-app command console. Commands are registered by name with a handler and a help text;
- * lines are queued and run on the next ConsoleUpdate. A line whose first word names a ConfigVar
- * sets that var to the next word, or prints it when there is none. The built-in exec runs each line
- * of a config file, which is how the saved user config is loaded. Output goes to the ConsoleGUI and
- * to the log.
+ * The in-app command console. Commands are registered by name with a handler; lines are queued and
+ * run on the next ConsoleUpdate. A line whose first word names a ConfigVar sets that var to the next
+ * word, or prints it when there is none. The built-in exec runs each line of a config file, which is
+ * how the saved user config is loaded. Output goes to the ConsoleGUI and to the log.
  */
 using System;
 using System.Collections.Generic;
@@ -14,25 +13,10 @@ using UnityEngine;
 
 public static class Console
 {
-    private sealed class Command
-    {
-        public readonly string Name;
-        public readonly Action<string[]> Method;
-        public readonly string Help;
-
-        public Command(string name, Action<string[]> method, string help)
-        {
-            Name = name;
-            Method = method;
-            Help = help;
-        }
-    }
-
-    private static readonly Dictionary<string, Command> Commands =
-        new Dictionary<string, Command>(StringComparer.OrdinalIgnoreCase);
+    private static readonly Dictionary<string, Action<string[]>> Commands =
+        new Dictionary<string, Action<string[]>>(StringComparer.OrdinalIgnoreCase);
 
     private static readonly List<string> PendingCommands = new List<string>();
-    private static readonly List<string> History = new List<string>();
 
     private static ConsoleGUI _consoleGUI;
     private static string _version = "";
@@ -51,7 +35,6 @@ public static class Console
         Commands.Clear();
         PendingCommands.Clear();
 
-        AddCommand("help", CmdHelp, "Show available commands");
         AddCommand("exec", CmdExec, "Executes commands from file");
 
         Write("Console ready. Version " + _version + " (engine " + _unityVersion + ")");
@@ -61,7 +44,6 @@ public static class Console
     {
         Commands.Clear();
         PendingCommands.Clear();
-        History.Clear();
         _consoleGUI = null;
     }
 
@@ -73,7 +55,7 @@ public static class Console
             return;
         }
 
-        Commands.Add(name, new Command(name, method, help ?? ""));
+        Commands.Add(name, method);
     }
 
     public static void SetOpen(bool open)
@@ -88,7 +70,7 @@ public static class Console
     }
 
     /// <summary>
-    /// Queues a line to run on the next ConsoleUpdate without keeping it in the history.
+    /// Queues a line to run on the next ConsoleUpdate.
     /// </summary>
     public static void EnqueueCommandNoHistory(string command)
     {
@@ -103,11 +85,7 @@ public static class Console
     {
         if (_consoleGUI != null)
         {
-            foreach (var line in _consoleGUI.TakeInput())
-            {
-                History.Add(line);
-                PendingCommands.Add(line);
-            }
+            PendingCommands.AddRange(_consoleGUI.TakeInput());
         }
 
         if (PendingCommands.Count == 0)
@@ -150,7 +128,7 @@ public static class Console
         {
             try
             {
-                found.Method(arguments);
+                found(arguments);
             }
             catch (Exception e)
             {
@@ -213,12 +191,6 @@ public static class Console
         }
 
         return words;
-    }
-
-    private static void CmdHelp(string[] arguments)
-    {
-        foreach (var command in Commands.Values)
-            Write(command.Name + ": " + command.Help);
     }
 
     /// <summary>

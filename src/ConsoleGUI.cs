@@ -1,7 +1,7 @@
 /*
- * The console's view, loaded from Prefabs/ConsoleGUI. It keeps the lines the console wrote, the
- * open state, a status line and the lines typed into its input field, which F12 shows and hides;
- * Console reads the typed lines on its next update.
+ * The console's view, loaded from Prefabs/ConsoleGUI. It keeps the lines the console wrote, a
+ * status line and the lines typed into its input field, which F12 shows and hides; Console reads
+ * the typed lines on its next update.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,24 +9,12 @@ using UnityEngine.UI;
 
 public class ConsoleGUI : MonoBehaviour
 {
-    /// <summary>
-    /// Oldest lines are dropped past this count.
-    /// </summary>
-    public int maxLines = 1000;
-
     [SerializeField] private InputField input;
 
     private List<string> _lines = new List<string>();
     private Queue<string> _input = new Queue<string>();
     private bool _isOpen;
     private string _status = "";
-
-    /// <summary>
-    /// The lines written so far, oldest first.
-    /// </summary>
-    public IReadOnlyList<string> Lines => _lines;
-
-    public string Status => _status;
 
     private void Awake()
     {
@@ -46,8 +34,6 @@ public class ConsoleGUI : MonoBehaviour
             SetOpen(!_isOpen);
     }
 
-    public bool IsOpen() => _isOpen;
-
     public void SetOpen(bool open)
     {
         _isOpen = open;
@@ -57,8 +43,6 @@ public class ConsoleGUI : MonoBehaviour
     public void AddLine(string line)
     {
         _lines.Add(line);
-        if (_lines.Count > maxLines)
-            _lines.RemoveRange(0, _lines.Count - maxLines);
     }
 
     /// <summary>

@@ -41,7 +41,6 @@ namespace Unity.Sample.Core
 
 		private string _value;
 		private int _intValue;
-		private float _floatValue;
 
 		public ConfigVar(string name, string description, string defaultValue, Flags flags = Flags.None)
 		{
@@ -74,24 +73,16 @@ namespace Unity.Sample.Core
 		/// </summary>
 		public int IntValue => _intValue;
 
-		public float FloatValue => _floatValue;
-
 		/// <summary>
-		/// True for a non-zero number ("1") or "true" in any case; false for "0", "" and other text.
+		/// True for a non-zero number ("1"); false for "0", "" and other text.
 		/// </summary>
-		public bool BoolValue =>
-			_intValue != 0 || string.Equals(_value.Trim(), "true", StringComparison.OrdinalIgnoreCase);
+		public bool BoolValue => _intValue != 0;
 
 		private void SetValue(string value)
 		{
 			_value = value;
-			var text = value.Trim();
-			if (!int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out _intValue))
+			if (!int.TryParse(value.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out _intValue))
 				_intValue = 0;
-			if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out _floatValue))
-				_floatValue = 0f;
-			if (_intValue == 0 && _floatValue != 0f)
-				_intValue = (int) _floatValue;
 		}
 
 		/// <summary>
