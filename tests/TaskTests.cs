@@ -126,9 +126,7 @@ public class TaskTests
             using var run = Run.Lab(19);
             run.Do($"set {Cell(19, 1, 1, "Dropdown")} 1", "key F12", "type ConsoleGUI(Clone)/input settings.email.receiver teacher@school.example", "key F12");
             Check(run);
-            Check(run);
             run.Do($"click {Results}/Next", "wait 1", $"type {Submit}/Name Ivan", $"type {Submit}/Surname Petrenko");
-            Assert.Contains("Submit  (disabled)", run.Show(Submit));
             run.Do($"type {Submit}/Class 9A", $"click {Submit}/Submit", "wait 1");
 
             var pdf = Path.Combine(folder, "desktop", $"Ivan Petrenko 9A {DateTime.Now.Year}-{DateTime.Now.Month}-{DateTime.Now.Day}.pdf");

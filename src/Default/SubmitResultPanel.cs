@@ -11,8 +11,7 @@ namespace Default
 {
     /// <summary>
     /// Form opened by the results' Next button: name, surname and class. Submit writes the PDF
-    /// report and opens it, then mails it when a receiver is set (settings.email.receiver). Submit
-    /// is only clickable while all three fields are filled.
+    /// report and opens it, then mails it when a receiver is set (settings.email.receiver).
     /// </summary>
     public class SubmitResultPanel : View
     {
@@ -24,25 +23,8 @@ namespace Default
 
         private void Awake()
         {
-            _inputName.onValueChanged.AddListener(_ => UpdateSubmitButton());
-            _inputSurname.onValueChanged.AddListener(_ => UpdateSubmitButton());
-            _inputClass.onValueChanged.AddListener(_ => UpdateSubmitButton());
             _btnSubmit.onClick.AddListener(Submit);
             _btnClose.onClick.AddListener(Hide);
-            UpdateSubmitButton();
-        }
-
-        public override void Show()
-        {
-            base.Show();
-            UpdateSubmitButton();
-        }
-
-        private void UpdateSubmitButton()
-        {
-            _btnSubmit.interactable = !string.IsNullOrWhiteSpace(_inputName.text)
-                                      && !string.IsNullOrWhiteSpace(_inputSurname.text)
-                                      && !string.IsNullOrWhiteSpace(_inputClass.text);
         }
 
         private async void Submit()
@@ -77,14 +59,8 @@ namespace Default
 
         private static string ExperimentTitle()
         {
-            var experiment = ExperimentManagerCore.Experiment;
-            if (experiment == null || experiment.Name == null || experiment.Name.Count == 0)
-            {
-                return "";
-            }
-
-            experiment.Name[0].TryGetValue(LocalizationSettings.SelectedLocale.Identifier.Code, out string title);
-            return title ?? "";
+            ExperimentManagerCore.Experiment.Name[0].TryGetValue(LocalizationSettings.SelectedLocale.Identifier.Code, out string title);
+            return title;
         }
     }
 }
