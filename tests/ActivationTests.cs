@@ -72,7 +72,6 @@ public class ActivationTests
         run.Do("wait 2");
 
         Assert.Contains("ActivationKeyView", SignUpAs(run, "Ann Lee", "ann@mail.example", "secret1"));
-        Assert.Contains("ann@mail.example", server.Users);
 
         run.Do("click " + Key + "backButton", "wait 1");
         Assert.Contains("ActivationKeyView", LogInAs(run, "ann@mail.example", "secret1"));

@@ -1,4 +1,4 @@
-// Stand-in for the sign-in server's account database: the users, their salted PBKDF2 password
+// Stand-in for the sign-in server's account database: the users, their salted SHA-256 password
 // hashes and the tokens issued to them, kept in users.json in the server's data folder. Every
 // change is written at once, so a restarted server with the same data folder knows the same users.
 using System;
@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 
 namespace LabServer
@@ -50,13 +51,13 @@ namespace LabServer
         {
             email = Normalize(email);
             if (Find(email) != null) return null;
-            var salt = RandomNumberGenerator.GetBytes(16);
+            var salt = Convert.ToBase64String(RandomNumberGenerator.GetBytes(16));
             var user = new User
             {
                 name = (name ?? "").Trim(),
                 email = email,
-                salt = Convert.ToBase64String(salt),
-                passwordHash = Convert.ToBase64String(Hash(password, salt)),
+                salt = salt,
+                passwordHash = Hash(password, salt),
             };
             _data.users.Add(user);
             return Issue(user);
@@ -66,8 +67,7 @@ namespace LabServer
         public string Login(string email, string password)
         {
             var user = Find(Normalize(email));
-            if (user == null || !CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(user.passwordHash),
-                    Hash(password, Convert.FromBase64String(user.salt))))
+            if (user == null || user.passwordHash != Hash(password, user.salt))
                 return null;
             return Issue(user);
         }
@@ -80,8 +80,8 @@ namespace LabServer
 
         private User Find(string email) => _data.users.FirstOrDefault(u => u.email == email);
 
-        private static byte[] Hash(string password, byte[] salt) =>
-            Rfc2898DeriveBytes.Pbkdf2(password ?? "", salt, 100000, HashAlgorithmName.SHA256, 32);
+        private static string Hash(string password, string salt) =>
+            Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(salt + password)));
 
         private string Issue(User user)
         {
@@ -93,8 +93,7 @@ namespace LabServer
 
         private void Save()
         {
-            File.WriteAllText(_path + ".tmp", JsonSerializer.Serialize(_data, Options));
-            File.Move(_path + ".tmp", _path, true);
+            File.WriteAllText(_path, JsonSerializer.Serialize(_data, Options));
         }
     }
 }
