@@ -52,7 +52,7 @@ public class StartTests
     }
 
     [Fact]
-    public void ConsoleSavesAndLoadsTheConfigAndAltEnterSwitchesFullscreen()
+    public void ConsoleSavesAndLoadsTheConfig()
     {
         using var run = new Run("Main");
         run.Do("key F12", "type ConsoleGUI(Clone)/input settings.vsync 0", "type ConsoleGUI(Clone)/input saveconfig");
@@ -61,7 +61,12 @@ public class StartTests
         File.WriteAllText(Path.Combine(Run.Persistent, "user.cfg"), "settings.vsync \"1\"\n");
         run.Do("type ConsoleGUI(Clone)/input loadconfig", "type ConsoleGUI(Clone)/input saveconfig");
         Assert.Contains("settings.vsync \"1\"", run.File("user.cfg"));
+    }
 
+    [Fact]
+    public void AltEnterSwitchesFullscreen()
+    {
+        using var run = new Run("Main");
         Assert.Contains("fullscreen]", run.Show());
         run.Do("hold LeftAlt", "key Return", "release LeftAlt", "wait 0.2");
         Assert.Contains("windowed]", run.Show());
