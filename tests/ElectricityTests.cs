@@ -19,8 +19,8 @@ public class ElectricityTests
         return run;
     }
 
-    // An item on the table by its inventory id ("060"), or a path under it.
-    private static string Of(string item) => "DynamicRoot/mdl_inv_" + (item.Contains('/') ? item.Insert(3, "(Clone)") : item + "(Clone)");
+    // An item on the table by its inventory id ("060", the second of a kind "067[1]"), or a path under it.
+    private static string Of(string item) => "DynamicRoot/mdl_inv_" + item.Insert(3, "(Clone)");
 
     private static void Wire(Run run, params string[] plugs)
     {
@@ -91,12 +91,14 @@ public class ElectricityTests
     [Fact]
     public void SwitchOpensAndClosesTheCircuitAndTheRheostatSliderSetsTheCurrent()
     {
-        using var run = Lab(11, (0, "600 540"), (6, "800 540"), (5, "1050 540"), (1, "1300 540"));
-        Wire(run, "060/Plus", "067/Plus", "067/Minus", "065/Plus", "065/Minus", "061/Plus", "061/Minus", "060/Minus");
+        using var run = Lab(11, (0, "500 540"), (6, "700 540"), (6, "880 540"), (5, "1100 540"), (1, "1350 540"));
+        Wire(run, "060/Plus", "067/Plus", "067/Minus", "067[1]/Plus", "067[1]/Minus", "065/Plus", "065/Minus", "061/Plus", "061/Minus", "060/Minus");
         run.Do("key Space");
         Set(run, "060", "ActionSlider(Clone)/Slider 4");
         Assert.Contains("Value  \"0.0\"", run.Show(Of("061")));            // the switch starts open
 
+        Set(run, "067[1]", "ActionToggle(Clone) on");
+        Assert.Contains("Value  \"0.0\"", run.Show(Of("061")));            // the other switch in series still open
         Set(run, "067", "ActionToggle(Clone) on");
         Assert.Contains("Value  \"0.8\"", run.Show(Of("061")));            // 4 V / (4 Ω + 1 Ω)
         Set(run, "065", "ActionSlider(Clone)/Slider 1");

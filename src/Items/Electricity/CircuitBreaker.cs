@@ -35,7 +35,7 @@ namespace Items.Electricity
 
 		public override void Initialize()
 		{
-			CircuitElementId = itemData.Id;
+			CircuitElementId = gameObject.GetInstanceID();
 			// The authored off angle is captured once here, and turning the breaker off always
 			// rotates back to this value.
 			_startRot = MovingPart.transform.localEulerAngles.z;
