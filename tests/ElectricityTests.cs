@@ -142,6 +142,8 @@ public class ElectricityTests
         Assert.Equal(80e-9, coil.Inductor.inductance, 12);                  // fully inserted: 40 nH more
         run.Do(Run.Stop);
         Assert.Equal(40e-9, coil.Inductor.inductance, 12);
+        run.Do("key Space", "wait 1");
+        Assert.Equal(80e-9, coil.Inductor.inductance, 12);                  // a new run: the core still in
     }
 
     [Fact]

@@ -21,6 +21,7 @@ namespace Items.Electricity
 		public override void EnableSimulation()
 		{
 			itemData.InventoryActionsSimModePanel.ActionsMenu.SetActive(true);
+			ChangePosition(itemData.Transform.localPosition.x);
 		}
 
 		public override void DisableSimulation()
