@@ -151,6 +151,8 @@ public class MechanicsTests
         run.Do("key Space", "wait 0.1", "click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[0]",
             "click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[1]", "wait 3");
         Assert.Contains("\"0.0458 м\\n2.02 Н\"", (run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
+        var rope = Get<LineRenderer>(ball);
+        Assert.InRange(rope.GetPosition(0).y - rope.GetPosition(5).y, 0.01f, 0.015f);  // the tied rope hangs 1.2 cm in the middle
 
         run.Do("click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[2]", "wait 0.1");
         var body = Get<Rigidbody>("DynamicRoot/mdl_inv_094(Clone)");

@@ -189,7 +189,7 @@ namespace Default
 
                     // Explicit Euler: all velocities are updated first, then all positions in the
                     // next loop.
-                    ropePoint.velocity += (totalForceApplied / ropePoint.mass) * Time.fixedDeltaTime;
+                    ropePoint.velocity += (totalForceApplied / ropePoint.mass) * Time.fixedDeltaTime / 20f;
                     m_RopePoints[i] = ropePoint;
 
                     prevStringForce = stringForce;
@@ -199,7 +199,7 @@ namespace Default
                 for (int i = 0; i < m_RopePointsCount; ++i)
                 {
                     RopePoint ropePoint = m_RopePoints[i];
-                    ropePoint.position += ropePoint.velocity * Time.fixedDeltaTime;
+                    ropePoint.position += ropePoint.velocity * Time.fixedDeltaTime / 20f;
                     m_RopePoints[i] = ropePoint;
                 }
 
@@ -522,8 +522,8 @@ namespace Default
             if (m_Dynomometer == null)
                 return;
 
-            // Twenty substeps per physics tick, each using fixedDeltaTime, so the rope advances 20
-            // fixed steps per tick. This keeps the stiff spring (k=6000) stable.
+            // Twenty substeps per physics tick, each a twentieth of fixedDeltaTime. The short step
+            // keeps the stiff spring (k=6000) stable.
             for (int i = 0; i < 20; ++i)
             {
                 RopeSimulation(itemData.Pivots[2].position, m_Dynomometer.itemData.Connectors[0].position);
