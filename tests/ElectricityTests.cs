@@ -111,17 +111,22 @@ public class ElectricityTests
     {
         using var run = Lab(11, (0, "700 540"), (3, "1100 540"));
         Wire(run, "060/Plus", "063/Plus", "063/Minus", "060/Minus");
-        var light = Player.Resolve(Of("063/Light")).GetComponent<Light>();
         run.Do("key Space");
-        Set(run, "060", "ActionSlider(Clone)/Slider 6");
-        var warming = light.range;
+        Set(run, "060", "ActionSlider(Clone)/Slider 3");
         run.Do("wait 3");
-        Assert.True(warming > 0f && light.range > warming);
-        Assert.True(light.color.r > 0.5f);
+        var dim = run.Show(Of("063"));
+        Assert.Contains("Light  [light 1 (0.729,0.729,0.465,0.972) range 0.232]", dim);       // yellow, short reach
+        Assert.Contains("[mat4 _EmissionColor=(0.762,0.762,0.348,0.762)]", dim);
+        Set(run, "060", "ActionSlider(Clone)/Slider 6");
+        run.Do("wait 3");
+        var bright = run.Show(Of("063"));
+        Assert.Contains("Light  [light 1 (2.012,2.012,2.012,2.683) range 0.4]", bright);
+        Assert.Contains("[mat4 _EmissionColor=(1.19,1.19,1.19,1.19)]", bright);
 
         run.Do(Run.Stop);
-        Assert.Equal(0f, light.range);
-        Assert.Equal(Color.black * 0f, Player.Resolve(Of("063/Meshes/Body")).GetComponent<MeshRenderer>().materials[4].GetColor("_EmissionColor"));
+        var dark = run.Show(Of("063"));
+        Assert.Contains("Light  [light 1 (0,0,0,0) range 0]", dark);
+        Assert.Contains("[mat4 _EmissionColor=(0,0,0,0)]", dark);
     }
 
     [Fact]
@@ -173,14 +178,14 @@ public class ElectricityTests
     {
         using var run = Lab(19, (6, "700 540"), (5, "1100 540"));
         Wire(run, "060/Plus", "057/Plus", "057/Minus", "060/Minus");
-        var glow = Player.Resolve(Of("057/Meshes/Body")).GetComponent<MeshRenderer>().materials[5];
+        string Glow() => run.Show(Of("057/Meshes/Body"));
         run.Do("key Space");
         Set(run, "060", "ActionSlider(Clone)/Slider 6");
-        Assert.Equal(0.5f, glow.GetFloat("_OpacityLevel"), 3);
+        Assert.Contains("[mat5 _OpacityLevel=0.5]", Glow());
         Set(run, "060", "ActionSlider(Clone)/Slider 3");
-        Assert.Equal(0.5f, glow.GetFloat("_OpacityLevel"), 3);               // it does not fade while running
+        Assert.Contains("[mat5 _OpacityLevel=0.5]", Glow());                // it does not fade while running
         run.Do(Run.Stop);
-        Assert.Equal(0f, glow.GetFloat("_OpacityLevel"));
+        Assert.Contains("[mat5 _OpacityLevel=0]", Glow());
     }
 
     [Fact]

@@ -32,13 +32,12 @@ public class LabTests
     public void InventoryPanelHidesAndShowsByItsButtonAndTabHidesIt()
     {
         using var run = Lab();
-        var root = (RectTransform)Find(Panel + "/Root");
         run.Do("click " + Panel + "/ShowHide", "wait 1");
-        Assert.Equal(-400f, root.anchoredPosition.x, 1);
+        Assert.Contains("Root  (off screen)", run.Show(Panel));
         run.Do("click " + Panel + "/ShowHide", "wait 1");
-        Assert.Equal(0f, root.anchoredPosition.x, 1);
+        Assert.DoesNotContain("(off screen)", run.Show(Panel));
         run.Do("key Tab", "wait 1", "key Tab", "wait 1");
-        Assert.Equal(-400f, root.anchoredPosition.x, 1);
+        Assert.Contains("Root  (off screen)", run.Show(Panel));
     }
 
     [Fact]
@@ -171,18 +170,16 @@ public class LabTests
     public void CursorCrosshairFollowsTheItemStage()
     {
         using var run = Lab();
-        var hover = UnityEngine.Object.FindObjectOfType<MouseHoverState>();
-        string Crosshair() => Cursor.visible ? "system" : ((Texture2D)typeof(MouseHoverState).GetField("_currentTexture",
-            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(hover)).name;
+        string Header() => run.Show().Split('\n')[0];                      // the header: the cursor and what OnGUI drew
         run.Place(0);
         run.Do("mouse 900 500", $"drag {Item}[1]", "mouse 700 540");
-        Assert.Equal("_moveOnTable", Crosshair());
+        Assert.EndsWith("[cursor hidden] [drawn _moveOnTable at 700,540]", Header());
         run.Do("mouse 960 540");
-        Assert.Equal("_connect", Crosshair());
+        Assert.EndsWith("[cursor hidden] [drawn _connect at 960,540]", Header());
         run.Do("mouse 960 10");
-        Assert.Equal("_moveOnAbstractArea", Crosshair());
+        Assert.EndsWith("[cursor hidden] [drawn _moveOnAbstractArea at 960,1070]", Header());
         run.Do("key Escape", "drop", "mouse 300 300");
-        Assert.Equal("system", Crosshair());
+        Assert.DoesNotMatch(@"\[cursor|\[drawn", Header());                 // the system cursor, nothing drawn
     }
 
     [Fact]

@@ -316,15 +316,15 @@ public class MechanicsTests
         var focal = ((LensSettings)typeof(OpticLens).GetField("_lensSettings", Private).GetValue(lens)).Focal;
         var screen = Vector3.Distance(lens.transform.position, UnityEngine.Object.FindObjectOfType<OpticScreen>().transform.position);
         var target = Vector3.Distance(lens.transform.position, light.transform.position);
-        Assert.Equal(target - focal * screen / (screen - focal), UnityEngine.Object.FindObjectOfType<OpticScreen>().MatAddLensImage.GetFloat("_BlurAmount"), 4);
+        var shown = run.Show(Bench);
+        Assert.Contains($"[mat1 _BlurAmount={F(target - focal * screen / (screen - focal), "0.###")}]", shown);
         Assert.Equal(Mathf.Atan2(0.1f, screen) * Mathf.Rad2Deg * 2f, lens.GetComponentInChildren<Camera>().fieldOfView, 3);
 
-        Assert.Equal(0.1f, light.GetComponentInChildren<Light>().intensity);
-        Assert.Equal(Color.white * 3f, light.itemData.MeshRenderers[0].materials[1].GetColor("_EmissionColor"));
-        var picture = UnityEngine.Object.FindObjectOfType<OpticPicture>().itemData.MeshRenderers[0].materials[3];
-        Assert.Equal(Color.white, picture.GetColor("_EmissionColor"));
+        Assert.Contains("[light 0.1 (1,1,1,1) range 10]", shown);
+        Assert.Contains("[mat1 _EmissionColor=(3,3,3,3)]", shown);
+        Assert.Contains("[mat3 _EmissionColor=(1,1,1,1)]", shown);       // the picture lit
         run.Do(Run.Stop);
-        Assert.Equal(Color.black, picture.GetColor("_EmissionColor"));
+        Assert.Contains("[mat3 _EmissionColor=(0,0,0,1)]", run.Show(Bench));
     }
 
     [Fact]
@@ -339,10 +339,7 @@ public class MechanicsTests
         var screen = UnityEngine.Object.FindObjectOfType<OpticScreen>();
         var h = Vector3.Distance(screen.transform.position, Find(Bench + "/Childs/mdl_inv_010(Clone)").position);
         var u = 0.95f / (h * 10f) + h * 0.1f;
-        var material = screen.itemData.MeshRenderers[0].materials[1];
-        var map = typeof(Material).GetMethod("Get", Private).Invoke(material, new object[] { "_DetailAlbedoMap" });
-        Assert.Equal(u, ((Vector2)map.GetType().GetField("textureScale").GetValue(map)).x, 4);
-        Assert.Equal((1f - u) * 0.5f, ((Vector2)map.GetType().GetField("textureOffset").GetValue(map)).x, 4);
-        Assert.Equal(Color.white, material.GetColor("_BaseColor"));
+        Assert.Contains($"[mat1 _BaseColor=(1,1,1,1) _DetailAlbedoMapScale=0.2 _DetailAlbedoMap=({F(u, "0.###")},1)+({F((1f - u) * 0.5f, "0.###")},0)]",
+            run.Show(Bench));
     }
 }

@@ -92,7 +92,7 @@ public class MolecularTests
         Assert.Contains("vText  \"V\\n216\"", run.Show(Cylinder));
         var tube = Player.Resolve(Cylinder + "/Childs/mdl_inv_024(Clone)").GetComponent<TestTube>();
         Assert.Equal(0.125f, tube.transform.localPosition.y, 3);
-        Assert.Equal(25f, tube.itemData.SkinnedMeshRenderers[1].GetBlendShapeWeight(0));
+        Assert.Contains("[shapes 25]", run.Show(Cylinder + "/Childs/mdl_inv_024(Clone)"));
     }
 
     [Fact]
@@ -107,9 +107,9 @@ public class MolecularTests
         Act(run, "DynamicRoot/mdl_inv_041(Clone)", wait: 10.5f);
         Assert.Contains("_text  \"20\"", run.Show("DynamicRoot/mdl_inv_041(Clone)"));
         Assert.Equal(20, run.Show().Split('\n').Count(l => l.StartsWith("Drop(Clone)")));
-        var columns = Player.Resolve("DynamicRoot/mdl_inv_042(Clone)").GetComponent<Default.ItemBase>().itemData.MeshRenderers[0].materials;
-        Assert.Equal(0.795f, columns[2].GetFloat("_DisplacementY"), 2);   // dry
-        Assert.Equal(0.695f, columns[11].GetFloat("_DisplacementY"), 2);  // wet
+        var columns = run.Show("DynamicRoot/mdl_inv_042(Clone)");
+        Assert.Contains("[mat2 _DisplacementY=0.795]", columns);          // dry
+        Assert.Contains("[mat11 _DisplacementY=0.695]", columns);         // wet
     }
 
     [Fact]
@@ -126,9 +126,7 @@ public class MolecularTests
         Assert.Contains("Body  @ (0.00, 1.00, -0.40)", run.Show(stand + "[1]"));
         run.Do("click " + note, "wait 3", "click " + note, "wait 1");   // water in, then the bung
         Assert.Contains("Bung  @", run.Show(stand + "[1]"));
-        var tubes = Object.FindObjectsOfType<Default.ThermoTube>();
-        Assert.Equal(2, tubes.Length);
-        Assert.All(tubes, t => Assert.Equal(50f, t._mWater.GetBlendShapeWeight(0), 1));
+        Assert.Equal(2, run.Show("DynamicRoot").Split("[shapes 50]").Length - 1);   // the water in both tubes at one level
     }
 
     [Fact]

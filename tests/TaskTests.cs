@@ -51,7 +51,7 @@ public class TaskTests
         Assert.Contains("Text  \"a, м/с²\"", sheet);
         Assert.Contains("Label  \"Кулька скочується жолобом зі сталою швидкістю.\"", sheet);
         Assert.Equal(3, Regex.Matches(sheet, "Conclusion\\(Clone\\)").Count);
-        Assert.Equal("img_exp_3", Player.Resolve(Sheet + "/TaskImage(Clone)").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Contains("TaskImage(Clone)  [sprite img_exp_3]", sheet);
     }
 
     // R = U / I per row, its average over every row, each row's ratio to the row above; a row

@@ -1,6 +1,6 @@
 // Stand-in for the engine's player loop (UnityEngine): the lifecycle messages in the engine's
 // order (Awake/OnEnable by DefaultExecutionOrder, Start before the first Update, Update,
-// coroutines, async continuations, LateUpdate, end-of-frame coroutines, destroys) on simulated
+// coroutines, async continuations, LateUpdate, OnGUI, end-of-frame coroutines, destroys) on simulated
 // time: each Step advances Time.time by a fixed deltaTime.
 using System;
 using System.Collections;
@@ -56,6 +56,10 @@ namespace UnityEngine
             try { LateFrame?.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }
             Context.Drain();
+            GUI.Drawn.Clear();
+            foreach (var b in Snapshot())
+                if (b._started && b.isActiveAndEnabled)
+                    CallMessage(b, "OnGUI", null);
             ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
             RunDestroys();
             Input.EndFrame();

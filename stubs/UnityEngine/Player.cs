@@ -2,7 +2,7 @@
 // typed commands, one a line (see README): click, type, set, drag/drop, mouse, down/up, key,
 // hold/release, scroll, wait, show, quit. PATH is a GameObject path by names from a root of a loaded
 // scene; a name may carry [i] to pick the i-th of same-named siblings. `show` prints what a person
-// would see under PATH.
+// would see under PATH, and in its header the cursor and what OnGUI drew.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -308,7 +308,8 @@ namespace UnityEngine
             {
                 sb.AppendLine($"[screen {UnityEngine.Screen.width}x{UnityEngine.Screen.height} " +
                               (UnityEngine.Screen.fullScreen ? "fullscreen]" : "windowed]") +
-                              $" [window {UnityEngine.Screen.window}]");
+                              $" [window {UnityEngine.Screen.window}]" + (Cursor.visible ? "" : " [cursor hidden]") +
+                              string.Concat(GUI.Drawn.Select(d => $" [drawn {d.image.name} at {F(d.position.x)},{F(d.position.y)}]")));
                 foreach (var root in SceneManager.AllRoots().Where(r => r.activeInHierarchy).ToList())
                     Describe(root, 0, sb);
             }
@@ -356,9 +357,42 @@ namespace UnityEngine
                 parts.Add(string.Format(CultureInfo.InvariantCulture, "[fill {0:0.##}]", image.fillAmount));
             if (go.GetComponent<Selectable>() is Selectable selectable)
                 parts.Add(selectable.IsInteractable() ? "<" + selectable.GetType().Name.ToLowerInvariant() + ">" : "(disabled)");
+            if (go.GetComponent<Image>() is Image picture && picture.enabled && picture.sprite != null)
+                parts.Add($"[sprite {picture.sprite.name}]");
+            // The plain layout keeps a panel at its anchor: one moved from there by its whole width or
+            // height has slid off the screen's edge.
+            if (go.transform is RectTransform rect && (Math.Abs(rect.anchoredPosition.x) >= rect.sizeDelta.x && rect.sizeDelta.x > 0 ||
+                                                       Math.Abs(rect.anchoredPosition.y) >= rect.sizeDelta.y && rect.sizeDelta.y > 0))
+                parts.Add("(off screen)");
             if (!IsUi(go) && (go.GetComponent<Collider>() != null || go.GetComponent<Renderer>() != null))
                 parts.Add("@ " + go.transform.position);
+            foreach (var renderer in go.GetComponents<Renderer>().Where(r => r.enabled))
+            {
+                var materials = renderer.Shown;
+                for (var i = 0; i < materials.Length; i++)
+                {
+                    var values = materials[i] == null ? "" : string.Join(" ", materials[i].Shown().Select(v => v.name + "=" + Value(v.value)));
+                    if (values.Length > 0) parts.Add($"[mat{i} {values}]");
+                }
+                if (renderer is SkinnedMeshRenderer skinned && skinned.Weights.Count > 0)
+                    parts.Add("[shapes " + string.Join(" ", skinned.Weights.Select(F)) + "]");
+                if (renderer is LineRenderer line && line.Points.Count > 0)
+                    parts.Add($"[line {line.Points.Count} {line.Points[0]}..{line.Points[line.Points.Count - 1]}]");
+            }
+            if (go.GetComponent<Light>() is Light light && light.enabled)
+                parts.Add($"[light {F(light.intensity)} {Value(light.color)} range {F(light.range)}]");
             return string.Join(" ", parts.Where(p => p.Length > 0));
+        }
+
+        private static string F(float value) => value.ToString("0.###", CultureInfo.InvariantCulture);
+
+        // A material value: a number, a colour (r,g,b,a), or a texture's tiling as scale+offset.
+        private static string Value(object value)
+        {
+            if (value is float number) return F(number);
+            if (value is Color c) return $"({F(c.r)},{F(c.g)},{F(c.b)},{F(c.a)})";
+            var (scale, offset) = ((Vector2, Vector2))value;
+            return $"({F(scale.x)},{F(scale.y)})+({F(offset.x)},{F(offset.y)})";
         }
 
         private static string Quote(string s) =>

@@ -52,6 +52,8 @@ namespace UnityEngine
             public Texture texture;
             public Vector2 textureScale = Vector2.one;
             public Vector2 textureOffset;
+            // What the scripts set on it last: a number, a colour or the texture's tiling (0 none yet).
+            public char set;
         }
 
         private List<Value> m_Values = new List<Value>();
@@ -71,17 +73,29 @@ namespace UnityEngine
             return v;
         }
 
-        public void SetFloat(string name, float value) => Slot(name).number = value;
+        private Value Set(string property, char kind = 'f')
+        {
+            var v = Slot(property);
+            v.set = kind;
+            return v;
+        }
+
+        /// <summary>The values set, for the player's screen: a number, a colour, or a texture's tiling as (scale, offset).</summary>
+        internal IEnumerable<(string name, object value)> Shown() =>
+            m_Values.Where(v => v.set != 0).Select(v => (v.name,
+                v.set == 'f' ? v.number : v.set == 'c' ? (object)v.color : (v.textureScale, v.textureOffset)));
+
+        public void SetFloat(string name, float value) => Set(name).number = value;
         public float GetFloat(string name) => Get(name)?.number ?? 0f;
 
-        public void SetColor(string name, Color value) => Slot(name).color = value;
+        public void SetColor(string name, Color value) => Set(name, 'c').color = value;
         public void SetColor(int nameID, Color value) => SetColor(Shader.NameOf(nameID), value);
         /// <summary>The stored colour; a colour never set is clear black.</summary>
         public Color GetColor(string name) => Get(name)?.color ?? new Color(0f, 0f, 0f, 0f);
 
         /// <summary>How often the texture repeats over the surface.</summary>
-        public void SetTextureScale(string name, Vector2 value) => Slot(name).textureScale = value;
-        public void SetTextureOffset(string name, Vector2 value) => Slot(name).textureOffset = value;
+        public void SetTextureScale(string name, Vector2 value) => Set(name, 't').textureScale = value;
+        public void SetTextureOffset(string name, Vector2 value) => Set(name, 't').textureOffset = value;
 
         /// <summary>The texture of the shader's main texture property.</summary>
         public Texture mainTexture { set => Slot("_MainTex").texture = value; }

@@ -2,7 +2,7 @@
 // renderer's own copies once read through material/materials) and world bounds, MeshFilter,
 // MeshRenderer, SkinnedMeshRenderer with blend-shape weights, LineRenderer with its points,
 // TrailRenderer, Light, the legacy Animation, and the drawing helpers that src/ calls (Gizmos, GL,
-// GUI, DynamicGI). State is kept; nothing is drawn.
+// GUI, DynamicGI). State is kept; nothing is drawn (GUI keeps the textures the last frame drew).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +39,9 @@ namespace UnityEngine
             }
             set => m_Materials = (value ?? new Material[0]).ToArray();
         }
+
+        /// <summary>The materials as they are, without making copies (what the player's screen reads).</summary>
+        internal Material[] Shown => m_Materials;
 
         private Material OwnCopy(int index)
         {
@@ -84,6 +87,8 @@ namespace UnityEngine
         // Weight per blend-shape index, 0..100; a shape never set weighs 0.
         private List<float> m_Weights = new List<float>();
 
+        internal IReadOnlyList<float> Weights => m_Weights;
+
         public float GetBlendShapeWeight(int index) => index >= 0 && index < m_Weights.Count ? m_Weights[index] : 0f;
 
         public void SetBlendShapeWeight(int index, float value)
@@ -127,6 +132,8 @@ namespace UnityEngine
                 while (m_Points.Count < count) m_Points.Add(Vector3.zero);
             }
         }
+
+        internal IReadOnlyList<Vector3> Points => m_Points;
 
         public void SetPosition(int index, Vector3 position) => m_Points[index] = position;
         public Vector3 GetPosition(int index) => m_Points[index];
@@ -182,9 +189,12 @@ namespace UnityEngine
         public static bool invertCulling { get; set; }
     }
 
-    // The immediate-mode GUI, drawn from OnGUI, which the stand-in player does not call.
+    // The immediate-mode GUI, drawn from OnGUI each frame: what the last frame drew is kept for the
+    // player's screen.
     public static class GUI
     {
-        public static void DrawTexture(Rect position, Texture image) { }
+        internal static readonly List<(Rect position, Texture image)> Drawn = new List<(Rect, Texture)>();
+
+        public static void DrawTexture(Rect position, Texture image) => Drawn.Add((position, image));
     }
 }
