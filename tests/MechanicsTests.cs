@@ -56,6 +56,7 @@ public class MechanicsTests
 
         run.Do("key Space", "wait 0.2");
         Assert.Equal("0.04 м", Text(trench + "/_helper/_txtDistance"));       // from the start mark
+        Assert.Contains("Name  \"Лапка штатива\"", run.Show(Stand + "/_helper")); // the clip's name in the chosen language
         var ball = Find("DynamicRoot/mdl_inv_093(Clone)");
         var start = Find(trench + "/_helper/_axis1").position;
         ball.position += new Vector3(-0.3f, -0.1f, 0f);

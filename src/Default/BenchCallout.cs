@@ -1,3 +1,5 @@
+using System.Linq;
+using Default.Data;
 using Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,8 +21,6 @@ namespace Default
         private float _height;
         private float _scaleFactor = 1f;
 
-        public ItemBase Item { get; private set; }
-
         private void Awake()
         {
             _button.onClick.AddListener(() =>
@@ -32,8 +32,7 @@ namespace Default
 
         public void Init(ItemBase item)
         {
-            Item = item;
-            _txtName.text = item.itemData.Name;
+            _txtName.text = InventoryData.Inventories.First(x => x.id == item.itemData.Id).name[0][LocalizationSettings.SelectedLocale.Identifier.Code];
             _isAxisShown = false;
         }
 

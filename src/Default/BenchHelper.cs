@@ -69,10 +69,7 @@ namespace Default
         {
             foreach (var callout in _callouts)
             {
-                if (callout != null)
-                {
-                    GameObject.Destroy(callout.gameObject);
-                }
+                GameObject.Destroy(callout.gameObject);
             }
             _callouts.Clear();
             _items = new ItemBase[0];
@@ -80,27 +77,12 @@ namespace Default
 
         private void Refresh()
         {
-            if (_items.Length == 0 || _items[0] == null)
+            float baseY = _items[0].itemData.Pivots[0].position.y;
+
+            for (int i = 0; i < _items.Length; i++)
             {
-                return;
-            }
-
-            ItemBase support = _items[0];
-            float baseY = support.itemData.Pivots != null && support.itemData.Pivots.Length > 0
-                ? support.itemData.Pivots[0].position.y
-                : support.itemData.Transform.position.y;
-            float scaleFactor = _canvas != null && _canvas.scaleFactor > 0 ? _canvas.scaleFactor : 1f;
-
-            for (int i = 0; i < _items.Length && i < _callouts.Count; i++)
-            {
-                // An item deleted while shown keeps its callout with the last height.
-                if (_items[i] == null || _callouts[i] == null)
-                {
-                    continue;
-                }
-
                 float height = i == 0 ? 0f : _items[i].itemData.Transform.position.y - baseY;
-                _callouts[i].SetHeight(height, scaleFactor);
+                _callouts[i].SetHeight(height, _canvas.scaleFactor);
             }
         }
     }

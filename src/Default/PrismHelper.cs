@@ -15,9 +15,9 @@ namespace Default
         [SerializeField] private Text _txtIncidence;
         [SerializeField] private Text _txtRefraction;
 
-        public Image ImgIncidence { get => _imgIncidence; set => _imgIncidence = value; }
-        public Image ImgRefraction { get => _imgRefraction; set => _imgRefraction = value; }
-        public Text TxtIncidence { get => _txtIncidence; set => _txtIncidence = value; }
-        public Text TxtRefraction { get => _txtRefraction; set => _txtRefraction = value; }
+        public Image ImgIncidence => _imgIncidence;
+        public Image ImgRefraction => _imgRefraction;
+        public Text TxtIncidence => _txtIncidence;
+        public Text TxtRefraction => _txtRefraction;
     }
 }
