@@ -295,11 +295,13 @@ namespace Host
                 aquarium._float = Item(8, typeof(MechanicFloat));
             }
 
-            // The optical bench: items slide along its top, 0.04 up.
+            // The optical bench: items slide along its top, 0.04 up; one that does not slide (the
+            // grating) stands at its connector, the top's middle.
             public static void Bench(GameObject go)
             {
                 Box(go, new Vector3(0f, 0.02f, 0f), new Vector3(1f, 0.04f, 0.1f));
                 go.transform.Find("Childs").localPosition = new Vector3(0f, 0.04f, 0f);
+                Mark(go, "Connectors/Connector0", Vector3.zero);
             }
 
             // The rotating table: a base sliding on the bench with the turntable in it.

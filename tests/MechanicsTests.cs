@@ -336,6 +336,7 @@ public class MechanicsTests
         OnBench(run, 0, -0.4f);
         OnBench(run, 2, -0.2f);
         OnBench(run, 6, 0.3f);
+        Assert.Contains("Body  @ (0.00, 1.04, -0.00)", run.Show(Bench + "/Childs/mdl_inv_010(Clone)")); // on the bench's top, in the beam
         run.Do("key Space", "wait 0.1");
         var screen = UnityEngine.Object.FindObjectOfType<OpticScreen>();
         var h = Vector3.Distance(screen.transform.position, Find(Bench + "/Childs/mdl_inv_010(Clone)").position);
