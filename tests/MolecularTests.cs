@@ -117,15 +117,19 @@ public class MolecularTests
     {
         const string stand = "DynamicRoot/mdl_inv_005(Clone)";
         using var run = Run.Lab(27);
+        Place(run, "Трубка з водою", "600 540");
+        Assert.DoesNotContain("mdl_inv_039", run.Show("DynamicRoot"));      // not on the bare table
         Place(run, "Штатив");
         Place(run, "Штатив", "1300 540");
         Place(run, "Трубка з водою", "960 600");
+        Assert.DoesNotContain("Notification", run.Show(stand + "[0]"));     // alone, no partner yet
         Place(run, "Трубка з водою", "1300 600");
-        const string note = stand + "[1]/Childs/mdl_inv_039(Clone)/Notification";
+        const string note = stand + "[0]/Childs/mdl_inv_039(Clone)/Notification";
         run.Do("click " + note, "wait 3");               // the tubes go up, the stands together
-        Assert.Contains("Body  @ (0.00, 1.00, -0.40)", run.Show(stand + "[1]"));
+        Assert.Contains("Body  @ (1.09, 1.00, -0.40)", run.Show(stand + "[0]"));
+        Assert.Contains("Body  @ (1.09, 1.38, -0.00)", run.Show(stand + "[1]/Childs"));   // the other tube went up too
         run.Do("click " + note, "wait 3", "click " + note, "wait 1");   // water in, then the bung
-        Assert.Contains("Bung  @", run.Show(stand + "[1]"));
+        Assert.Contains("Bung  @", run.Show(stand + "[0]"));
         var tubes = Object.FindObjectsOfType<Default.ThermoTube>();
         Assert.Equal(2, tubes.Length);
         Assert.All(tubes, t => Assert.Equal(50f, t._mWater.GetBlendShapeWeight(0), 1));

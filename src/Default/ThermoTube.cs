@@ -1,3 +1,4 @@
+using System.Linq;
 using Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -72,13 +73,15 @@ namespace Default
 
         private void DetectAnotherTube()
         {
-            // The partner tube is found in inventory slot 39; nothing happens if it is missing or
-            // not a tube.
-            var tube = itemData.CreatedInventory.GetInventory(39) as ThermoTube;
+            // The partner is the other water tube (id 39); once it is there, each tube takes the
+            // other, so the steps can be followed on either. A tube alone does nothing.
+            var tube = itemData.CreatedInventory.Inventories.FirstOrDefault(x => x.itemData.Id == 39 && x != this) as ThermoTube;
             if (tube != null)
             {
                 _tube0 = tube;
                 CashTubes();
+                tube._tube0 = this;
+                tube.CashTubes();
             }
         }
 
