@@ -56,6 +56,7 @@ public class MechanicsTests
 
         run.Do("key Space", "wait 0.2");
         Assert.Equal("0.04 м", Text(trench + "/_helper/_txtDistance"));       // from the start mark
+        Assert.Contains("Name  \"Лапка штатива\"", run.Show(Stand + "/_helper")); // the clip's name in the chosen language
         var ball = Find("DynamicRoot/mdl_inv_093(Clone)");
         var start = Find(trench + "/_helper/_axis1").position;
         ball.position += new Vector3(-0.3f, -0.1f, 0f);
@@ -337,6 +338,7 @@ public class MechanicsTests
         OnBench(run, 0, -0.4f);
         OnBench(run, 2, -0.2f);
         OnBench(run, 6, 0.3f);
+        Assert.Contains("Body  @ (0.00, 1.04, -0.00)", run.Show(Bench + "/Childs/mdl_inv_010(Clone)")); // on the bench's top, in the beam
         run.Do("key Space", "wait 0.1");
         var screen = UnityEngine.Object.FindObjectOfType<OpticScreen>();
         var h = Vector3.Distance(screen.transform.position, Find(Bench + "/Childs/mdl_inv_010(Clone)").position);
