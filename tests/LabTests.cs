@@ -97,6 +97,12 @@ public class LabTests
         run.Do("click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
         Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);
 
+        run.Do("click LabUI/LabView/FooterPanel/Root/MainView", "wait 3", "click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
+        Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);       // the Main view flight has ended
+        var camera = Find("LabCamera").position;
+        run.Do("hold Tab", "wait 2", "release Tab", "wait 2", "mouse 900 500", "down 1", "mouse 1000 500", "up 1", "wait 1");
+        Assert.True(Vector3.Distance(camera, Find("LabCamera").position) > 0.5f);   // orbits after the overview
+
         run.Do("click " + Coil, "click Gizmo/PopUp/Delete", "wait 0.1");
         Assert.DoesNotContain("mdl_inv_050", run.Show());
     }

@@ -142,18 +142,19 @@ namespace UnityEngine
             return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
-        // Spherical interpolation of direction, linear of length.
+        // Spherical interpolation of direction, linear of length. The angle from atan2 holds for
+        // nearly parallel vectors, and at t = 1 the weights are 0 and 1, giving b itself.
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
             var ma = a.magnitude;
             var mb = b.magnitude;
             if (ma < 1e-6f || mb < 1e-6f) return Lerp(a, b, t);
-            var angle = Angle(a, b);
-            var axis = Cross(a, b);
-            if (axis.sqrMagnitude < 1e-12f) return Lerp(a, b, t);
-            var dir = Quaternion.AngleAxis(angle * t, axis) * (a / ma);
-            return dir * Mathf.Lerp(ma, mb, t);
+            var angle = Mathf.Atan2(Cross(a, b).magnitude, Dot(a, b));
+            var sin = Mathf.Sin(angle);
+            if (sin < 1e-6f) return Lerp(a, b, t);
+            var length = Mathf.Lerp(ma, mb, t);
+            return a * (Mathf.Sin((1 - t) * angle) / sin * length / ma) + b * (Mathf.Sin(t * angle) / sin * (length / mb));
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
