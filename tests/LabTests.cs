@@ -154,6 +154,8 @@ public class LabTests
         using var run = Lab();
         var camera = Find("LabCamera");
         var start = camera.position;
+        run.Do("hold D", "wait 0.5", "release D", "wait 1", "click LabUI/LabView/FooterPanel/Root/MainView", "wait 3");
+        Assert.True(Vector3.Distance(start, camera.position) < 0.01f);   // the Main view after a pan
         run.Do("mouse 900 500", "down 1", "mouse 1000 500", "up 1", "wait 1");
         Assert.True(camera.position.x < start.x - 0.5f);                // orbited about the target
 

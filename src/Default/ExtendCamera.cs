@@ -463,8 +463,8 @@ namespace Default
 
         IEnumerator CorSetView(Transform target, float distance)
         {
-            // Input is off during the flight and restored only if the loop ends, which is when
-            // camera z reaches the goal.
+            // Input is off during the flight and restored when the loop ends, which is when the
+            // camera reaches the goal.
             IsEnable = false;
             yield return new WaitForSeconds(0.25f);
             
@@ -477,7 +477,7 @@ namespace Default
             // position.
             var ray = new Ray(target.position, target.forward * distance);
             var camPos = ray.GetPoint(distance);
-            while (!Mathf.Approximately(CustomCamera.transform.position.z, camPos.z))
+            while (CustomCamera.transform.position != camPos)
             {
                 step = (Time.time - startTime) / journeyTime;
                 _settings.target.target.position = Vector3.Slerp(_settings.target.target.position, target.position, step);
