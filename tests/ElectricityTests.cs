@@ -73,7 +73,9 @@ public class ElectricityTests
     public void MetersReadTheSeriesCircuitOfSourceAmmeterAndResistorAndResetOnStop()
     {
         using var run = Lab(11, (0, "600 540"), (1, "800 540"), (4, "1050 540"), (2, "1300 540"));
-        Wire(run, "060/Plus", "061/Plus", "061/Minus", "064/Plus", "064/Minus", "060/Minus", "062/Plus", "064/Plus", "062/Minus", "064/Minus");
+        Wire(run, "060/Plus", "061/Plus", "061/Minus", "064/Plus", "064/Minus", "060/Minus");
+        run.Do(Run.Stop);                                                   // a button after a plug: no click on the plug
+        Wire(run, "064/Plus", "062/Plus", "064/Minus", "062/Minus");
         run.Do("key Space");
         Set(run, "060", "ActionSlider(Clone)/Slider 4");
         Assert.Contains("_txtVoltageBoard  \"4.0 V\"", run.Show(Of("060")));

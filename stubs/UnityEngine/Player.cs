@@ -194,6 +194,11 @@ namespace UnityEngine
                 Button("0", false);
                 return;
             }
+            // The pointer goes onto the element: a screen canvas has it at its position in pixels,
+            // a canvas in the world where the camera sees it.
+            var top = go.transform;
+            while (top.parent is RectTransform) top = top.parent;
+            Input.MoveMouse(top.parent != null ? ScreenPointOf(go) : go.transform.position);
             Input.Queue(KeyCode.Mouse0, true);
             Events.PointerDown(go);
             Frame();
