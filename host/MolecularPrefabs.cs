@@ -37,8 +37,7 @@ namespace Host
         private static BoxCollider Box(GameObject go, Vector3 center, Vector3 size)
         {
             var box = Box(go);
-            box.center = center;
-            box.size = size;
+            foreach (var collider in box.gameObject.GetComponents<BoxCollider>()) (collider.center, collider.size) = (center, size);
             return box;
         }
 

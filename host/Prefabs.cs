@@ -1,9 +1,10 @@
 // The prefab registry: what the lab loads from Resources, as the engine's asset files would give it.
 // Items/mdl_inv_NNN for each inventory id of the data: the item's class on a Rigidbody tagged
 // "Pickable", with the children ItemBase.Awake looks up ("Meshes" with a renderer, "Colliders"
-// with a box, "Pivots" 0 (the foot) and 1 (where it joins a parent), "Connectors" 0 (where a child
-// joins it), "Childs", and "AnchorUI" where the item has a sim-mode panel). The named children and
-// renderers of one item's class come from its hook in Specific, which each area adds in its own file.
+// with a box and its "Unlayering" trigger and CheckCollision, "Pivots" 0 (the foot) and 1 (where it
+// joins a parent), "Connectors" 0 (where a child joins it), "Childs", and "AnchorUI" where the item
+// has a sim-mode panel). The named children and renderers of one item's class come from its hook
+// in Specific, which each area adds in its own file.
 using System;
 using System.Collections.Generic;
 using Default;
@@ -84,9 +85,11 @@ namespace Host
             go.tag = "Pickable";
             var body = Child(Child(go, "Meshes"), "Body", typeof(MeshFilter), typeof(MeshRenderer));
             body.GetComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")) { name = "mtl_" + id } };
-            var box = Child(Child(go, "Colliders"), "Box", typeof(BoxCollider)).GetComponent<BoxCollider>();
-            box.center = new Vector3(0f, 0.1f, 0f);
-            box.size = Vector3.one * 0.2f;
+            // The box carries the overlap check too: a trigger of its size, tagged "Unlayering".
+            var box = Child(Child(go, "Colliders"), "Box", typeof(BoxCollider), typeof(BoxCollider), typeof(CheckCollision));
+            box.tag = "Unlayering";
+            box.GetComponents<BoxCollider>()[1].isTrigger = true;
+            Box(go, new Vector3(0f, 0.1f, 0f), Vector3.one * 0.2f);
             var pivots = Child(go, "Pivots");
             Child(pivots, "Pivot0");
             Child(pivots, "Pivot1").transform.localPosition = new Vector3(0f, -0.1f, 0f);

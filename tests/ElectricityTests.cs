@@ -129,7 +129,7 @@ public class ElectricityTests
     [Fact]
     public void PoweredCoilTurnsTheCompassAndTheCoreSliderChangesItsInductance()
     {
-        using var run = Lab(19, (0, "960 540"), (1, "960 540"), (3, "1030 540"), (6, "700 540"));
+        using var run = Lab(19, (0, "960 540"), (3, "1030 540"), (1, "960 540"), (6, "700 540"));   // the compass first: the core reaches to it
         Wire(run, "060/Plus", "050/Plus", "050/Minus", "060/Minus");
         var coil = Player.Resolve(Of("050")).GetComponent<Items.Electricity.Coil>();
         run.Do("key Space", "wait 1");

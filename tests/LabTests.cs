@@ -55,6 +55,11 @@ public class LabTests
         Assert.DoesNotContain("mdl_inv_051", screen);
         Assert.DoesNotContain("mdl_inv_054", screen);
         Assert.Contains("mdl_inv_050", screen);
+
+        run.Do("mouse 900 500", $"drag {Item}[3]", "mouse 1010 540", "wait 0.1", "drop", "wait 0.2");   // beside the coil, the boxes overlapping
+        Assert.DoesNotContain("mdl_inv_054", run.Show());
+        run.Place(3, "1300 540");
+        Assert.Contains("mdl_inv_054", run.Show());
     }
 
     [Fact]

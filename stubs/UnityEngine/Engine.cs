@@ -69,6 +69,7 @@ namespace UnityEngine
                 foreach (var b in Snapshot())
                     if (b._started && b.isActiveAndEnabled)
                         CallMessage(b, "FixedUpdate", null);
+                Physics.SendTriggers();
             }
         }
 

@@ -1,8 +1,9 @@
 // Stand-in for the engine's physics module (UnityEngine): colliders whose world box follows their
 // transform (box, sphere, mesh = the box of its mesh), ray casts against their boxes turned with
 // their transform and sphere casts against the world boxes (enabled colliders on active objects,
-// on a layer of the mask, nearest first), and Rigidbody and joints that only keep their settings.
-// Nothing falls, moves or collides by itself.
+// on a layer of the mask, nearest first), trigger messages for overlapping boxes at each physics
+// step, and Rigidbody and joints that only keep their settings. Nothing falls, moves or collides
+// by itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -266,6 +267,52 @@ namespace UnityEngine
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
             int layerMask) =>
             Nearest(Cast(new Ray(origin, direction), Mathf.Max(0f, radius), maxDistance, layerMask), out hitInfo);
+
+        private static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// The trigger messages of a physics step, for each two colliders whose boxes overlap where
+        /// one is a trigger and one has a Rigidbody (not the same one): OnTriggerEnter when they
+        /// begin to, OnTriggerStay at each step they do, OnTriggerExit when they part. Each side's
+        /// object and its Rigidbody's object get them, with the other collider (behaviours past
+        /// Start: the engine starts an object before its first physics step).
+        /// </summary>
+        internal static void SendTriggers()
+        {
+            var live = Object.FindObjectsOfType<Collider>().Where(c => c.Live).OrderBy(c => c.GetInstanceID()).ToList();
+            var bodyOf = new Dictionary<Transform, Rigidbody>();
+            Rigidbody BodyOf(Transform t) =>
+                t == null ? null : bodyOf.TryGetValue(t, out var b) ? b : bodyOf[t] = t.GetComponent<Rigidbody>() ?? BodyOf(t.parent);
+            var bodies = live.Select(c => BodyOf(c.transform)).ToList();
+            var boxes = new Bounds?[live.Count];
+            Bounds Box(int k) => boxes[k] ??= live[k].WorldBox;
+            var now = new HashSet<(Collider, Collider)>();
+            for (var i = 0; i < live.Count; i++)
+                if (bodies[i] != null)
+                    for (var j = 0; j < live.Count; j++)
+                        if ((bodies[j] == null || j > i) && (live[i].isTrigger || live[j].isTrigger) &&
+                            !ReferenceEquals(bodies[i], bodies[j]) && Box(i).Intersects(Box(j)))
+                            now.Add(i < j ? (live[i], live[j]) : (live[j], live[i]));
+            var receivers = new Dictionary<Collider, List<MonoBehaviour>>();
+            void Send((Collider, Collider) pair, string message)
+            {
+                foreach (var (self, other) in new[] { pair, (pair.Item2, pair.Item1) })
+                {
+                    if (!receivers.TryGetValue(self, out var list))
+                    {
+                        var body = BodyOf(self.transform);
+                        var objects = body != null && body.gameObject != self.gameObject
+                            ? new[] { self.gameObject, body.gameObject } : new[] { self.gameObject };
+                        receivers[self] = list = objects.SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(mb => mb._started).ToList();
+                    }
+                    foreach (var mb in list) Engine.CallMessage(mb, message, other);
+                }
+            }
+            foreach (var pair in now.Where(p => !_touching.Contains(p)).ToList()) Send(pair, "OnTriggerEnter");
+            foreach (var pair in now) Send(pair, "OnTriggerStay");
+            foreach (var pair in _touching.Where(p => !now.Contains(p) && p.Item1.Live && p.Item2.Live).ToList()) Send(pair, "OnTriggerExit");
+            _touching = now;
+        }
     }
 
     // Axis-aligned boxes in world space, shared by colliders and renderers.
