@@ -54,6 +54,11 @@ public class LabTests
         Assert.DoesNotContain("mdl_inv_051", screen);
         Assert.DoesNotContain("mdl_inv_054", screen);
         Assert.Contains("mdl_inv_050", screen);
+
+        run.Do("mouse 900 500", $"drag {Item}[3]", "mouse 1010 540", "wait 0.1", "drop", "wait 0.2");   // beside the coil, the boxes overlapping
+        Assert.DoesNotContain("mdl_inv_054", run.Show());
+        run.Place(3, "1300 540");
+        Assert.Contains("mdl_inv_054", run.Show());
     }
 
     [Fact]
@@ -95,6 +100,12 @@ public class LabTests
         var coil = Find(Coil).position;
         run.Do("click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
         Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);
+
+        run.Do("click LabUI/LabView/FooterPanel/Root/MainView", "wait 3", "click " + Coil, "click Gizmo/PopUp/Focus", "wait 1.5");
+        Assert.Equal(coil.x, Find("CameraTarget").position.x, 2);       // the Main view flight has ended
+        var camera = Find("LabCamera").position;
+        run.Do("hold Tab", "wait 2", "release Tab", "wait 2", "mouse 900 500", "down 1", "mouse 1000 500", "up 1", "wait 1");
+        Assert.True(Vector3.Distance(camera, Find("LabCamera").position) > 0.5f);   // orbits after the overview
 
         run.Do("click " + Coil, "click Gizmo/PopUp/Delete", "wait 0.1");
         Assert.DoesNotContain("mdl_inv_050", run.Show());
@@ -147,6 +158,8 @@ public class LabTests
         using var run = Lab();
         var camera = Find("LabCamera");
         var start = camera.position;
+        run.Do("hold D", "wait 0.5", "release D", "wait 1", "click LabUI/LabView/FooterPanel/Root/MainView", "wait 3");
+        Assert.True(Vector3.Distance(start, camera.position) < 0.01f);   // the Main view after a pan
         run.Do("mouse 900 500", "down 1", "mouse 1000 500", "up 1", "wait 1");
         Assert.True(camera.position.x < start.x - 0.5f);                // orbited about the target
 
