@@ -1,7 +1,7 @@
 /*
- * The console's view, loaded from Prefabs/ConsoleGUI. It keeps the lines the console wrote, a
- * status line and the lines typed into its input field, which F12 shows and hides; Console reads
- * the typed lines on its next update.
+ * The console's view, loaded from Prefabs/ConsoleGUI. It shows the lines the console wrote and a
+ * status line above its input field, which F12 shows and hides with them; Console reads the lines
+ * typed into the input field on its next update.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,16 +10,15 @@ using UnityEngine.UI;
 public class ConsoleGUI : MonoBehaviour
 {
     [SerializeField] private InputField input;
+    [SerializeField] private Text output;
+    [SerializeField] private Text status;
 
-    private List<string> _lines = new List<string>();
     private Queue<string> _input = new Queue<string>();
     private bool _isOpen;
-    private string _status = "";
 
     private void Awake()
     {
-        // A copy made from the prefab starts with its own empty lists.
-        _lines = new List<string>();
+        // A copy made from the prefab starts with its own empty queue.
         _input = new Queue<string>();
         input.onEndEdit.AddListener(line =>
         {
@@ -38,11 +37,13 @@ public class ConsoleGUI : MonoBehaviour
     {
         _isOpen = open;
         input.gameObject.SetActive(open);
+        output.gameObject.SetActive(open);
+        status.gameObject.SetActive(open);
     }
 
     public void AddLine(string line)
     {
-        _lines.Add(line);
+        output.text += line + "\n";
     }
 
     /// <summary>
@@ -66,6 +67,6 @@ public class ConsoleGUI : MonoBehaviour
 
     public void SetStatus(string status)
     {
-        _status = status ?? "";
+        this.status.text = status ?? "";
     }
 }

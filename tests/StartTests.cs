@@ -59,8 +59,9 @@ public class StartTests
         Assert.Contains("settings.vsync \"0\"", run.File("user.cfg"));
 
         File.WriteAllText(Path.Combine(Run.Persistent, "user.cfg"), "settings.vsync \"1\"\n");
-        run.Do("type ConsoleGUI(Clone)/input loadconfig", "type ConsoleGUI(Clone)/input saveconfig");
+        run.Do("type ConsoleGUI(Clone)/input loadconfig", "type ConsoleGUI(Clone)/input saveconfig", "type ConsoleGUI(Clone)/input settings.vsync", "wait 0.1");
         Assert.Contains("settings.vsync \"1\"", run.File("user.cfg"));
+        Assert.Contains("settings.vsync = \"1\"", run.Show("ConsoleGUI(Clone)/output"));     // the view shows what the console wrote
     }
 
     [Fact]
