@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // The main menu after the demo login (host scene Main): categories and experiments, the demo
-// locks, the aim, the difficulty filter, product info, start, log out, settings, system buttons
-// and the UI theme.
+// locks, the aim, the difficulty filter, product info, start, log out, settings, system buttons,
+// the UI theme and the button sound.
 public class MenuTests
 {
     private const string Picker = "Canvas/Views/MainMenuView/CategoryAndExperimentView";
@@ -114,12 +114,15 @@ public class MenuTests
     }
 
     [Fact]
-    public void ButtonsTakeTheThemeColour()
+    public void ButtonsTakeTheThemeColourAndPlayTheirSound()
     {
         using var run = Menu();
         var button = Player.Resolve("Canvas/SystemButtons/settingsButton").GetComponent<Image>();
         Assert.Equal(new Color(0.2f, 0.5f, 0.9f, 1f), button.color);
         Assert.Equal(new Color(0.1f, 0.1f, 0.15f, 1f), Player.Resolve("Canvas/Views/MainMenuView").GetComponent<Image>().color);
+
+        run.Do("click Canvas/SystemButtons/settingsButton");
+        Assert.Contains("[playing click]", run.Show("SoundSystem"));
     }
 
     // Init runs again on each language change; a control's setter still runs once a change.

@@ -384,6 +384,8 @@ namespace UnityEngine
                 if (renderer is LineRenderer line && line.Points.Count > 0)
                     parts.Add($"[line {line.Points.Count} {line.Points[0]}..{line.Points[line.Points.Count - 1]}]");
             }
+            if (go.GetComponent<AudioSource>() is AudioSource sound && sound.isPlaying)
+                parts.Add($"[playing {sound.clip.name}]");
             if (go.GetComponent<Light>() is Light light && light.enabled)
                 parts.Add($"[light {F(light.intensity)} {Value(light.color)} range {F(light.range)}]");
             return string.Join(" ", parts.Where(p => p.Length > 0));
