@@ -206,7 +206,9 @@ public class LabTests
             "click Canvas/Views/WelcomeView/LogInView/demoButton", "wait 1",
             "click " + picker + "/Categories/CategoryElement(Clone)[0]",
             "click " + picker + "/ExperimentList/CategoryExperiments(Clone)[0]/ExperimentElement(Clone)[1]",
-            "click " + picker + "/Start", "wait 2");
+            "click " + picker + "/Start");
+        Assert.Contains("[color (0,0,0,1)]", run.Show("Canvas/ModalDialogBox"));
+        run.Do("wait 2");
         Assert.Contains("\"Uniformly accelerated motion of a ball\"", run.Show("LabUI"));
         Assert.Contains("\"Straight trench\"", run.Show("LabUI"));
         var taskLines = run.Show("LabUI").Split("TaskText(Clone)").Length;

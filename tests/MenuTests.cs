@@ -4,7 +4,6 @@ using Default.Core;
 using UI.Views;
 using UnityEngine;
 using UnityEngine.Rendering;
-using UnityEngine.UI;
 using Xunit;
 
 // The main menu after the demo login (host scene Main): categories and experiments, the demo
@@ -117,9 +116,8 @@ public class MenuTests
     public void ButtonsTakeTheThemeColourAndPlayTheirSound()
     {
         using var run = Menu();
-        var button = Player.Resolve("Canvas/SystemButtons/settingsButton").GetComponent<Image>();
-        Assert.Equal(new Color(0.2f, 0.5f, 0.9f, 1f), button.color);
-        Assert.Equal(new Color(0.1f, 0.1f, 0.15f, 1f), Player.Resolve("Canvas/Views/MainMenuView").GetComponent<Image>().color);
+        Assert.Contains("settingsButton  <button> [color (0.2,0.5,0.9,1)]", run.Show("Canvas/SystemButtons"));
+        Assert.Contains("[color (0.1,0.1,0.15,1)]", run.Show("Canvas/Views/MainMenuView"));
 
         run.Do("click Canvas/SystemButtons/settingsButton");
         Assert.Contains("[playing click]", run.Show("SoundSystem"));

@@ -364,6 +364,8 @@ namespace UnityEngine
                 parts.Add(selectable.IsInteractable() ? "<" + selectable.GetType().Name.ToLowerInvariant() + ">" : "(disabled)");
             if (go.GetComponent<Image>() is Image picture && picture.enabled && picture.sprite != null)
                 parts.Add($"[sprite {picture.sprite.name}]");
+            if (go.GetComponent<Graphic>() is Graphic graphic && graphic.enabled && graphic.color != Color.white)
+                parts.Add($"[color {Value(graphic.color)}]");
             // The plain layout keeps a panel at its anchor: one moved from there by its whole width or
             // height has slid off the screen's edge.
             if (go.transform is RectTransform rect && (Math.Abs(rect.anchoredPosition.x) >= rect.sizeDelta.x && rect.sizeDelta.x > 0 ||
