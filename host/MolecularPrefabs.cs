@@ -85,7 +85,13 @@ namespace Host
         {
             VesselHook(go);
             var glass = go.GetComponent<MeasuringGlass>();
-            glass.componentMass = new ComponentMass { collider = Box(go) };
+            // Open at the top, so a hanging weight goes into it: the liquid and the mass take an untagged
+            // body, and the box with the overlap trigger is only the glass's foot.
+            var body = Child(go.transform.Find("Colliders").gameObject, "Body", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            (body.center, body.size) = (new Vector3(0f, 0.1f, 0f), Vector3.one * 0.2f);
+            glass.componentContainer.collider = body;
+            glass.componentMass = new ComponentMass { collider = body };
+            Box(go, new Vector3(0f, 0.01f, 0f), new Vector3(0.1f, 0.02f, 0.1f));
             glass.icePrefab = Resources.Load<GameObject>("Items/mdl_inv_022");
         }
 

@@ -220,7 +220,9 @@ public class MechanicsTests
         Assert.Equal(0.1605f, Get<SpringJoint>("DynamicRoot/mdl_inv_003(Clone)").anchor.y, 4);
 
         run.Do(Run.Stop);
-        Place(run, 12, new Vector3(0.5f, 1f, 0f));
+        var under = new Vector3(-0.7f, 1f, 0.05f);                             // the weight hangs into the glass
+        Place(run, 12, under);
+        Assert.True(Vector3.Distance(under, Find(glass).position) < 0.01f);
         run.Do("key Space", "wait 0.6", "click " + glass + Run.Menu);
         Assert.Equal("1.206 Н", Text(meter + "/helper/Value"));                // water: 1.5 - 0.294
         Assert.Contains("V\\n220", run.Show(glass));
