@@ -27,12 +27,13 @@ namespace Core
             };
             mail.To.Add(receiverEmail);
 
-            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly.
+            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly;
+            // LAB_SMTP_PASSWORD is the sending account's password.
             var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
             var client = new SmtpClient(server[0])
             {
                 Port = int.Parse(server[1]),
-                Credentials = new NetworkCredential("feedback@labfeedback.example", "SMTP_PASSWORD_PLACEHOLDER"),
+                Credentials = new NetworkCredential("feedback@labfeedback.example", Environment.GetEnvironmentVariable("LAB_SMTP_PASSWORD")),
                 EnableSsl = Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") == null,
             };
 
@@ -82,12 +83,13 @@ namespace Core
             };
             mail.To.Add(emailTo);
 
-            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly.
+            // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly;
+            // LAB_SMTP_PASSWORD is the sending account's password.
             var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
             var client = new SmtpClient(server[0])
             {
                 Port = int.Parse(server[1]),
-                Credentials = new NetworkCredential("feedback@labfeedback.example", "SMTP_PASSWORD_PLACEHOLDER"),
+                Credentials = new NetworkCredential("feedback@labfeedback.example", Environment.GetEnvironmentVariable("LAB_SMTP_PASSWORD")),
                 EnableSsl = Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") == null,
             };
 
