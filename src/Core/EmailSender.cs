@@ -19,7 +19,7 @@ namespace Core
             var receiverEmail = "support@labsupport.example";
             message += CollectMachineUserData();
 
-            var mail = new MailMessage
+            using var mail = new MailMessage
             {
                 From = new MailAddress("feedback@labfeedback.example"),
                 Subject = title,
@@ -30,7 +30,7 @@ namespace Core
             // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly;
             // LAB_SMTP_PASSWORD is the sending account's password.
             var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
-            var client = new SmtpClient(server[0])
+            using var client = new SmtpClient(server[0])
             {
                 Port = int.Parse(server[1]),
                 Credentials = new NetworkCredential("feedback@labfeedback.example", Environment.GetEnvironmentVariable("LAB_SMTP_PASSWORD")),
@@ -74,7 +74,7 @@ namespace Core
                 throw new FormatException("Email has incorrect format");
             }
 
-            var mail = new MailMessage
+            using var mail = new MailMessage
             {
                 From = new MailAddress("feedback@labfeedback.example"),
                 Subject = title,
@@ -86,7 +86,7 @@ namespace Core
             // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly;
             // LAB_SMTP_PASSWORD is the sending account's password.
             var server = (Environment.GetEnvironmentVariable("LAB_SMTP_SERVER") ?? "smtp.yandex.com:587").Split(':');
-            var client = new SmtpClient(server[0])
+            using var client = new SmtpClient(server[0])
             {
                 Port = int.Parse(server[1]),
                 Credentials = new NetworkCredential("feedback@labfeedback.example", Environment.GetEnvironmentVariable("LAB_SMTP_PASSWORD")),
