@@ -195,7 +195,7 @@ public class App : MonoBehaviour
                 continue;
             }
 
-            using (var sourceStream = File.Open(file, FileMode.Open))
+            using (var sourceStream = File.Open(file, FileMode.Open, FileAccess.Read))
             {
                 using (var destinationStream = File.Create(Path.Combine(
                            Application.persistentDataPath, "Data") + file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar))))

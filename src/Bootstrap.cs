@@ -116,7 +116,7 @@ public class Bootstrap : MonoBehaviour
                     // The target name is the source path's tail from its last separator, appended
                     // to the persistent Data folder; File.Create replaces an existing file there.
                     using (FileStream
-                           sourceStream = File.Open(filepath, FileMode.Open),
+                           sourceStream = File.Open(filepath, FileMode.Open, FileAccess.Read),
                            destinationStream = File.Create(Path.Combine(Application.persistentDataPath, "Data") + filepath.Substring(filepath.LastIndexOf(Path.DirectorySeparatorChar))))
                     {
                         await sourceStream.CopyToAsync(destinationStream);

@@ -19,8 +19,8 @@ namespace Utilities
                 return;
             }
 
-            // The file is opened with its default read/write access.
-            var fs = new FileStream(path, FileMode.Open);
+            // The file is opened for reading only.
+            var fs = new FileStream(path, FileMode.Open, FileAccess.Read);
             var reader = new StreamReader(fs);
 
             response = reader.ReadToEnd();
