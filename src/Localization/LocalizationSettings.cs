@@ -126,28 +126,38 @@ namespace Localization
             UnityWebRequest request = UnityWebRequest.Post("https://translations-api.example/api/physics/check/status", keyValues);
             request = await HttpDownloader.WebRequest(request, null, new CancellationToken());
             
-            if (request.isNetworkError)
+            try
             {
-                Debug.Log("Error checking translations modified date: " + request.error);
-            }
-            else
-            {
-                JObject modifiedDate = JObject.Parse(request.downloadHandler.text);
-
-                // The response is parsed before this check, so a malformed body throws even on
-                // first run.
-                if (AppData.InterfaceTranslationsModifiedDate.Value == "none")
+                if (request.isNetworkError || request.isHttpError)
                 {
-                    return true;
+                    Debug.Log("Error checking translations modified date: " + request.error);
                 }
-                
-                var local = DateTime.Parse(AppData.InterfaceTranslationsModifiedDate.Value);
-                var remote = DateTime.Parse(modifiedDate["physics_interface_translation"].ToString());
-                
+                else
+                {
+                    JObject modifiedDate = JObject.Parse(request.downloadHandler.text);
 
-                return DateTime.Compare(local, remote) != 0;
+                    // The response is parsed before this check, so a malformed body counts as
+                    // unchanged even on first run.
+                    if (AppData.InterfaceTranslationsModifiedDate.Value == "none")
+                    {
+                        return true;
+                    }
+                    
+                    var local = DateTime.Parse(AppData.InterfaceTranslationsModifiedDate.Value);
+                    var remote = DateTime.Parse(modifiedDate["physics_interface_translation"].ToString());
+                    
+
+                    return DateTime.Compare(local, remote) != 0;
+                }
             }
-            request.Dispose();
+            catch (Exception e)
+            {
+                Debug.Log("Error checking translations modified date: " + e.Message);
+            }
+            finally
+            {
+                request.Dispose();
+            }
 
             return false;
         }
