@@ -1,4 +1,9 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 // The start of the app (host scene Main): config, language setup, strings, console, views.
@@ -49,6 +54,39 @@ public class StartTests
         Assert.Contains("\"Choose your language\"", run.Show(Setup));
         Assert.Contains("\"Continue\"", run.Show(Setup));
         Assert.Contains("localization.language \"en\"", run.File("user.cfg"));
+    }
+
+    // A translations server that answers an error page, not JSON, counts as unchanged: the start
+    // goes on to the language setup.
+    [Fact]
+    public void AnErrorPageFromTheTranslationsServerCountsAsUnchanged()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
+        free.Stop();
+        using var server = new HttpListener { Prefixes = { url } };
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (true)
+            {
+                var context = await server.GetContextAsync();
+                context.Response.StatusCode = 500;
+                context.Response.Close(Encoding.ASCII.GetBytes("Internal Server Error"), false);
+            }
+        });
+        Environment.SetEnvironmentVariable("LAB_SERVER_URL", url);
+        try
+        {
+            using var run = new Run("Main");
+            run.Do("wait 1");
+            Assert.Contains("LanguageSetupView", run.Show("Canvas/Views/WelcomeView"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LAB_SERVER_URL", null);
+        }
     }
 
     [Fact]
