@@ -209,13 +209,13 @@ public class UnityDataTable
             // A size that is missing or not numeric falls back to 100 × 25. Before use these
             // values are scaled by 1.5 and 2.6 in CreateGameObject.
             float columnWidth = DefaultRowWidth;
-            if (float.TryParse(columnVariable.size[0], out var resultX))
+            if (columnVariable.size?.Count >= 1 && float.TryParse(columnVariable.size[0], out var resultX))
             {
                 columnWidth = resultX;
             }
             
             float columnHeight = DefaultRowHeight;
-            if (columnVariable.size.Count >= 2 && float.TryParse(columnVariable.size[1], out var resultY))
+            if (columnVariable.size?.Count >= 2 && float.TryParse(columnVariable.size[1], out var resultY))
             {
                 columnHeight = resultY;
             }

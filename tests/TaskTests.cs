@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using iTextSharp.text.pdf;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,32 @@ public class TaskTests
         Assert.Contains("Label  \"Кулька скочується жолобом зі сталою швидкістю.\"", sheet);
         Assert.Equal(3, Regex.Matches(sheet, "Conclusion\\(Clone\\)").Count);
         Assert.Contains("TaskImage(Clone)  [sprite img_exp_3]", sheet);
+    }
+
+    // A task row with no name is left out and a table column with no size gets the default one;
+    // the rest of the sheet is built.
+    [Fact]
+    public void ATaskRowWithNoNameAndAColumnWithNoSizeLeaveTheRestOfTheSheet()
+    {
+        var path = Data.PathData.MainBase;
+        var original = File.ReadAllBytes(path);
+        var written = File.GetLastWriteTimeUtc(path);
+        var data = JObject.Parse(Encoding.UTF8.GetString(original));
+        data["ExperimentTask"].First(t => (int)t["Id"] == 3)["name"] = null;
+        data["ExpressionCellData"].First(t => (string)t["id"] == "3")["column"][1]["size"] = new JArray();
+        try
+        {
+            File.WriteAllText(path, data.ToString());
+            using var run = Run.Lab(3);
+            var sheet = run.Show(Sheet);
+            Assert.Contains("\"\\n1. Виміряти прискорення кульки, що скочується прямим жолобом.\"", sheet);
+            Assert.Contains("Text  \"s, м\"", sheet);
+        }
+        finally
+        {
+            File.WriteAllBytes(path, original);
+            File.SetLastWriteTimeUtc(path, written);
+        }
     }
 
     // R = U / I per row, its average over every row, each row's ratio to the row above; a row

@@ -26,7 +26,7 @@ namespace Default.Data
             string nameLocal = LocalizationSettings.SelectedLocale.Identifier.Code;
             foreach (ExperimentTask data in ExperimentTasks.Where(a => a.id == experimentId))
             {
-                string name = data.name[0][nameLocal];
+                string name = data.name?[0][nameLocal];
                 if(nameLocal == "he" || nameLocal == "ar")
                     finals = "\n ." + counter;
                 else
