@@ -134,8 +134,8 @@ public class FormulaNumeration : MonoBehaviour
 
         // Drops an operator left dangling before a closing bracket, so "(2+)" becomes "(2)".
         actions = actions.Replace("*)", ")").Replace("-)", ")").Replace("+)", ")");
-        // Empty groups count as zero.
-        actions = actions.Replace("()", "0").Replace("()", "0");
+        // Empty groups count as zero, so an empty radical "sqrt()" becomes "sqrt(0)".
+        actions = actions.Replace("()", "(0)").Replace("()", "(0)");
 
         if (actions.Contains("++") || actions.Contains("--") || actions.Contains("**"))
         {

@@ -213,6 +213,8 @@ public class TaskTests
             $"click {formula}/Division/Top/Radical/Radicand", Number(6), Number(4), $"click {formula}/Division/Bottom", Number(2),
             Operator("Square"), $"click {formula}", Operator("+"), Operator("sin("), Number(0), Operator(")"), Operator("="));
         Assert.Contains("Result  \"2\"", run.Show(panel));
+        run.Do(Operator("+"), Operator("Radical"), Operator("+"), Number(1), Operator("="));   // an empty radical is 0
+        Assert.Contains("Result  \"3\"", run.Show(panel));
 
         run.Do($"type {panel}/Table/Row1/s1 3", $"type {panel}/Table/Row1/t1 2", $"type {panel}/Table/Row2/s2 4", $"type {panel}/Table/Row2/t2 2");
         var table = run.Show(panel + "/Table").Replace("\r", "");
