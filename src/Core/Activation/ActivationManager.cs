@@ -441,7 +441,7 @@ namespace Core.Activation
                 try
                 {
                     var listVersions = listUpdateData.ToList();
-                    var lastDownloadData = listVersions.FirstOrDefault();
+                    var lastDownloadData = downloadUrlData ?? listVersions.FirstOrDefault();
 
                     AppSettings.updateVersion = lastDownloadData.version;
                     AppSettings.updateUrlWin = lastDownloadData.link;
