@@ -34,7 +34,7 @@ namespace Networking
             _webClient = new WebClient();
            
             _webClient.DownloadProgressChanged += DownloadProgressChanged;
-            _webClient.DownloadFileCompleted += DownloadFileCompleted;
+            _webClient.DownloadFileCompleted += (sender, e) => DownloadFileCompleted(sender, e, path);
             
             // Not awaited on purpose: completion is observed through DownloadFileCompleted, so
             // errors surface there rather than as exceptions from this task.
@@ -56,29 +56,32 @@ namespace Networking
         }
         
         /// <summary>
-        /// Every outcome invokes DownloadCompleted and sets _finished, so the waiting loop always
-        /// ends; the client is disposed here because DownloadFileAsync never keeps it past one
-        /// download.
+        /// Every outcome invokes DownloadCompleted, and the outcome of the current client sets
+        /// _finished, so the waiting loop always ends; a cancelled client that ends after the next
+        /// download has started deletes only its own file and leaves the new wait alone. The client
+        /// is disposed here because DownloadFileAsync never keeps it past one download.
         /// </summary>
-        private void DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        private void DownloadFileCompleted(object sender, AsyncCompletedEventArgs e, string path)
         {
             WebClient webClient = (WebClient) sender;
             if (e.Cancelled)
             {
-                if(File.Exists(_path))
-                    File.Delete(_path);
+                if(File.Exists(path) && (webClient == _webClient || path != _path))
+                    File.Delete(path);
                 
                 Debug.Log("Canceled");
 
                 DownloadCompleted?.Invoke(e);
-                _finished = true;
+                if (webClient == _webClient)
+                    _finished = true;
             }
             else if (e.Error == null)
             {
                 Debug.Log("Completed");
 
                 DownloadCompleted?.Invoke(e);
-                _finished = true;
+                if (webClient == _webClient)
+                    _finished = true;
             }
             else
             {
@@ -86,7 +89,8 @@ namespace Networking
                 
                 DownloadCompleted?.Invoke(e);
                 Singleton<ModalDialogBox>.Instance.Show("", LocalizationSettings.GetLocalizedString(2885),ModalDialogBoxIcon.None, ModalDialogBoxButtons.Close, null, null, true, true);
-                _finished = true;
+                if (webClient == _webClient)
+                    _finished = true;
             }
             
             webClient.Dispose();
