@@ -595,11 +595,12 @@ public class UnityDataTable
                         catch (Exception a)
                         {
                             Debug.Log(a);
+                            result = "";
                         }
                         finally
                         {
                             // The result is written even when evaluation throws. In that case the
-                            // cell gets whatever the result variable already holds.
+                            // cell is cleared.
                             resCell.dataObject.GetComponent<TextMeshProUGUI>().text = result;
                         }
                     }

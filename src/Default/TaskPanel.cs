@@ -84,7 +84,7 @@ namespace Default
                 {
                     // Underscores in the table id become dashes before the lookup, so "t[a_b]"
                     // asks for table "a-b".
-                    string s = task[i].Trim("t[]".ToCharArray()).Replace("_", "-");
+                    string s = task[i].Substring(_tagTable.Length).Trim("[]".ToCharArray()).Replace("_", "-");
                     // The same TableManager component is reused for every table line. OnDestroy
                     // shuts it down.
                     _tableManager = GetComponent<TableManager>();

@@ -117,6 +117,7 @@ namespace UI.Views
             // The dialog is shown once the request completes, whatever the response was.
             yield return www.SendWebRequest();
             Singleton<ModalDialogBox>.Instance.Show("", Localization.LocalizationSettings.GetLocalizedString(4170), ModalDialogBoxIcon.None, ModalDialogBoxButtons.Close);
+            www.Dispose();
         }
 
         private void CheckEmail(string val)
