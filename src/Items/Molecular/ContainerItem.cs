@@ -29,7 +29,7 @@ namespace Items.Molecular
 
         /// <summary>
         /// Volume from metal added while the vessel was empty; it is added to the next liquid
-        /// poured in or out.
+        /// poured in.
         /// </summary>
         private double reservedVolume = 0;
 
@@ -153,12 +153,8 @@ namespace Items.Molecular
         {
             StopAllCoroutines();
 
-            container.Container.Matter.Volume += reservedVolume;
-            // The default -1 pours everything; with reserved volume it may become positive and
-            // pour only part.
-            volume += reservedVolume;
-            reservedVolume = 0;
-            
+            // The default -1 pours everything. Reserved volume is metal standing in this vessel,
+            // so it stays here for the next liquid poured in.
             if (volume <= 0)
             {
                 Container.PourTo(container.Container);

@@ -65,8 +65,13 @@ namespace SharpMoleculae.Container
             if (volume > matter.Volume)
                 volume = matter.Volume;
             
+            // An empty container takes a copy of the requested volume, so the source keeps its own
+            // matter and only loses that volume, as when mixing.
             if (Matter == null)
-                Matter = matter;
+            {
+                Matter = new Matter(matter.Temperature, volume, matter.Density, matter.Phase, matter.SpecificHeat, matter.LatentHeatOfFusion, matter.LatentHeatOfVaporization);
+                matter.ChangeVolume(-volume);
+            }
             else
                 Matter.MixWith(matter, volume);
         }
