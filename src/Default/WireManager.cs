@@ -50,11 +50,11 @@ namespace Default
 
         /// <summary>
         /// Counts single-finger touch starts as taps; returns true once two land within the
-        /// cooldown window.
+        /// cooldown window. While touches also press the mouse, MouseDelete counts them alone.
         /// </summary>
         private bool TouchDelete(int tapCount, float cooldownTime, bool resetCondition)
         {
-            if (!Input.touchSupported) return false;
+            if (!Input.touchSupported || Input.simulateMouseWithTouches) return false;
 
             return InputCheck(Input.touchCount == ToggleTouchCount && Input.GetTouch(0).phase == TouchPhase.Began,
                               tapCount,
@@ -121,8 +121,8 @@ namespace Default
             {
                 OnDeselectWire();
             }
-            // Touch and mouse both call InputCheck and so share one counter; deleting passes the
-            // selected id, not the hovered one.
+            // Touch and mouse share one counter, so a tap that also presses the mouse counts as
+            // the mouse alone; deleting passes the selected id, not the hovered one.
             if (TouchDelete(
                 ToggleTapCount,
                 CooldownTime,

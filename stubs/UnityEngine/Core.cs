@@ -163,6 +163,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => _mouse;
         public static bool touchSupported => false;
+        public static bool simulateMouseWithTouches { get; set; } = true;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
