@@ -44,6 +44,14 @@ public class ElectricityTests
     // Where a needle points: degrees about the vertical, -180..180.
     private static float Needle(string item) => Mathf.DeltaAngle(0f, Player.Resolve(Of(item + "/Arrow")).transform.eulerAngles.y);
 
+    // Selects the item and drags its gizmo's x handle by dx along x.
+    private static void Move(Run run, string item, float dx)
+    {
+        run.Do($"click {Of(item)}");
+        var handle = Player.Resolve("Gizmo/Handles/x").transform.position;
+        run.Do("mouse " + Run.ScreenAt(handle), "down", "mouse " + Run.ScreenAt(handle + Vector3.right * dx), "up", "wait 0.1");
+    }
+
     private static int Wires => Singleton<WireManager>.Instance.Wires.Count;
 
     [Fact]
@@ -63,6 +71,16 @@ public class ElectricityTests
         run.Do($"click LabSceneApp/Wire(Clone)/point[{wire.childCount / 2}]", "key Delete", "wait 0.1");
         Assert.Equal(0, Wires);
         Assert.DoesNotContain("Wire(Clone)", run.Show("LabSceneApp"));
+
+        Wire(run, "060/Plus", "064/Plus");
+        run.Do("wait 0.1");
+        var spline = Player.Resolve("LabSceneApp/Wire(Clone)").GetComponent<SplineForWire>();
+        var longest = spline._line.positionCount;
+        Move(run, "064", -0.3f);
+        var shorter = spline._line.positionCount;
+        Move(run, "064", 0.6f);                                            // longer than at first
+        run.Do($"click LabSceneApp/Wire(Clone)/point[{(shorter + longest) / 2}]", "key Delete", "wait 0.1");
+        Assert.Equal(0, Wires);                                            // a point the shorter wire left off
 
         Wire(run, "060/Plus", "064/Plus");
         run.Do($"click {Of("064")}", "click Gizmo/PopUp/Delete", "wait 0.1");    // its item deleted: the wire goes

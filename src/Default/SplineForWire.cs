@@ -104,6 +104,10 @@ namespace Default
             {
                 var diff = count - _points.Count;
 
+                // Points deactivated while the wire was shorter are all below count again.
+                foreach (var point in _points)
+                    point.SetActive(true);
+
                 // Creates diff+1 objects so index count exists for the LookAt in Tick.
                 for (int i = 0; i < diff + 1; i++)
                 {
