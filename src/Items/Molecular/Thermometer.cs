@@ -40,9 +40,9 @@ namespace Items.Molecular
         {
             if (ItemParent != null)
             {
-                // The parent's container is looked up once and cached. It is not cleared if the
-                // thermometer is moved to a different parent.
-                if (_containerItem == null && ItemParent.GetComponent<IContainer>() != null)
+                // The parent's container is looked up each frame, so a thermometer moved to a
+                // different vessel reads the new one.
+                if (ItemParent.GetComponent<IContainer>() != null)
                 {
                     _containerItem = ItemParent.GetComponent<IContainer>();
                 }
