@@ -20,6 +20,7 @@ public class TestRay : MonoBehaviour
 
     [HideInInspector] public SkinnedMeshRenderer _skinnedMeshRenderer;
     private string aaa ;
+    private Mesh colmesh;
 
 
     // Start is called before the first frame update
@@ -70,8 +71,9 @@ public class TestRay : MonoBehaviour
             smr.SetBlendShapeWeight(0, shapeWeight);
 
             // Bakes the deformed mesh every frame so the collider follows the current blend shape;
-            // a new Mesh is allocated each frame.
-            Mesh colmesh = new Mesh();
+            // a new Mesh is allocated each frame and the one baked before it destroyed.
+            Destroy(colmesh);
+            colmesh = new Mesh();
             smr.BakeMesh(colmesh);
 
             _meshCol.GetComponent<MeshCollider>().sharedMesh = colmesh;

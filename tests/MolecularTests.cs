@@ -167,6 +167,9 @@ public class MolecularTests
         Act(run, left);                                  // close: an air column 72 mm high
         Assert.Contains("Text  \"72 мм\"", run.Show(left + "/Line"));
         Assert.Contains("Text  \"0.15 м\"", run.Show(left + "/TestRay"));
+        var baked = Player.Resolve(left + "/collider_1").GetComponent<MeshCollider>().sharedMesh;
+        run.Do("wait 0.1");
+        Assert.True(baked == null);                      // the water's collider mesh of a frame before is let go
         run.Do("click " + right + Run.Menu, $"set {right}{Run.Menu}/Actions(Clone)/ActionSlider(Clone)/Slider -5", "wait 2");
         Assert.Contains("Text  \"53 мм\"", run.Show(left + "/Line"));       // 60 of 100 of the water in the closed tube
         Assert.Contains("Text  \"0.13 м\"", run.Show(left + "/TestRay"));
