@@ -15,13 +15,13 @@ namespace Default
             Lead = lead;
 
             // Skips adding another Rigidbody when a kinematic one already exists; a non-kinematic
-            // one leads to AddComponent being tried again.
+            // one is made kinematic.
             if (gameObject.GetComponent<Rigidbody>() && gameObject.GetComponent<Rigidbody>().isKinematic)
             {
                 return;
             }
 
-            gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            (gameObject.GetComponent<Rigidbody>() ? gameObject.GetComponent<Rigidbody>() : gameObject.AddComponent<Rigidbody>()).isKinematic = true;
         }
     }
     

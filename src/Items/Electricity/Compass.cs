@@ -68,7 +68,7 @@ namespace Items.Electricity
 
 					// Built from the doubled angle so its heading matches the coil-driven term
 					// used at the end.
-					var rotYNormal = Quaternion.AngleAxis(Mathf.Abs(2 * deltaAngle), Vector3.up);
+					var rotYNormal = Quaternion.AngleAxis(2 * deltaAngle, Vector3.up);
 
 					var arrowRot = Arrow.rotation;
 
