@@ -18,6 +18,7 @@ namespace Default
         private int _waterAmount;
         public Text _text;
         private bool _isWater;
+        private bool _isDripping;
         
         /// <summary>
         /// Puts the syringe's pivot 1 on the holder's first connector and lays it on its side.
@@ -109,6 +110,11 @@ namespace Default
 
         private IEnumerator CoroutineInstantiateDrop()
         {
+            // A press while drops are still falling starts nothing.
+            if (_isDripping)
+                yield break;
+            _isDripping = true;
+
             // Copied up front so a refill during dripping does not change the loop count.
             var dropsAmount = _waterAmount;
 
@@ -125,9 +131,9 @@ namespace Default
                 yield return new WaitForSeconds(0.5f);
             }
 
-            // Cleared only after the last drop, so pressing drip again mid-run starts a second
-            // parallel sequence.
+            // Cleared only after the last drop, so the drip action stays offered meanwhile.
             _isWater = false;
+            _isDripping = false;
         }
 
         private void InstantiateDrop()

@@ -45,6 +45,8 @@ namespace Default
         private float _yVelocity;
         
         private float _yPosition;
+
+        private Spline _hose;
         
         public override void Initialize()
         {
@@ -176,9 +178,9 @@ namespace Default
             var tr = itemData.Transform;
             tr.localPosition = new Vector3(tr.localPosition.x, position / 100f, tr.localPosition.z);
 
-            // This takes the first Spline in the scene, which is assumed to be the single hose
-            // made by ConnectTubes. If no Spline exists yet, the next line throws.
-            var spline = FindObjectOfType<Spline>();
+            // This takes the hose that ConnectTubes made for this pair. Before that it is null and
+            // the next line throws.
+            var spline = _hose;
             spline.nodes[1].Position = new Vector3(spline.nodes[1].Position.x, spline.nodes[1].Position.y,
                 position / 10f + 1f);
             
@@ -284,6 +286,7 @@ namespace Default
             {
                 var hs = Instantiate(hose);
                 var spline = hs.GetComponent<Spline>();
+                _hose = anotherTube._hose = spline;
                 
                 itemData.SkinnedMeshRenderers[1].enabled = true;
                 anotherTube.itemData.SkinnedMeshRenderers[1].enabled = true;

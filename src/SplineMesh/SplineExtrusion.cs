@@ -61,8 +61,16 @@ namespace SplineMesh
             // RequireComponent guarantees a Spline on this object, and GetComponentInParent checks
             // this object first, so spline is not null here.
             spline = GetComponentInParent<Spline>();
-            spline.NodeListChanged += (object s, ListChangedEventArgs<SplineNode> e) => toUpdate = true;
+            spline.NodeListChanged -= SplineNodeListChanged;
+            spline.NodeListChanged += SplineNodeListChanged;
         }
+
+        private void OnDisable()
+        {
+            spline.NodeListChanged -= SplineNodeListChanged;
+        }
+
+        private void SplineNodeListChanged(object s, ListChangedEventArgs<SplineNode> e) => toUpdate = true;
 
         private void Update()
         {
