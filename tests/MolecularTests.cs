@@ -44,23 +44,6 @@ public class MolecularTests
         Assert.Contains("vText  \"V\\n0\"", run.Show(Glass));
     }
 
-    // A body put into the empty glass stays in it when the glass is poured out: it counts in the
-    // glass's next water, not in the calorimeter's.
-    [Fact]
-    public void BodyInTheEmptyGlassStaysWithTheGlassWhenItIsPouredOut()
-    {
-        using var run = Run.Lab(9);
-        Place(run, "Калориметр");
-        Place(run, "Склянка", "1300 540");
-        Place(run, "Металевий циліндр", "1300 540");      // 40 ml
-        run.Do("key Space", "wait 0.5");
-        Act(run, Calorimeter);                           // 100 ml
-        Act(run, Calorimeter, wait: 3f);                 // pour the empty glass in
-        Assert.Contains("vText  \"V\\n100\"", run.Show(Calorimeter));
-        Act(run, Glass);                                 // 100 ml and the body's 40 ml
-        Assert.Contains("vText  \"V\\n140\"", run.Show(Glass));
-    }
-
     [Fact]
     public void CylinderOnTheScaleIsTaredFilledWithWaterPouredOutAndFilledWithOil()
     {

@@ -87,13 +87,11 @@ namespace Default
                     
                     _line.SetPosition(k, currentPoint);
                     _points[k].transform.position = currentPoint;
+                    // Each point faces the next, which reads index k+1; GeneratePoints makes one
+                    // extra object so the last point has a target.
+                    _points[k].transform.LookAt(_points[k + 1].transform);
                 }
             }
-
-            // Each point faces the next once all are placed, which reads index k+1; GeneratePoints
-            // makes one extra object so the last point has a target.
-            for (var k = 0; k < count; k++)
-                _points[k].transform.LookAt(_points[k + 1].transform);
         }
 
         /// <summary>

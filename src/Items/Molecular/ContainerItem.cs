@@ -29,7 +29,7 @@ namespace Items.Molecular
 
         /// <summary>
         /// Volume from metal added while the vessel was empty; it is added to the next liquid
-        /// poured in.
+        /// poured in or out.
         /// </summary>
         private double reservedVolume = 0;
 
@@ -153,8 +153,14 @@ namespace Items.Molecular
         {
             StopAllCoroutines();
 
-            // The default -1 pours everything. Reserved volume is metal standing in this vessel,
-            // so it stays here for the next liquid poured in.
+            // An empty target has no matter to take the reserved volume yet.
+            if (container.Container.Matter != null)
+                container.Container.Matter.Volume += reservedVolume;
+            // The default -1 pours everything; with reserved volume it may become positive and
+            // pour only part.
+            volume += reservedVolume;
+            reservedVolume = 0;
+            
             if (volume <= 0)
             {
                 Container.PourTo(container.Container);
