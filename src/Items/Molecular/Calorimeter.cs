@@ -86,7 +86,7 @@ namespace Items.Molecular
                     if (Container.Matter == null)
                     {
                         var water = new Matter(24, 0.25);
-                        InventoryAct.Add(new ButtonItemFactory(fillHotWater, () =>
+                        InventoryAct.Add(new ButtonItemFactory(fillColdWater, () =>
                         {
                             FillWith(water, 0.25);
                         }));
@@ -99,7 +99,7 @@ namespace Items.Molecular
                     if (Container.Matter == null)
                     {
                         var water = new Matter(84, 0.25);
-                        InventoryAct.Add(new ButtonItemFactory(fillColdWater, () =>
+                        InventoryAct.Add(new ButtonItemFactory(fillHotWater, () =>
                         {
                             FillWith(water, 0.25);
                         }));
