@@ -150,6 +150,9 @@ public class MolecularTests
         Act(run, left);                                  // close: an air column 72 mm high
         Assert.Contains("Text  \"72 мм\"", run.Show(left + "/Line"));
         Assert.Contains("Text  \"0.15 м\"", run.Show(left + "/TestRay"));
+        var baked = Player.Resolve(left + "/collider_1").GetComponent<MeshCollider>().sharedMesh;
+        run.Do("wait 0.1");
+        Assert.True(baked == null);                      // the water's collider mesh of a frame before is let go
         run.Do("click " + right + Run.Menu, $"set {right}{Run.Menu}/Actions(Clone)/ActionSlider(Clone)/Slider -5", "wait 2");
         Assert.Contains("Text  \"53 мм\"", run.Show(left + "/Line"));       // 60 of 100 of the water in the closed tube
         Assert.Contains("Text  \"0.13 м\"", run.Show(left + "/TestRay"));
@@ -179,6 +182,12 @@ public class MolecularTests
         Assert.Equal(0.1, glass.Matter.Volume, 6);
         Assert.Equal(50, cup.Matter.Temperature, 6);
         Assert.Equal(0.15, cup.Matter.Volume, 6);
+        var jug = SharpMoleculae.Container.Container.Empty(0.25);
+        glass.PourTo(jug, 0.04);                          // into an empty one: that part only
+        Assert.NotSame(glass.Matter, jug.Matter);
+        Assert.Equal(0.06, glass.Matter.Volume, 6);
+        Assert.Equal(0.04, jug.Matter.Volume, 6);
+        Assert.Equal(80, jug.Matter.Temperature, 6);
     }
 
     // Ice melts in hot water and cools it; the body put into the empty calorimeter first counts

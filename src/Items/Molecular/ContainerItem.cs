@@ -153,7 +153,9 @@ namespace Items.Molecular
         {
             StopAllCoroutines();
 
-            container.Container.Matter.Volume += reservedVolume;
+            // An empty target has no matter to take the reserved volume yet.
+            if (container.Container.Matter != null)
+                container.Container.Matter.Volume += reservedVolume;
             // The default -1 pours everything; with reserved volume it may become positive and
             // pour only part.
             volume += reservedVolume;
