@@ -328,6 +328,12 @@ public class MechanicsTests
         Assert.Contains("[light 0.1 (1,1,1,1) range 10]", shown);
         Assert.Contains("[mat1 _EmissionColor=(3,3,3,3)]", shown);
         Assert.Contains("[mat3 _EmissionColor=(1,1,1,1)]", shown);       // the picture lit
+
+        var view = UnityEngine.Object.FindObjectOfType<OpticScreen>().transform;
+        run.Do("click LabUI/LabView/FooterPanel/Root/BoardView", "wait 3", "click LabUI/LabView/FooterPanel/Root/MainView",
+            "click InventoryActionsSimModePanel(Clone)/Root/CamView/Button", "wait 4");                   // the screen's view during the Main one
+        Assert.True(Vector3.Distance(view.position + view.forward * 0.5f, Camera.main.transform.position) < 0.01f);
+        Assert.True(UnityEngine.Object.FindObjectOfType<ExtendCamera>().IsEnable);       // the camera is the user's again
         run.Do(Run.Stop);
         Assert.Contains("[mat3 _EmissionColor=(0,0,0,1)]", run.Show(Bench));
     }

@@ -142,6 +142,12 @@ namespace Default
             {
                 gizmo.MovingGizmo -= MovingGizmoPhase;
             }
+            // A view flight stopped with the object gives the input back, as its end would.
+            if (_isProcessSetView)
+            {
+                _isProcessSetView = false;
+                IsEnable = true;
+            }
         }
         private void MovingGizmoPhase(bool value)
         {
@@ -381,12 +387,12 @@ namespace Default
             _settings.target.target.Translate(new Vector3(-_settings.axisX.xTranslateVelocity * 0.01f, 0, 0));
             _settings.target.target.Translate(new Vector3(0, _settings.axisY.yTranslateVelocity * 0.01f, 0));
 
-            // While panning the target takes the camera's rotation so its local Translate follows
-            // screen axes.
+            // While panning (keys, middle button, two or three fingers) the target takes the
+            // camera's rotation so its local Translate follows screen axes.
             if ((Input.GetKey(KeyCode.W)) || (Input.GetKey(KeyCode.A)) ||
                 (Input.GetKey(KeyCode.S)) || (Input.GetKey(KeyCode.D)) ||
                 ((Input.GetMouseButton(2) && Input.touchCount == 0) ||
-                 (Input.touchCount == 2 &&
+                 (Input.touchCount >= 2 &&
                   Input.GetTouch(0).phase == TouchPhase.Moved &&
                   Input.GetTouch(1).phase == TouchPhase.Moved)))
             {
@@ -464,8 +470,9 @@ namespace Default
         IEnumerator CorSetView(Transform target, float distance)
         {
             // Input is off during the flight and restored when the loop ends, which is when the
-            // camera reaches the goal.
+            // camera reaches the goal, or when the flight is stopped before that.
             IsEnable = false;
+            _isProcessSetView = true;
             yield return new WaitForSeconds(0.25f);
             
             _settings.target.currentDistance = _settings.target.targetDistance = distance;
@@ -486,6 +493,7 @@ namespace Default
                 yield return null;
             }
             IsEnable = true;
+            _isProcessSetView = false;
         }
 
         public void SetTargetPos(Vector3 position)
@@ -494,16 +502,23 @@ namespace Default
         }
         
         /// <summary>
-        /// A bad index throws before any flight starts, since StopAllCoroutines has already run.
+        /// A bad index throws before any flight starts, since StopAllCoroutines has already run; a
+        /// flight it stopped has given the input back.
         /// </summary>
         public void SetView(int index)
         {
             StopAllCoroutines();
+            if (_isProcessSetView)
+            {
+                _isProcessSetView = false;
+                IsEnable = true;
+            }
             StartCoroutine(CorSetView(cameraViewSettings[index].Target, cameraViewSettings[index].Distance));
         }
 
         public void SetView(CameraViewSettings cameraViewSettings)
         {
+            StopAllCoroutines();
             StartCoroutine(CorSetView(cameraViewSettings.Target, cameraViewSettings.Distance));
         }
     }
