@@ -177,6 +177,8 @@ public class LabTests
         Assert.True(Vector3.Distance(Find("Overview").position, camera.position) < 0.01f);
         run.Do("release Tab", "wait 2");
         Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);
+        run.Do("hold Tab", "wait 2", "release Tab", "wait 0.2", "hold Tab", "wait 2", "release Tab", "wait 2");
+        Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);   // Tab again on the way back
     }
 
     [Fact]

@@ -16,6 +16,7 @@ namespace Default
         private Quaternion _currentCamRot;
 
         private bool _isCamStayToView;
+        private bool _isCamPosStored;
         private float _startTime;
 
         private bool zCoreAvailable;
@@ -75,18 +76,23 @@ namespace Default
         public void DisableCamera() => ExtendCamera.IsEnable = false;
 
         /// <summary>
-        /// Stores the pose it leaves so the return flight lands there; camera input stays off and
-        /// is re-enabled only by the return trip.
+        /// Stores the pose it leaves so the return flight lands there; a flight that starts from the
+        /// overview or from a return under way keeps the pose stored before. Camera input stays off
+        /// and is re-enabled only by the return trip.
         /// </summary>
         IEnumerator CorCamPosToView(Transform trans)
         {
             DisableCamera();
 
-            _currentCamPos = ExtendCamera.CustomCamera.transform.position;
-            _currentCamRot = ExtendCamera.CustomCamera.transform.rotation;
+            if (!_isCamPosStored)
+            {
+                _currentCamPos = ExtendCamera.CustomCamera.transform.position;
+                _currentCamRot = ExtendCamera.CustomCamera.transform.rotation;
+                _isCamPosStored = true;
+            }
             _startTime = Time.time;
-            // Finishes on z alone, so a target at the same z as the camera ends at once.
-            while (!Mathf.Approximately(ExtendCamera.CustomCamera.transform.position.z, trans.position.z))
+            // Finishes when the camera reaches the target.
+            while (ExtendCamera.CustomCamera.transform.position != trans.position)
             {
                 // The fraction grows past 1 after one second, and Slerp from the current position
                 // also eases in, so arrival is fast then exact.
@@ -101,7 +107,7 @@ namespace Default
         {
             DisableCamera();
             _startTime = Time.time;
-            while (!Mathf.Approximately(ExtendCamera.CustomCamera.transform.position.z, _currentCamPos.z))
+            while (ExtendCamera.CustomCamera.transform.position != _currentCamPos)
             {
                 float fracJourney = (Time.time - _startTime) / _journeyTime;
                 ExtendCamera.CustomCamera.transform.position = Vector3.Slerp(ExtendCamera.CustomCamera.transform.position, _currentCamPos, fracJourney);
@@ -112,6 +118,7 @@ namespace Default
             // Snaps to the stored pose exactly, then gives control back to the orbit camera.
             ExtendCamera.CustomCamera.transform.position = _currentCamPos;
             ExtendCamera.CustomCamera.transform.rotation = _currentCamRot;
+            _isCamPosStored = false;
             EnableCamera();
         }
     }
