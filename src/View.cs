@@ -8,6 +8,8 @@ public class View : MonoBehaviour
     public virtual void Show()
     {
         gameObject.SetActive(true);
+        // A hide fade still running is killed, so its end does not deactivate the view again.
+        canvasGroup.DOKill(false);
         canvasGroup.DOFade(1, 0.15f);
     }
 

@@ -38,6 +38,11 @@ public class LabTests
         Assert.DoesNotContain("(off screen)", run.Show(Panel));
         run.Do("key Tab", "wait 1", "key Tab", "wait 1");
         Assert.Contains("Root  (off screen)", run.Show(Panel));
+
+        run.Do("click " + Panel + "/ShowHide", "key Space", "wait 1", Run.Stop, "wait 1");
+        Assert.Contains("Root  (off screen)", run.Show(Panel));                // the run hid it
+        run.Do("key Space", Run.Stop, "wait 1");
+        Assert.Contains("ShowHide  <button>", run.Show(Panel));                // shown again by a stop during its fade
     }
 
     [Fact]

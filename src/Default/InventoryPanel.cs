@@ -100,7 +100,7 @@ namespace Default
         {
             base.Hide();
             // Forcing open first makes the toggle below always end hidden.
-            _settings.statePanel = true;
+            _settings.statePanel = false;
             _settings.ShowHidePanel();
         }
 
