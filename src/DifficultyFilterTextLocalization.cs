@@ -8,9 +8,13 @@ using Localization;
         
         private void Awake()
         {
-            // The listener is never removed, so it stays registered after this object is
-            // destroyed.
+            // OnDestroy removes the listener again.
             LocalizationSettings.RegisterListener(UpdateText);
+        }
+
+        private void OnDestroy()
+        {
+            LocalizationSettings.UnregisterListener(UpdateText);
         }
 
         private void UpdateText()

@@ -24,6 +24,10 @@ public class MenuTests
         return run;
     }
 
+    // The language listeners registered (LocalizationSettings keeps them in a private list).
+    private static int Listeners() => ((System.Collections.IList)typeof(Localization.LocalizationSettings)
+        .GetField("_localizationActions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Count;
+
     [Fact]
     public void MenuListsCategoriesAndOpensOnlyTheDemoExperiments()
     {
@@ -60,6 +64,9 @@ public class MenuTests
     public void LogOutRemovesTheTokenAndGoesBackToTheStart()
     {
         using var run = Menu();
+        const string language = "set " + Settings + "/Language/dropdown ";
+        run.Do("click Canvas/SystemButtons/settingsButton", "wait 0.5", language + 0, language + 1);
+        var listeners = Listeners();
         File.WriteAllText(Path.Combine(Run.Persistent, "playerprefs.json"), "{\"TOKEN\": \"earlier login\"}");
         run.Do("click Canvas/SystemButtons/settingsButton", "wait 0.5", "click " + Settings + "/Account/LogOut", "wait 2");
 
@@ -67,6 +74,10 @@ public class MenuTests
         var screen = run.Show("Canvas/Views");
         Assert.Contains("LogInView", screen);
         Assert.DoesNotContain("MainMenuView", screen);
+
+        run.Do("click Canvas/Views/WelcomeView/LogInView/demoButton", "wait 1", "click Canvas/SystemButtons/settingsButton", "wait 0.5",
+            language + 0, language + 1);
+        Assert.Equal(listeners, Listeners());                              // the menu left took its language listeners along
     }
 
     [Fact]

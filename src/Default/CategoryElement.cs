@@ -71,10 +71,16 @@ namespace Default
         public void SetText(Dictionary<string,string> dictionary)
         {
             _localizedNames = dictionary;
-            // Registers for locale changes; nothing here unregisters, so the listener outlives a
-            // destroyed element.
+            // Registers for locale changes once, however often it is called; OnDestroy takes the
+            // listener off again.
+            LocalizationSettings.UnregisterListener(UpdateText);
             LocalizationSettings.RegisterListener(UpdateText);
             UpdateText();
+        }
+
+        private void OnDestroy()
+        {
+            LocalizationSettings.UnregisterListener(UpdateText);
         }
 
         private void UpdateText()

@@ -72,12 +72,25 @@ namespace Default
         public void SetText(Dictionary<string,string> dictionary)
         {
             _localizedNames = dictionary;
+            LocalizationSettings.UnregisterListener(UpdateText);
             LocalizationSettings.RegisterListener(UpdateText);
             UpdateText();
         }
 
+        private void OnDestroy()
+        {
+            LocalizationSettings.UnregisterListener(UpdateText);
+        }
+
         private void UpdateText()
         {
+            // An element destroyed before it was ever active gets no OnDestroy; it takes its
+            // listener off at the next locale change instead.
+            if (this == null)
+            {
+                LocalizationSettings.UnregisterListener(UpdateText);
+                return;
+            }
             for (int i = 0; i < tmpText.Length; i++)
             {
                 if (_localizedNames.ContainsKey(LocalizationSettings.SelectedLocale.Identifier.Code))
