@@ -54,8 +54,9 @@ namespace Default
                 if (_cachedExperimentId != experimentId)
                 {
                     _experimentManagerCore.SetExperiment(experimentId);
-                    // After this, every locale change refreshes the aim. The listener is added on
-                    // each new selection.
+                    // After this, every locale change refreshes the aim. The listener is taken off
+                    // before it is added, so each new selection leaves it registered once.
+                    Localization.LocalizationSettings.UnregisterListener(UpdateDescription);
                     Localization.LocalizationSettings.RegisterListener(UpdateDescription);
                     UpdateDescription();
                     _cachedExperimentId = experimentId;
