@@ -66,6 +66,8 @@ namespace Default
             SetActive(true);
             _startTime = Time.time;
             _isTimerEnable = true;
+            // A run stopped while paused leaves the pause flag set; each start runs unpaused.
+            _isTimerPaused = false;
         }
 
         public void PauseTimer(bool value)
