@@ -61,9 +61,10 @@ namespace FlexibleUI.ScriptableObjects
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             for (int i = 0; i < colorNames.Count; i++)
             {
-                // A repeated name gets '+' appended, both in the colors array and in the key list,
-                // so the Add below does not collide with the earlier key.
-                if (dictionary.ContainsKey(colorNames[i]))
+                // A repeated name gets '+' appended until it is new (Red, Red+, Red++), both in the
+                // colors array and in the key list, so the Add below does not collide with an
+                // earlier key.
+                while (dictionary.ContainsKey(colorNames[i]))
                 {
                     colors[i].name += "+";
                     colorNames[i] = colors[i].name;
