@@ -32,11 +32,11 @@ namespace Default
             {
                 // The trailing fixed rotation turns the label's own forward to the camera;
                 // changing it flips or tilts every label.
-                transform.localRotation = Quaternion.Euler(vecTemp.x, qto.eulerAngles.y, vecTemp.z) * Quaternion.Euler(0, 180, -90);
+                transform.localRotation = Quaternion.Euler(v.x, qto.eulerAngles.y, v.z) * Quaternion.Euler(0, 180, -90);
             }
             else if (axis == ActiveAxis.X)
             {
-                transform.localRotation = Quaternion.Euler(qto.eulerAngles.y, vecTemp.y, vecTemp.z) * Quaternion.Euler(180, 0, -90);
+                transform.localRotation = Quaternion.Euler(qto.eulerAngles.y, v.y, v.z) * Quaternion.Euler(180, 0, -90);
             }
         }
     }
