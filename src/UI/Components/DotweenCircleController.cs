@@ -1,6 +1,7 @@
 /*
  * Spins and pulses an image while the object is enabled. A linear endless rotation and a yoyo
- * scale tween are created paused, started together by DOPlay, and killed on disable.
+ * scale tween are created paused, started together by DOPlay, and killed on disable, which puts
+ * the image back to its first scale.
  */
 using DG.Tweening;
 using UnityEngine;
@@ -12,6 +13,12 @@ namespace UI.Components
 
         public RectTransform image;  
         private float scaleValue = 0.2f;
+        private Vector3 _scale;
+
+        private void Awake()
+        {
+            _scale = image.localScale;
+        }
         
         private void OnEnable()        
         {
@@ -30,8 +37,10 @@ namespace UI.Components
         
         private void OnDisable()
         {
-            // With false, tweens stop without jumping to their end values.
+            // With false, tweens stop without jumping to their end values; the scale goes back
+            // to the one it started with, so the next enable pulses from there.
             image.DOKill(false);
+            image.localScale = _scale;
         }
     }
     
