@@ -109,9 +109,8 @@ namespace Default
                 var plain = new Plane(_camera.transform.forward, _camera.transform.position);
                 var distance = plain.GetDistanceToPoint(_root.transform.position);
                 var distancePopup = plain.GetDistanceToPoint(_popupRoot.transform.position);
-                // The root scale is set straight to the depth and ignores _initialScale, while the
-                // popup keeps its own initial scale as a factor.
-                _root.transform.localScale = Vector3.one * distance;
+                // The root and the popup each keep their own initial scale as a factor.
+                _root.transform.localScale = _initialScale * distance;
                 _popupRoot.transform.localScale = _initialScalePopup * distancePopup;
             }
         }

@@ -63,6 +63,11 @@ namespace FlexibleUI.Components
 			toggle.onValueChanged.AddListener(OnValueChanged);
 		}
 
+		private void OnDisable()
+		{
+			toggle.onValueChanged.RemoveListener(OnValueChanged);
+		}
+
 		private void OnValueChanged(bool value)
 		{
 			if (_isColorActive == true)
@@ -85,8 +90,8 @@ namespace FlexibleUI.Components
 		}
 
 		/// <summary>
-		/// Picks the base color from the active flag and applies it at once, whatever the toggle's
-		/// current value is.
+		/// Picks the base color from the active flag and applies it at once; a toggle that is on
+		/// keeps the selected color, as OnValueChanged gives it.
 		/// </summary>
 		public void SetActive(bool value)
 		{
@@ -101,7 +106,7 @@ namespace FlexibleUI.Components
 				SetColorToDisabled();
 			}
 
-			text.color = _normalColor;
+			text.color = toggle.isOn ? uiTheme.Colors[selectedColorId].color : _normalColor;
 		}
 
 		private void SetColorToDisabled()
