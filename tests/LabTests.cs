@@ -38,6 +38,11 @@ public class LabTests
         Assert.DoesNotContain("(off screen)", run.Show(Panel));
         run.Do("key Tab", "wait 1", "key Tab", "wait 1");
         Assert.Contains("Root  (off screen)", run.Show(Panel));
+
+        run.Do("click " + Panel + "/ShowHide", "key Space", "wait 1", Run.Stop, "wait 1");
+        Assert.Contains("Root  (off screen)", run.Show(Panel));                // the run hid it
+        run.Do("key Space", Run.Stop, "wait 1");
+        Assert.Contains("ShowHide  <button>", run.Show(Panel));                // shown again by a stop during its fade
     }
 
     [Fact]
@@ -177,6 +182,8 @@ public class LabTests
         Assert.True(Vector3.Distance(Find("Overview").position, camera.position) < 0.01f);
         run.Do("release Tab", "wait 2");
         Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);
+        run.Do("hold Tab", "wait 2", "release Tab", "wait 0.2", "hold Tab", "wait 2", "release Tab", "wait 2");
+        Assert.True(Vector3.Distance(new Vector3(0f, 2f, 1f), camera.position) < 0.01f);   // Tab again on the way back
     }
 
     [Fact]
