@@ -161,8 +161,8 @@ namespace Default
                 
                 helper.SetActive(true);
                 
-                // ItemParent is dereferenced here and in DisableSimulation, so a meter with a
-                // child must also have a parent.
+                // ItemParent is dereferenced here, so a meter with a child must also have a
+                // parent.
                 if (ItemParent.itemData.Id == 1)
                 {
                     helper.GetComponentInChildren<Text>().text = "";
@@ -181,7 +181,7 @@ namespace Default
             IsEnableSimulation = false;
             helper.SetActive(false);
             StopAllCoroutines();
-            if (ItemParent.itemData.Id == 92)
+            if (ItemParent != null && ItemParent.itemData.Id == 92)
             {
                 ItemParent.ItemChilds.Clear();
             }
@@ -230,7 +230,7 @@ namespace Default
             var lines = GetComponentInParent<MechanicSupport>().GetComponentsInChildren<Line>();
                     
             var movingPartStartPos = _movingPart.transform.localPosition;
-            // This loop does not yield; if no line has a child it never ends and stalls the frame.
+            // Until a line has a child the loop waits a frame between checks.
             while (!isAngleDetected)
             {
                 for (int i = 0; i < lines.Length; i++)
@@ -248,6 +248,10 @@ namespace Default
                         StartCoroutine(SetCoefficient(s));
                         isAngleDetected = true;
                     }
+                }
+                if (!isAngleDetected)
+                {
+                    yield return null;
                 }
             }
 
