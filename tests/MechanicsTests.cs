@@ -268,8 +268,11 @@ public class MechanicsTests
         using var run = Run.Lab(21);
         Place(run, 5, new Vector3(0f, 1f, 0f));
         const string aquarium = "DynamicRoot/mdl_inv_043(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + aquarium + Run.Menu, "click " + aquarium + Run.Actions + "ActionButton(Clone)",
-            "click " + aquarium + Run.Menu, "set " + aquarium + Run.Actions + "ActionSlider(Clone)/Slider 50");
+        const string pause = "click LabUI/LabView/FooterPanel/Root/Simulation/Play";
+        run.Do("key Space", "wait 0.1", pause, "click " + aquarium + Run.Menu, "click " + aquarium + Run.Actions + "ActionButton(Clone)", "key Space",
+            Run.Stop, "key Space", "wait 0.1", pause, "key Space");
+        Assert.Equal(1f, Time.timeScale);                                      // the float set in while paused does not keep the game paused
+        run.Do("click " + aquarium + Run.Menu, "set " + aquarium + Run.Actions + "ActionSlider(Clone)/Slider 50");
         Assert.Equal(-0.1f, Find(aquarium + "/mdl_inv_008(Clone)").localPosition.x, 3); // 0.4 - 50 cm
         run.Do("click " + aquarium + Run.Actions + "ActionButton(Clone)", "wait 2");
         var time = Text(aquarium + "/_timer");

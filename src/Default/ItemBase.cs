@@ -47,7 +47,7 @@ namespace Default
 
         private List<ContactPoint> _contactPoints;
 
-        // The value of the time scale when the item awakes.
+        // The value of the time scale when the item awakes unpaused.
         private float _consTimeScale;
 
         private Vector3 _initPosition;
@@ -80,8 +80,9 @@ namespace Default
 
             _saveSettings = new SaveSettings();
 
-            // Captured here so PauseSimulation(false) has a value to restore.
-            _consTimeScale = Time.timeScale;
+            // Captured here so PauseSimulation(false) has a value to restore; an item that awakes
+            // while the simulation is paused takes the engine's normal scale, not the paused one.
+            _consTimeScale = IsPauseSimulation ? 1f : Time.timeScale;
 
             // Mesh colliders under this object are made convex, as Unity requires for mesh
             // colliders on non-kinematic rigidbodies.
@@ -247,10 +248,10 @@ namespace Default
         }
         public virtual void SetPositionOnTable(Vector3 position)
         {
-            // Pivot 0 is the table contact point; the position is remembered as the place MoveTo
-            // returns the item to.
+            // Pivot 0 is the table contact point; its world position is remembered as the place
+            // MoveTo returns the item to.
             SetPosition(0, position);
-            _initPosition = position;
+            _initPosition = itemData.Pivots[0].position;
         }
         public void SetPositionInSpace(Vector3 position, Quaternion rotation) => SetPositionAndRotation(0, position, rotation);
         /// <summary>
