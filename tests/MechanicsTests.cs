@@ -128,7 +128,13 @@ public class MechanicsTests
         Place(run, 1, Aside(Clip));
         const string spring = Clip + "/Childs/mdl_inv_002(Clone)";
         Place(run, 2, Find(spring).position + new Vector3(0f, -0.05f, -0.015f));
+        Place(run, 15, new Vector3(0.5f, 1f, 0f));                             // a weight standing on the table
+        var thrown = new List<string>();
+        Application.LogCallback keep = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+        Application.logMessageReceived += keep;
         run.Do("key Space", "wait 0.1");
+        Application.logMessageReceived -= keep;
+        Assert.Empty(thrown);
         var weight = Find("DynamicRoot/mdl_inv_003(Clone)");
         var joint = weight.GetComponent<SpringJoint>();
         Assert.Equal((20f, 2f, Find(Clip).GetComponent<Rigidbody>()), (joint.spring, joint.damper, joint.connectedBody));

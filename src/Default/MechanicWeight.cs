@@ -125,7 +125,7 @@ namespace Default
             {
                 // Only the band y 1.07 to 1.14 counts as in the liquid; the amount goes from 0 at
                 // 1.13 to 1 at 1.08.
-                if (1.14f >= currentPosY && currentPosY >= 1.07f && _measuringGlass != null && ItemParent.itemData.Id == 18)
+                if (1.14f >= currentPosY && currentPosY >= 1.07f && _measuringGlass != null && ItemParent != null && ItemParent.itemData.Id == 18)
                 {
                     if (_measuringGlass.Container?.Matter != null)
                     {
@@ -182,7 +182,7 @@ namespace Default
                     _dialog.SetHelper((joinAnchorPosY - 0.1505f) * 150f);
                 }
                 
-                if (ItemParent.itemData.Id == 18)
+                if (ItemParent != null && ItemParent.itemData.Id == 18)
                 {
                     // If the weight rises above its rest height or drops more than 0.24 below the
                     // grandparent, it snaps back to the rest height.
@@ -195,7 +195,7 @@ namespace Default
                     }
                 }
                 
-                if (ItemParent.itemData.Id == 2)
+                if (ItemParent != null && ItemParent.itemData.Id == 2)
                 {
                     // For parent 2 the weight snaps back when it goes above the grandparent or
                     // more than 0.35 below it.
