@@ -68,6 +68,7 @@ public class LabTests
         run.Place(0);
         run.Place(1);
         Assert.Contains("mdl_inv_051(Clone)", run.Show(Coil + "/Childs"));
+        Assert.Empty(Find(Coil).GetComponent<ItemBase>().itemData.parentId);    // the core's parents are its own
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Pixeye.Actors;
 using UnityUIKit;
 using UnityEngine;
@@ -29,12 +30,11 @@ namespace Default
         {
             OnCreate?.Invoke();
             
-            // The lists are only cleared when the item has connectors. An item without them keeps
-            // the previous item's lists.
+            // The lists are cleared for every item, so an item without connectors gets empty ones.
+            parentId.Clear();
+            connectId.Clear();
             if (item.parent_Id_connector != null)
             {
-                parentId.Clear();
-                connectId.Clear();
                 for (var i = 0; i < item.parent_Id_connector.Count; i++)
                 {
                     // Each entry is "parent,connect". If an entry has no comma or is not a number,
@@ -55,9 +55,8 @@ namespace Default
 
             CurrentItem.itemData.Id = item.id;
             CurrentItem.itemData.Name = _nameItem +  ConvertIntToStringFormat.ToInventoryNameId(item.id);
-            // The shared list instance is stored, not a copy. A later Create that clears it also
-            // changes this item's parentId.
-            CurrentItem.itemData.parentId = parentId;
+            // A copy is stored, so a later Create that clears the list leaves this item's parentId.
+            CurrentItem.itemData.parentId = new List<int>(parentId);
             
             CurrentItem.itemData.Rigidbody.constraints = RigidbodyConstraints.FreezeAll;
             
@@ -126,9 +125,9 @@ namespace Default
             
             if (item.ItemChilds.Count > 0)
             {
-                // The recursion does not change item.ItemChilds, because DeleteFromParent is only
-                // called for the top item and for a 103 parent.
-                foreach (var itemChild in item.ItemChilds)
+                // A copy is walked, because a 103 grandchild's parent is taken out of this list by
+                // DeleteFromParent during the recursion.
+                foreach (var itemChild in item.ItemChilds.ToList())
                 {
                     if (itemChild != null)
                     {
