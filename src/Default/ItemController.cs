@@ -715,10 +715,12 @@ namespace Default
             ItemCreatorInfo.CurrentItem.SetPositionOnTable(new Vector3(rayTargetPoint.x, 1, rayTargetPoint.z));
             if (ItemCreatorInfo.CurrentItem.transform.position.z <= -4)
             {
+                rayTargetPoint.z = -4;
                 ItemCreatorInfo.CurrentItem.SetPositionOnTable(new Vector3(rayTargetPoint.x, 1, -4));
             }
             else if (ItemCreatorInfo.CurrentItem.transform.position.z >= 4)
             {
+                rayTargetPoint.z = 4;
                 ItemCreatorInfo.CurrentItem.SetPositionOnTable(new Vector3(rayTargetPoint.x, 1, 4));
             }
 
@@ -808,8 +810,8 @@ namespace Default
 
         private void ShowGizmo(ItemBase itemBase)
         {
-            // itemBase is dereferenced here before the null check below.
-            if (itemBase.itemData.Id == 105) return;
+            // Items with Id 105 get no gizmo; a null item is left out by the check below.
+            if (itemBase != null && itemBase.itemData.Id == 105) return;
             if (!SimulationManager.IsEnableSimulation &&
                 itemBase != null && !itemBase.IsQueuedForDestroy)
             {
@@ -822,7 +824,7 @@ namespace Default
         private void ShowPopUps(ItemBase itemBase)
         {
             // Items with Id 105 get no pop-up and raise no selection event.
-            if (itemBase.itemData.Id == 105) return;
+            if (itemBase != null && itemBase.itemData.Id == 105) return;
             if (!SimulationManager.IsEnableSimulation &&
                 itemBase != null && !itemBase.IsQueuedForDestroy)
             {
