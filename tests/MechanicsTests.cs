@@ -160,6 +160,7 @@ public class MechanicsTests
         Assert.Contains("\"0.0458 м\\n2.02 Н\"", (run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
         var rope = Get<LineRenderer>(ball);
         Assert.InRange(rope.GetPosition(0).y - rope.GetPosition(5).y, 0.01f, 0.015f);  // the tied rope hangs 1.2 cm in the middle
+        Assert.Equal(RenderMode.WorldSpace, Get<Canvas>("HelperMassCanvas").renderMode);  // the mass label stands at the ball
 
         run.Do("click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[2]", "wait 0.1");
         var body = Get<Rigidbody>("DynamicRoot/mdl_inv_094(Clone)");

@@ -254,6 +254,7 @@ namespace Default
 
                 var helperMass = new GameObject("HelperMassCanvas");
                 m_HelperMass = helperMass.AddComponent<Canvas>();
+                m_HelperMass.renderMode = RenderMode.WorldSpace;
                 m_HelperMass.worldCamera = Camera.main;
                 var helperMassRect = m_HelperMass.transform as RectTransform;
                 helperMassRect.pivot = new Vector2(0.5f, 0.5f);

@@ -1,6 +1,6 @@
 // Stand-in for the engine's Canvas and CanvasGroup (namespace UnityEngine). A canvas keeps its
-// scale factor; a canvas group keeps alpha, interactable and blocksRaycasts, and the UI controls
-// and the event system consult the groups above them.
+// scale factor and render mode; a canvas group keeps alpha, interactable and blocksRaycasts, and
+// the UI controls and the event system consult the groups above them.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
@@ -9,7 +9,10 @@ namespace UnityEngine
         /// <summary>Screen pixels per canvas unit.</summary>
         public float scaleFactor = 1f;
         public Camera worldCamera;
+        public RenderMode renderMode;
     }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class CanvasGroup : Behaviour
     {
