@@ -56,9 +56,9 @@ namespace Default
 
         public override void DisableSimulation()
         {
-            // The sphere found before is kept. A later start only replaces it when a child with id
-            // 93 is found again.
+            // The sphere found is let go; the next start looks for a child with id 93 again.
             IsEnableSimulation = false;
+            _isContainKineticSphere = false;
             _helper.gameObject.SetActive(false);
         }
     }

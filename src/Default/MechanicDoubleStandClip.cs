@@ -12,15 +12,16 @@ namespace Default
         [SerializeField] private ItemBase _part2;
 
         /// <summary>
-        /// Each frame, a first child with id 53 or 92 is moved to follow this clip.
+        /// Each frame, the last child attached, if its id is 53 or 92, is moved to follow this clip;
+        /// the two fixed parts come first in the list.
         /// </summary>
         private void Update()
         {
             if (ItemChilds.Count > 0)
             {
-                if (ItemChilds.First().itemData.Id == 53 || ItemChilds.First().itemData.Id == 92)
+                if (ItemChilds.Last().itemData.Id == 53 || ItemChilds.Last().itemData.Id == 92)
                 {
-                    ItemChilds.First().TunePosition(itemData);
+                    ItemChilds.Last().TunePosition(itemData);
                 }
             }
         }
