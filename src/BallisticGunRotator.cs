@@ -127,8 +127,8 @@ public class BallisticGunRotator : MonoBehaviour, IPointerDownHandler, IDragHand
 			else
 				inputText = "0";
 		}
-		// Non-numeric text throws here; the character limit does not stop signs or dots.
-		_inputAngle = float.Parse(inputText);
+		// Text that is no number, such as a lone sign or dot, reads as 0 and is clamped below.
+		float.TryParse(inputText, out _inputAngle);
 		_bufferAngle = _inputAngle;
 		if (isBallistic)
 			_bufferAngle = Mathf.Clamp(_bufferAngle, 25f, 90f);

@@ -15,6 +15,14 @@ public class MechanicSpringHelper : MonoBehaviour
 		_canvas = GetComponent<Canvas>();
 	}
 
+	private void OnDestroy()
+	{
+		if (gO != null)
+		{
+			Destroy(gO);
+		}
+	}
+
 	private void OnDisable()
 	{
 		_axisY.sizeDelta = new Vector2(_axisY.rect.width, 0);
@@ -29,7 +37,8 @@ public class MechanicSpringHelper : MonoBehaviour
 	public void SetPos(Vector3 pos)
 	{
 		var text = LocalizationSettings.GetLocalizedString(5005);
-		// A new GameObject is created the first time a position is set and is otherwise unused.
+		// A new GameObject is created the first time a position is set and is otherwise unused;
+		// it goes with the helper.
 		if (gO == null)
 		{
 			gO = new GameObject();

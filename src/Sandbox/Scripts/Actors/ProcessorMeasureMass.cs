@@ -53,6 +53,8 @@ namespace Sandbox.Scripts.Actors
                 ref var component = ref eWeigher.ComponentWeigher();
                 
                 float value = 0;
+                // Items destroyed while on the scale are dropped first, so the rest are still summed.
+                component.objectsOn.RemoveAll(item => item == null);
                 foreach (var itemBase in component.objectsOn)
                 {
                     if (itemBase == null)
