@@ -128,7 +128,13 @@ public class MechanicsTests
         Place(run, 1, Aside(Clip));
         const string spring = Clip + "/Childs/mdl_inv_002(Clone)";
         Place(run, 2, Find(spring).position + new Vector3(0f, -0.05f, -0.015f));
+        Place(run, 15, new Vector3(0.5f, 1f, 0f));                             // a weight standing on the table
+        var thrown = new List<string>();
+        Application.LogCallback keep = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+        Application.logMessageReceived += keep;
         run.Do("key Space", "wait 0.1");
+        Application.logMessageReceived -= keep;
+        Assert.Empty(thrown);
         var weight = Find("DynamicRoot/mdl_inv_003(Clone)");
         var joint = weight.GetComponent<SpringJoint>();
         Assert.Equal((20f, 2f, Find(Clip).GetComponent<Rigidbody>()), (joint.spring, joint.damper, joint.connectedBody));
@@ -154,6 +160,7 @@ public class MechanicsTests
         Assert.Contains("\"0.0458 м\\n2.02 Н\"", (run.Show(Stand + "[0]/Childs/mdl_inv_001(Clone)/Childs/mdl_inv_002(Clone)/_helper")));
         var rope = Get<LineRenderer>(ball);
         Assert.InRange(rope.GetPosition(0).y - rope.GetPosition(5).y, 0.01f, 0.015f);  // the tied rope hangs 1.2 cm in the middle
+        Assert.Equal(RenderMode.WorldSpace, Get<Canvas>("HelperMassCanvas").renderMode);  // the mass label stands at the ball
 
         run.Do("click " + ball + Run.Menu, "click " + ball + Run.Actions + "ActionButton(Clone)[2]", "wait 0.1");
         var body = Get<Rigidbody>("DynamicRoot/mdl_inv_094(Clone)");
@@ -268,8 +275,11 @@ public class MechanicsTests
         using var run = Run.Lab(21);
         Place(run, 5, new Vector3(0f, 1f, 0f));
         const string aquarium = "DynamicRoot/mdl_inv_043(Clone)";
-        run.Do("key Space", "wait 0.1", "click " + aquarium + Run.Menu, "click " + aquarium + Run.Actions + "ActionButton(Clone)",
-            "click " + aquarium + Run.Menu, "set " + aquarium + Run.Actions + "ActionSlider(Clone)/Slider 50");
+        const string pause = "click LabUI/LabView/FooterPanel/Root/Simulation/Play";
+        run.Do("key Space", "wait 0.1", pause, "click " + aquarium + Run.Menu, "click " + aquarium + Run.Actions + "ActionButton(Clone)", "key Space",
+            Run.Stop, "key Space", "wait 0.1", pause, "key Space");
+        Assert.Equal(1f, Time.timeScale);                                      // the float set in while paused does not keep the game paused
+        run.Do("click " + aquarium + Run.Menu, "set " + aquarium + Run.Actions + "ActionSlider(Clone)/Slider 50");
         Assert.Equal(-0.1f, Find(aquarium + "/mdl_inv_008(Clone)").localPosition.x, 3); // 0.4 - 50 cm
         run.Do("click " + aquarium + Run.Actions + "ActionButton(Clone)", "wait 2");
         var time = Text(aquarium + "/_timer");
