@@ -23,8 +23,8 @@ namespace Default.Data
             
             JObject jObject = JObject.Parse(mainBase);
             // Re-parsing the token's text just yields the array; a missing key throws here.
-            var numerals = JArray.Parse(jObject["PhysicsCategory"].ToString());
-            Categories = JsonConvert.DeserializeObject<List<Category>>(numerals.ToString());
+            var categories = JArray.Parse(jObject["PhysicsCategory"].ToString());
+            Categories = JsonConvert.DeserializeObject<List<Category>>(categories.ToString());
         }
     }
 }

@@ -22,8 +22,8 @@ namespace Default.Data
             
             JObject jObject = JObject.Parse(mainBase);
             // A missing "Experiment" key makes the indexer return null and ToString throw.
-            var numerals = JArray.Parse(jObject["Experiment"].ToString());
-            Experiments = JsonConvert.DeserializeObject<List<Experiment>>(numerals.ToString());
+            var experiments = JArray.Parse(jObject["Experiment"].ToString());
+            Experiments = JsonConvert.DeserializeObject<List<Experiment>>(experiments.ToString());
         }
     }
 }

@@ -22,35 +22,35 @@ namespace Default.Data
             ExperimentTasks = JsonConvert.DeserializeObject<List<ExperimentTask>>
                     (JArray.Parse(jResult["ExperimentTask"].ToString()).ToString());
             int counter = 1;
-            string finals = "";
+            string prefix = "";
             string nameLocal = LocalizationSettings.SelectedLocale.Identifier.Code;
             foreach (ExperimentTask data in ExperimentTasks.Where(a => a.id == experimentId))
             {
                 string name = data.name?[0][nameLocal];
                 if(nameLocal == "he" || nameLocal == "ar")
-                    finals = "\n ." + counter;
+                    prefix = "\n ." + counter;
                 else
-                finals = "\n" + counter + ". ";
+                prefix = "\n" + counter + ". ";
                 if (data.formulaId == null && data.tableId == null && data.imageId == null && data.name != null)
                 {
-                    Task.Add(finals + name);
+                    Task.Add(prefix + name);
                     counter++;
                 }
                 else if (data.formulaId != null && data.name != null)
                 {
-                    Task.Add(finals + name);
+                    Task.Add(prefix + name);
                     counter++;
                     Task.Add("f" + data.formulaId);
                 }
                 else if (data.tableId != null && data.name != null)
                 {
-                    Task.Add(finals + name);
+                    Task.Add(prefix + name);
                     counter++;
                     Task.Add("t" + data.tableId);
                 }
                 else if (data.imageId != null && data.name != null)
                 {
-                    Task.Add(finals + name);
+                    Task.Add(prefix + name);
                     counter++;
                     Task.Add("i" + data.imageId);
                 }

@@ -22,12 +22,12 @@ namespace Default.Data
             TaskVariable = GetData<TaskVariable>("TaskVariable");
         }
 
-        private T[] GetData<T>(string nameFile) where T : class
+        private T[] GetData<T>(string arrayName) where T : class
         {
             FileHandler.ReadTextFile(PathData.MainBase, out string text);
             JObject jResult = JObject.Parse(text);
             return JsonConvert.DeserializeObject<List<T>>
-                (JArray.Parse(jResult[nameFile].ToString()).ToString()).ToArray();
+                (JArray.Parse(jResult[arrayName].ToString()).ToString()).ToArray();
         }
 
 

@@ -20,12 +20,12 @@ namespace Default.Data
             JObject jResult = JObject.Parse(text);
             Inventories = JsonConvert.DeserializeObject<List<Inventory>>
                     (JArray.Parse(jResult["Inventory"].ToString()).ToString());
-            Inventory[] array = Inventories.Where(x => x.physicsCategoryId != null &&
-                                                       x.physicsCategoryId.Contains(physicsCategoryId)).ToArray();
+            Inventory[] categoryInventories = Inventories.Where(x => x.physicsCategoryId != null &&
+                                                                     x.physicsCategoryId.Contains(physicsCategoryId)).ToArray();
 
             InventoryItems = new Dictionary<int, Inventory>();
 
-            foreach (var item in array)
+            foreach (var item in categoryInventories)
             {
                 InventoryItems.Add(item.id, item);
             }
