@@ -34,7 +34,7 @@ namespace Default
         {
             // The angle is asin of the root height above 1 over a length of 1. The height must
             // stay within 0 to 2, or Asin gives NaN. A height of 1.5 gives 30 degrees.
-            float angle = Mathf.Asin(((transRoot.position.y - 1f) / 1)) * Mathf.Rad2Deg;
+            float angle = Mathf.Asin(transRoot.position.y - 1f) * Mathf.Rad2Deg;
             itemData.Transform.localRotation = Quaternion.AngleAxis(angle, itemData.Transform.forward);
             SetPosition(1, transRoot.localPosition);
         }

@@ -34,7 +34,7 @@ namespace Default
             // Asin of the parent's height above 0.975 over a length of 1, so the parent must sit
             // within 1 unit of that level or Asin yields NaN; e.g. y = 1.475 gives Asin(0.5) = 30
             // degrees.
-            Angle = Mathf.Asin((parentItemDataSettings.Transform.position.y - 0.975f) / 1) * Mathf.Rad2Deg;
+            Angle = Mathf.Asin(parentItemDataSettings.Transform.position.y - 0.975f) * Mathf.Rad2Deg;
             itemData.Transform.localRotation = Quaternion.AngleAxis(Angle, Vector3.forward);
             // The offset from pivot 1 is taken after the rotation is applied, so pivot 1 lands
             // exactly on the parent's first connector.

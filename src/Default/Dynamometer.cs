@@ -274,7 +274,7 @@ namespace Default
             // is written.
             for (float t = 0; t < 1; t += Time.deltaTime / 0.5f)
             {
-                var lerp = Mathf.Lerp(0, 0 + coef, t);
+                var lerp = Mathf.Lerp(0, coef, t);
                 helper.GetComponentInChildren<Text>().text = lerp.ToString("0.00");
                 yield return null;
             }

@@ -492,7 +492,7 @@ namespace Default
             foreach (var item in childs)
             {
                 var component = item.GetComponent<T>();
-                if (component != null && component != null)
+                if (component != null)
                     components.Add(component);
             }
 
