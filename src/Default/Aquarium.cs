@@ -26,7 +26,7 @@ namespace Default
         public GameObject _ball;
         public GameObject _float;
 
-        private Transform _Float;
+        private Transform _floatTransform;
         private float _length = 70;
 
         public override void EnableSimulation()
@@ -157,10 +157,10 @@ namespace Default
 
         private void InstantiateFloat()
         {
-            var float1 = Instantiate(_float).GetComponent<MechanicFloat>();
-            _Float = float1.itemData.Transform;
-            _Float.SetParent(itemData.Transform);
-            _Float.localPosition = new Vector3(-0.3f, 0.11f, 0);
+            var mechanicFloat = Instantiate(_float).GetComponent<MechanicFloat>();
+            _floatTransform = mechanicFloat.itemData.Transform;
+            _floatTransform.SetParent(itemData.Transform);
+            _floatTransform.localPosition = new Vector3(-0.3f, 0.11f, 0);
 
             _isFloatAded = true;
         }
@@ -171,7 +171,7 @@ namespace Default
             // The length in centimetres becomes a local x, so 70 cm gives 0.4 - 0.7 = -0.3, the
             // place where the float is first set.
             float targetAmount = 0.4f - (length / 100);
-            _Float.localPosition = new Vector3(targetAmount, _Float.localPosition.y, _Float.localPosition.z);
+            _floatTransform.localPosition = new Vector3(targetAmount, _floatTransform.localPosition.y, _floatTransform.localPosition.z);
         }
 
         private void Update()

@@ -50,10 +50,10 @@ namespace Default
         public override void SetParentAndSetPosRelativeToIt(ItemBase itemBase, RaycastHit hit)
         {
             itemData.Transform.SetParent(itemBase.itemData.ChildsContainer, true);
-            var transform = hit.collider.transform;
-            var hitTransformPosition = transform.position;
+            var hitTransform = hit.collider.transform;
+            var hitTransformPosition = hitTransform.position;
             // Puts pivot 2 on the hit collider and faces along that collider's forward.
-            SetPositionAndRotation(2, hitTransformPosition, Quaternion.LookRotation(transform.forward));
+            SetPositionAndRotation(2, hitTransformPosition, Quaternion.LookRotation(hitTransform.forward));
         }
 
         public override void SetPositionAndRotation(int indexPivot, Vector3 position, Quaternion rotation)

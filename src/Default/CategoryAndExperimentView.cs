@@ -144,29 +144,29 @@ namespace Default
 
             private void InitExperimentPanel()
             {
-                foreach (var experimentCategory in ExperimentData.Experiments)
+                foreach (var experiment in ExperimentData.Experiments)
                 {
                     var elmnt = Instantiate(experimentElement,
-                        _experimentElementContainers[experimentCategory.PhysicsCategoryId].transform, false);
+                        _experimentElementContainers[experiment.PhysicsCategoryId].transform, false);
                     
                     // Keys are the spawned objects, with difficulty as the value, likely for
                     // sorting or filtering elsewhere.
-                    Elements.Add(elmnt, experimentCategory.DifficultyLevel);
+                    Elements.Add(elmnt, experiment.DifficultyLevel);
 
                     var experimentController = elmnt.GetComponent<ExperimentElement>();
-                    _experimentElementContainers[experimentCategory.PhysicsCategoryId].experimentElements.Add(
+                    _experimentElementContainers[experiment.PhysicsCategoryId].experimentElements.Add(
                         experimentController);
 
-                    experimentController.SetId(experimentCategory.Id);
-                    experimentController.SetText(experimentCategory.Name[0]);
-                    experimentController.SetDifficultyLevelText(experimentCategory.DifficultyLevel.ToString());
+                    experimentController.SetId(experiment.Id);
+                    experimentController.SetText(experiment.Name[0]);
+                    experimentController.SetDifficultyLevelText(experiment.DifficultyLevel.ToString());
                     // All experiments share one toggle group on the root, across categories.
                     experimentController.SetToggleGroup(experimentContainerRoot.GetComponent<ToggleGroup>());
                     experimentController.Init();
 
                     if (AppData.IsDemo)
                     {
-                        if (!_availableInDemoExperiment.Contains(experimentCategory.Id))
+                        if (!_availableInDemoExperiment.Contains(experiment.Id))
                         {
                             experimentController.Deactivate();
                         }

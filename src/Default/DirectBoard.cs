@@ -36,7 +36,7 @@ namespace Default
         {
             // The same asin tilt as the curved trench, based at 0.975. The parent height must stay
             // within 1 unit of it.
-            float angle = Mathf.Asin(((parentItemDataSettings.Transform.position.y - 0.975f) / 1)) * Mathf.Rad2Deg;
+            float angle = Mathf.Asin(parentItemDataSettings.Transform.position.y - 0.975f) * Mathf.Rad2Deg;
             itemData.Transform.localRotation = Quaternion.AngleAxis(angle, itemData.Transform.forward);
             // The offset is taken after turning, so pivot 1 lands on the parent's first connector.
             var deltaPosition = itemData.Transform.position - itemData.Pivots[1].position;
@@ -61,16 +61,16 @@ namespace Default
 
         private void AddChilds()
         {
-            var child = itemData.ChildsContainer.GetComponentsInChildren<ItemBase>();
-            if (child != null)
+            var children = itemData.ChildsContainer.GetComponentsInChildren<ItemBase>();
+            if (children != null)
             {
-                foreach (var _child in child)
+                foreach (var child in children)
                 {
                     // Skips items with an id already in the list, so two items sharing an id are
                     // added only once.
-                    if (ItemChilds.FirstOrDefault(a => a.itemData.Id == _child.itemData.Id) == null)
+                    if (ItemChilds.FirstOrDefault(a => a.itemData.Id == child.itemData.Id) == null)
                     {
-                        ItemChilds.Add(_child);
+                        ItemChilds.Add(child);
                     }
                 }
             }

@@ -60,7 +60,7 @@ namespace Default
         /// Plug equality here is by reference, and the argument order does not matter because both
         /// directions are checked.
         /// </summary>
-        private bool IsNodeExist(Plug plugPrevious, Plug plugCurrent)
+        private bool IsNodeExist(Plug plugCurrent, Plug plugPrevious)
         {
             bool isNodeExist = false;
             //   If exist connection between two wires - return

@@ -75,14 +75,14 @@ namespace Default
 
             // Handles are found by child name, so the children "x", "y", "z", "rx", "ry" and "rz"
             // must exist under the root, or First throws.
-            var transform = _root.GetComponentsInChildren<Transform>();
-            _directionAxis.X = transform.Where(a => a.name == "x").Select(g => g.gameObject).First();
-            _directionAxis.Y = transform.Where(a => a.name == "y").Select(g => g.gameObject).First();
-            _directionAxis.Z = transform.Where(a => a.name == "z").Select(g => g.gameObject).First();
+            var transforms = _root.GetComponentsInChildren<Transform>();
+            _directionAxis.X = transforms.Where(a => a.name == "x").Select(g => g.gameObject).First();
+            _directionAxis.Y = transforms.Where(a => a.name == "y").Select(g => g.gameObject).First();
+            _directionAxis.Z = transforms.Where(a => a.name == "z").Select(g => g.gameObject).First();
 
-            _rotationAxis.X = transform.Where(a => a.name == "rx").Select(g => g.gameObject).First();
-            _rotationAxis.Y = transform.Where(a => a.name == "ry").Select(g => g.gameObject).First();
-            _rotationAxis.Z = transform.Where(a => a.name == "rz").Select(g => g.gameObject).First();
+            _rotationAxis.X = transforms.Where(a => a.name == "rx").Select(g => g.gameObject).First();
+            _rotationAxis.Y = transforms.Where(a => a.name == "ry").Select(g => g.gameObject).First();
+            _rotationAxis.Z = transforms.Where(a => a.name == "rz").Select(g => g.gameObject).First();
 
             _btnDelete.onClick.AddListener(() => OnDelete?.Invoke());
             _btnFocus.onClick.AddListener(() => OnFocus?.Invoke());
@@ -106,9 +106,9 @@ namespace Default
                 // The distance is to the camera plane, not to the camera, so a handle at the
                 // screen edge is not scaled up more than one at the centre. Twice the depth gives
                 // twice the scale.
-                var plain = new Plane(_camera.transform.forward, _camera.transform.position);
-                var distance = plain.GetDistanceToPoint(_root.transform.position);
-                var distancePopup = plain.GetDistanceToPoint(_popupRoot.transform.position);
+                var plane = new Plane(_camera.transform.forward, _camera.transform.position);
+                var distance = plane.GetDistanceToPoint(_root.transform.position);
+                var distancePopup = plane.GetDistanceToPoint(_popupRoot.transform.position);
                 // The root and the popup each keep their own initial scale as a factor.
                 _root.transform.localScale = _initialScale * distance;
                 _popupRoot.transform.localScale = _initialScalePopup * distancePopup;

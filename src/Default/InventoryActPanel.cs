@@ -101,22 +101,22 @@ namespace Default
 
         private void CreateSlider(IItemAction slider)
         {
-            SldInventoryElmnt btn = GameObject.Instantiate(_prefSldInventoryElmnt, _container).GetComponent<SldInventoryElmnt>();
-            btn.SetSettings(slider.Slider.Settings);
-            btn.SetText(slider.Slider.ActionName);
-            btn.OnClick += slider.Slider.Action;
+            SldInventoryElmnt sld = GameObject.Instantiate(_prefSldInventoryElmnt, _container).GetComponent<SldInventoryElmnt>();
+            sld.SetSettings(slider.Slider.Settings);
+            sld.SetText(slider.Slider.ActionName);
+            sld.OnClick += slider.Slider.Action;
 
-            _sliders.Add(btn);
+            _sliders.Add(sld);
         }
 
         private void CreateToggle(IItemAction toggle)
         {
-            TglInventoryElmnt btn = GameObject.Instantiate(_prefTglInventoryElmnt, _container).GetComponent<TglInventoryElmnt>();
-            btn.Constructor(toggle.Toggle.State);
-            btn.SetText(toggle.Toggle.ActionName);
-            btn.OnClick += toggle.Toggle.Action;
+            TglInventoryElmnt tgl = GameObject.Instantiate(_prefTglInventoryElmnt, _container).GetComponent<TglInventoryElmnt>();
+            tgl.Constructor(toggle.Toggle.State);
+            tgl.SetText(toggle.Toggle.ActionName);
+            tgl.OnClick += toggle.Toggle.Action;
 
-            _toggles.Add(btn);
+            _toggles.Add(tgl);
         }
 
         /// <summary>

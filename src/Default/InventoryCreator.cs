@@ -39,9 +39,9 @@ namespace Default
                 {
                     // Each entry is "parent,connect". If an entry has no comma or is not a number,
                     // it throws before the item is created.
-                    string[] tempArray = item.parent_Id_connector[i].Split(',');
-                    int parent = int.Parse(tempArray[0]);
-                    int connect = int.Parse(tempArray[1]);
+                    string[] parts = item.parent_Id_connector[i].Split(',');
+                    int parent = int.Parse(parts[0]);
+                    int connect = int.Parse(parts[1]);
                     parentId.Add(parent);
                     connectId.Add(connect);
                 }
@@ -84,26 +84,26 @@ namespace Default
 
         private void InitInventoryActionsSimModePanel()
         {
-            InventoryActionsSimModePanel prefPanel;
+            InventoryActionsSimModePanel panel;
             // A panel is only made when the item has a camera view distance or a UI anchor.
             // Otherwise InventoryActionsSimModePanel stays unset.
             if (Math.Abs(CurrentItem.itemData.CameraView.Distance) > float.Epsilon || CurrentItem.itemData.AnchorUI != null)
             {
-                prefPanel = Instantiate(_inventoryActionsSimModePanelPref)
+                panel = Instantiate(_inventoryActionsSimModePanelPref)
                     .GetComponent<InventoryActionsSimModePanel>();
 
-                prefPanel.SetParent(CurrentItem.itemData.AnchorUI);
-                CurrentItem.itemData.InventoryActionsSimModePanel = prefPanel;
+                panel.SetParent(CurrentItem.itemData.AnchorUI);
+                CurrentItem.itemData.InventoryActionsSimModePanel = panel;
             }
             else return;
 
             if (Math.Abs(CurrentItem.itemData.CameraView.Distance) > float.Epsilon)
             {
-                prefPanel.CamView.Constructor(CurrentItem.itemData.CameraView);
+                panel.CamView.Constructor(CurrentItem.itemData.CameraView);
             }
             if (CurrentItem.itemData.AnchorUI != null)
             {
-                prefPanel.ActionsMenu.Constructor(CurrentItem);
+                panel.ActionsMenu.Constructor(CurrentItem);
             }
         }
 
@@ -168,9 +168,7 @@ namespace Default
 
         private void SetItem(GameObject item)
         {
-            var inventoryBase = item.GetComponent<ItemBase>();
-
-            CurrentItem = inventoryBase;
+            CurrentItem = item.GetComponent<ItemBase>();
         }
     }
 }

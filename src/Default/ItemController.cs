@@ -110,7 +110,7 @@ namespace Default
 
         void Start()
         {
-            _plane = new Plane(Vector3.up, Vector3.up * 1f);
+            _plane = new Plane(Vector3.up, Vector3.up);
 
             _mainCam = Camera.main;
             ItemCreatorInfo = gameObject.AddComponent<InventoryCreator>();
@@ -149,10 +149,10 @@ namespace Default
             // that those fields are null.
             if (!_isStart) return;
 
-            bool value = CheckIsOverUI();
+            bool isOverUI = CheckIsOverUI();
             // The item being dragged is hidden while the pointer is over UI, so it does not draw
             // under panels.
-            ShowHideCreatedInventory(!value);
+            ShowHideCreatedInventory(!isOverUI);
 
             ray = GetRay(Camera.main);
             // The gizmo receives the same ray as the scene raycast, so gizmo dragging and picking
