@@ -32,11 +32,11 @@ namespace Default
 
         private void InitPanel()
         {
-            var cells = new f<EControlApp, string>[]
+            var cells = new ControlAppCell<EControlApp, string>[]
             {
-                new f<EControlApp, string>(EControlApp.Repeat, Localization.LocalizationSettings.GetLocalizedString(3754)),
-                new f<EControlApp, string>(EControlApp.ExitToMainMenu, Localization.LocalizationSettings.GetLocalizedString(3755)),
-                new f<EControlApp, string>(EControlApp.ExitFromApp, Localization.LocalizationSettings.GetLocalizedString(3756)),
+                new ControlAppCell<EControlApp, string>(EControlApp.Repeat, Localization.LocalizationSettings.GetLocalizedString(3754)),
+                new ControlAppCell<EControlApp, string>(EControlApp.ExitToMainMenu, Localization.LocalizationSettings.GetLocalizedString(3755)),
+                new ControlAppCell<EControlApp, string>(EControlApp.ExitFromApp, Localization.LocalizationSettings.GetLocalizedString(3756)),
             };
 
             // Add throws on a duplicate key, so each EControlApp may appear in cells only once.

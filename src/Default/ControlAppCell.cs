@@ -3,12 +3,12 @@
  */
 namespace Default
 {
-    public class f<T1, T2>
+    public class ControlAppCell<T1, T2>
     {
         public T1 ControlApp { get; }
         public T2 Text { get; }
 
-        public f(T1 controlApp, T2 text)
+        public ControlAppCell(T1 controlApp, T2 text)
         {
             ControlApp = controlApp;
             Text = text;
