@@ -27,9 +27,9 @@ namespace Default
         {
             // The parent-space x of the pointer becomes the slide offset, clamped to ±0.43 so the
             // item stays on its rail.
-            float y = itemData.Transform.parent.InverseTransformPoint(position).x;
-            y = Mathf.Clamp(y, -.43f, .43f);
-            SetPosition(1, new Vector3(y, 0, 0));
+            float x = itemData.Transform.parent.InverseTransformPoint(position).x;
+            x = Mathf.Clamp(x, -.43f, .43f);
+            SetPosition(1, new Vector3(x, 0, 0));
         }
 
         public override void EnableSimulation()
@@ -205,7 +205,7 @@ namespace Default
                         line.positionCount = _pointsCounter;
                         // On a miss the beam is drawn 100 units long, matching the raycast
                         // distance.
-                        line.SetPosition(_pointsCounter - 1, _currentPosition + _currentRotation.normalized * 100);
+                        line.SetPosition(_pointsCounter - 1, _currentPosition + _currentRotation.normalized * Dist);
                     }
 
                     if (_pointsCounter > Limit)

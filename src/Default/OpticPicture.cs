@@ -21,9 +21,9 @@ namespace Default
         
         public override void TunePosition(Vector3 position)
         {
-            float y = itemData.Transform.parent.InverseTransformPoint(position).x;
-            y = Mathf.Clamp(y, -.43f, .43f);
-            SetPosition(1, new Vector3(y, 0, 0));
+            float x = itemData.Transform.parent.InverseTransformPoint(position).x;
+            x = Mathf.Clamp(x, -.43f, .43f);
+            SetPosition(1, new Vector3(x, 0, 0));
         }
 
         public override void EnableSimulation() 
