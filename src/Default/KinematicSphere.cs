@@ -143,7 +143,7 @@ namespace Default
 
                 itemData.Rigidbody.collisionDetectionMode = CollisionDetectionMode.Discrete;
                 itemData.Rigidbody.mass = 0.15f;
-                itemData.Rigidbody.AddForce(-(itemData.Transform).transform.right * Random.Range(39f, 41f),ForceMode.Force);
+                itemData.Rigidbody.AddForce(-itemData.Transform.right * Random.Range(39f, 41f),ForceMode.Force);
             }
 
             // Clears the trail before enabling it, so it does not join the previous run's path to

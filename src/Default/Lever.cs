@@ -50,7 +50,7 @@ namespace Default
             SaveItemState();
             // Moves the lever out of its parent so the physics body moves freely;
             // DisableSimulation puts it back under the parent's container.
-            itemData.Transform.transform.parent = DynamicRoot.Instance.DynamicRootTransform;
+            itemData.Transform.parent = DynamicRoot.Instance.DynamicRootTransform;
             itemData.Rigidbody.isKinematic = false;
         }
         

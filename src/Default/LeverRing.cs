@@ -40,7 +40,7 @@ namespace Default
         public override void EnableSimulation()
         {
             SaveItemState();
-            itemData.Transform.transform.parent = DynamicRoot.Instance.DynamicRootTransform;
+            itemData.Transform.parent = DynamicRoot.Instance.DynamicRootTransform;
             itemData.Rigidbody.isKinematic = false;
         }
         

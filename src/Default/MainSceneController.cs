@@ -69,7 +69,7 @@ namespace Default
             else
             {
                 _cachedExperimentId = -1;
-                _mainMenuView.CategoryAndExperimentView.aimText.SetTextAimExperiment($"");
+                _mainMenuView.CategoryAndExperimentView.aimText.SetTextAimExperiment("");
             }
         }
 

@@ -24,10 +24,10 @@ namespace Default
 
             // Children are sorted from lowest to highest, leaving out id 37; the support itself
             // comes first, and its callout is not interactive.
-            var array = ItemChilds.Where(x => x.itemData.Id != 37).ToArray().OrderBy(x => x.transform.localPosition.y).ToList();
-            array.Insert(0, this);
+            var items = ItemChilds.Where(x => x.itemData.Id != 37).OrderBy(x => x.transform.localPosition.y).ToList();
+            items.Insert(0, this);
             
-            _helper.Init(array.ToArray());
+            _helper.Init(items.ToArray());
             _helper.Callouts[0].SetInteractable(false);
         }
 

@@ -80,7 +80,7 @@ namespace Default
         public override void EnableSimulation()
         {
             SaveItemState();
-            itemData.Transform.transform.parent = DynamicRoot.Instance.DynamicRootTransform;
+            itemData.Transform.parent = DynamicRoot.Instance.DynamicRootTransform;
             itemData.Rigidbody.isKinematic = false;
 
             // Looks up item 37 so that dipping in the glass can change the reading.
@@ -173,13 +173,13 @@ namespace Default
                     }
                 }
                 
-                var _dialog = FindObjectOfType<Dynamometer>();
+                var dynamometer = FindObjectOfType<Dynamometer>();
                 // Only a weight hanging on the balance's spring joint gives its reading.
-                if (_dialog != null && _springJoint != null)
+                if (dynamometer != null && _springJoint != null)
                 {
                     // The reading is the anchor height above 0.1505, scaled by 150; the rest
                     // anchor of 0.1605 reads 1.5.
-                    _dialog.SetHelper((joinAnchorPosY - 0.1505f) * 150f);
+                    dynamometer.SetHelper((joinAnchorPosY - 0.1505f) * 150f);
                 }
                 
                 if (ItemParent != null && ItemParent.itemData.Id == 18)

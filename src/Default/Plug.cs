@@ -39,11 +39,11 @@ namespace Default
             return x.CircuitElementId == y.CircuitElementId && x.Lead.ndx == y.Lead.ndx && x.Lead.elem.GetHashCode() == y.Lead.elem.GetHashCode();
         }
         
-        public int GetHashCode(Plug product)
+        public int GetHashCode(Plug plug)
         {
             // Summing fields lets different plugs collide, e.g. id 1 with ndx 2 equals id 2 with
             // ndx 1; that only costs speed, not correctness.
-            return (product.CircuitElementId + product.Lead.ndx + product.Lead.elem.GetHashCode()).GetHashCode();
+            return plug.CircuitElementId + plug.Lead.ndx + plug.Lead.elem.GetHashCode();
         }
     }
 }

@@ -117,7 +117,6 @@ namespace Default
         {
             return SceneManager.GetSceneByName(sceneName).GetRootGameObjects()
                 .Where(n => n.name == nameSceneApp)
-                .Select(g => g.gameObject)
                 .First()
                 .GetComponent<T>();
         }

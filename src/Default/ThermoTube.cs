@@ -118,8 +118,8 @@ namespace Default
 
         public void OnNotification()
         {
-            string text1 = LocalizationSettings.GetLocalizedString(5030);
-            string text2 = LocalizationSettings.GetLocalizedString(5043);
+            string closeWithBungText = LocalizationSettings.GetLocalizedString(5030);
+            string pourWaterText = LocalizationSettings.GetLocalizedString(5043);
             
             switch (_nNotification)
             {
@@ -129,11 +129,11 @@ namespace Default
                     _isRePosition = true;
                     break;
                 case 2:
-                    NotificationOff(text1);
+                    NotificationOff(closeWithBungText);
                     AddWater(50);
                     break;
                 case 1:
-                    NotificationOff(text2);
+                    NotificationOff(pourWaterText);
                     _isLeg = true;
                     break;
             }
@@ -170,7 +170,7 @@ namespace Default
 
             if (_isTripod)
             {
-                Vector3 pos = new Vector3(_tripod0Pos.x, _tripod0Pos.y,_tripod0Pos.z);
+                Vector3 pos = _tripod0Pos;
                 _tripod1Trans.localPosition = Vector3.MoveTowards( _tripod1Trans.localPosition, pos, Time.deltaTime);
                 
                 // Only z is checked, which works because MoveTowards lands exactly on the goal.

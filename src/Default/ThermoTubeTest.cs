@@ -189,8 +189,8 @@ namespace Default
 
         private void Update()
         {
-            var water_1Up = helperUp.transform.position;
-            var water_1Down = helperDown.transform.position;
+            var water_1Up = helperUp.position;
+            var water_1Down = helperDown.position;
             
             // Blend shape weight 0..100 is mapped to a point between helperDown and helperUp. This
             // point is the water surface.
@@ -213,8 +213,8 @@ namespace Default
             }
             
             // Only y is taken from the other tube, so the hose line stays at this tube's x and z.
-            water_1Up.y = anotherTube.helperUp.transform.position.y;
-            water_1Down.y = anotherTube.helperDown.transform.position.y;;
+            water_1Up.y = anotherTube.helperUp.position.y;
+            water_1Down.y = anotherTube.helperDown.position.y;
             
             var water_S2 = Vector3.Lerp(water_1Down, water_1Up, anotherTube.itemData.SkinnedMeshRenderers[2].GetBlendShapeWeight(0) / 100f);
             

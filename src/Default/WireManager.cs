@@ -36,7 +36,7 @@ namespace Default
 
         void Start()
         {
-            var plugLineGo = Instantiate(_prefPlugLine, transform, true) as GameObject;
+            var plugLineGo = Instantiate(_prefPlugLine, transform, true);
             _plugLine = plugLineGo.GetComponent<PlugLine>();
             Wires = new Dictionary<int, Wire>();
         }
@@ -168,7 +168,7 @@ namespace Default
             _plugLine.Disable();
 
             var id = GenerateId();
-            var wireGo = Instantiate(_prefWire, transform, true) as GameObject;
+            var wireGo = Instantiate(_prefWire, transform, true);
             var wire = wireGo.GetComponent<Wire>();
 
             wire.Spline.SetMaterial(_matNormal);
