@@ -161,14 +161,14 @@ namespace Default
                     if (i < m_RopePointsCount - 1)
                     {
                         //Using Hook's law
-                        RopePoint nextRopePoint = m_RopePoints[i];
-                        RopePoint nextNextRopePoint = m_RopePoints[i + 1];
+                        RopePoint segmentStart = m_RopePoints[i];
+                        RopePoint segmentEnd = m_RopePoints[i + 1];
 
-                        Vector3 stringStretchVectorNormalized =
-                            (nextRopePoint.position - nextNextRopePoint.position);
+                        Vector3 stringStretchVector =
+                            (segmentStart.position - segmentEnd.position);
                         Vector3 normalizedVector =
-                            stringStretchVectorNormalized / stringStretchVectorNormalized.magnitude;
-                        float stringStretch = stringStretchVectorNormalized.magnitude - m_RopeSegmentLength;
+                            stringStretchVector / stringStretchVector.magnitude;
+                        float stringStretch = stringStretchVector.magnitude - m_RopeSegmentLength;
                         stringForce = -1f * m_KStiffness * stringStretch * normalizedVector;
                     }
 
@@ -489,12 +489,12 @@ namespace Default
                 Destroy(itemData.Joint);
             }
 
-            var localPosition = itemData.Pivots[1].localPosition.y;
+            var anchorY = itemData.Pivots[1].localPosition.y;
             var joint = itemData.Transform.gameObject.AddComponent<HingeJoint>();
             joint.connectedBody = ItemParent.itemData.Rigidbody;
             // The hinge sits at Pivots[1] and swings about local x. A small push along forward
             // starts the swing.
-            joint.anchor = new Vector3(0, localPosition, 0);
+            joint.anchor = new Vector3(0, anchorY, 0);
             joint.axis = Vector3.right;
             itemData.Joint = joint;
             itemData.Rigidbody.isKinematic = false;

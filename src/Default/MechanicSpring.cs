@@ -76,12 +76,12 @@ namespace Default
         public void SetHelperDisplacement(float value)
         {
             var meter = Localization.LocalizationSettings.GetLocalizedString(5005);
-            var Nu = Localization.LocalizationSettings.GetLocalizedString(5020);
+            var newton = Localization.LocalizationSettings.GetLocalizedString(5020);
 
             var point = itemData.Connectors[0].position;
             // Displacement is divided by 0.02265; a value of 0.0453 shows 2.00.
             var d = value/0.02265f;
-            var text = $"{value.ToString("0.0000")}{meter}\n{d.ToString("0.00")}{Nu}";
+            var text = $"{value.ToString("0.0000")}{meter}\n{d.ToString("0.00")}{newton}";
             _helper.SetPos(point, text);
         }
 

@@ -92,10 +92,10 @@ namespace Default
                     }
                     else if (!ItemChilds.Count.Equals(0) && ItemChilds.FirstOrDefault(a => a.itemData.Id.Equals(2)))
                     {
-                        Quaternion a = ItemChilds.FirstOrDefault().itemData.Transform.rotation;
+                        Quaternion childRotation = ItemChilds.FirstOrDefault().itemData.Transform.rotation;
                         // A child with no z rotation needs the higher limit of 0.312; a turned
                         // child allows down to 0.047.
-                        if (a.z.Equals(0f))
+                        if (childRotation.z.Equals(0f))
                         {
                             if (transform.localPosition.y <= .312f)
                             {

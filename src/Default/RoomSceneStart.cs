@@ -43,8 +43,8 @@ namespace Default
 
         private void SetImageTask(int experimentId)
         {
-            string mainBasePath = $"{Localization.LocalizationSettings.SelectedLocale.Identifier.Code}";
-            string textureFile = $"MarkerBoardImgs_{mainBasePath}/txt_exp_" +
+            string localeCode = Localization.LocalizationSettings.SelectedLocale.Identifier.Code;
+            string textureFile = $"MarkerBoardImgs_{localeCode}/txt_exp_" +
                                  $"{experimentId.ToInventoryNameId()}";
             string textureFileDefault = $"MarkerBoardImgs/txt_exp_" +
                                  $"{experimentId.ToInventoryNameId()}";
@@ -55,11 +55,11 @@ namespace Default
             if (deskImage == null)
             {
                 deskImage = Resources.Load<Texture>(textureFileDefault);
-                FileHandler.ReadTextFile(PathData.MainBase, out var MainBaseConfigurationPath, null);
-                var paths = JObject.Parse(MainBaseConfigurationPath);
+                FileHandler.ReadTextFile(PathData.MainBase, out var mainBaseText, null);
+                var mainBaseConfig = JObject.Parse(mainBaseText);
                 // The board entries are reloaded from the main config file and replace the static
                 // list on every fallback.
-                BoardText = JsonConvert.DeserializeObject<List<Board>>(JArray.Parse(paths["Board"].ToString()).ToString());
+                BoardText = JsonConvert.DeserializeObject<List<Board>>(JArray.Parse(mainBaseConfig["Board"].ToString()).ToString());
                 var value = BoardText.Where(a => a.id == experimentId)
                     .Select(b => b.name[0][Localization.LocalizationSettings.SelectedLocale.Identifier.Code]).FirstOrDefault();
                 tmpBoard.gameObject.SetActive(true);

@@ -59,9 +59,9 @@ namespace Default
 
                     // First throws when no formula has this id, so the null check below only
                     // guards a null array entry.
-                    TaskFormula taskFormulaId = taskFormula.First(x => x.Id == id);
+                    TaskFormula formula = taskFormula.First(x => x.Id == id);
                 
-                    if (taskFormulaId != null)
+                    if (formula != null)
                     {
                         GameObject texGameObject = new GameObject("TEXDraw");
                         TEXDraw texDraw = texGameObject.AddComponent<TEXDraw>();
@@ -71,7 +71,7 @@ namespace Default
                         contentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
                         contentSizeFitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
 
-                        texDraw.text = taskFormulaId.Expression;
+                        texDraw.text = formula.Expression;
 
                         // Parenting after the size fitter and text are set, with
                         // worldPositionStays false, keeps the formula in the content's local
@@ -94,14 +94,13 @@ namespace Default
                 else if (task[i].StartsWith(_tagImage))
                 {
                     string path = task[i].Trim("i[]".ToCharArray());
-                    Image imageUI = _prefImage;
                     // The sprite is assigned to the prefab itself before cloning, so the prefab
                     // keeps the last loaded image. A name with no matching resource gives a null
                     // sprite.
                     _prefImage.sprite = Resources.Load<Sprite>("UI/Images/img_" + path);
 
-                    GameObject _imgUI = Instantiate(imageUI).gameObject;
-                    _imgUI.transform.SetParent(_settings.scrollRect.content, false);
+                    GameObject imageObject = Instantiate(_prefImage).gameObject;
+                    imageObject.transform.SetParent(_settings.scrollRect.content, false);
                 }
                 else
                 {
@@ -160,7 +159,7 @@ namespace Default
             // Switch-off is disabled so that once a choice is picked, one toggle always stays on.
             toggleGroup.allowSwitchOff = false;
 
-            List<Transform> vs = new();
+            List<Transform> conclusionTransforms = new();
             
             // The loop counts down 3, 2, 1, and i maps to name index 3 - i. One name gives one
             // toggle, two give two, three or more give three. Zero names fail on name[0].
@@ -173,7 +172,7 @@ namespace Default
                     continue;
 
                 GameObject conclusionUI = Instantiate(_conclusionUI);
-                vs.Add(conclusionUI.transform);
+                conclusionTransforms.Add(conclusionUI.transform);
 
                 Toggle toggle = conclusionUI.GetComponent<Toggle>();
                 ConclusionUI taskConclusionUI = conclusionUI.GetComponent<ConclusionUI>();
@@ -214,11 +213,11 @@ namespace Default
 
             // Parenting from a random index each pass shuffles the order, so the right answer is
             // not always first.
-            while (vs.Count != 0)
+            while (conclusionTransforms.Count != 0)
             {
-                var i = UnityEngine.Random.Range(0, vs.Count);
-                vs[i].SetParent(_settings.scrollRect.content, false);
-                vs.RemoveAt(i);
+                var i = UnityEngine.Random.Range(0, conclusionTransforms.Count);
+                conclusionTransforms[i].SetParent(_settings.scrollRect.content, false);
+                conclusionTransforms.RemoveAt(i);
             }
         }
 

@@ -45,10 +45,10 @@ namespace Default
 
         public override List<IItemAction> GetInventoryActions()
         {
-            string text1 = LocalizationSettings.GetLocalizedString(5029);
-            string text2 = LocalizationSettings.GetLocalizedString(5044);
-            string text3 = LocalizationSettings.GetLocalizedString(5053);
-            string text4 = LocalizationSettings.GetLocalizedString(5060);
+            string draw20Text = LocalizationSettings.GetLocalizedString(5029);
+            string draw40Text = LocalizationSettings.GetLocalizedString(5044);
+            string draw60Text = LocalizationSettings.GetLocalizedString(5053);
+            string dripText = LocalizationSettings.GetLocalizedString(5060);
             
             // The list is rebuilt on each call, so the buttons shown follow the current state.
             InventoryAct = new List<IItemAction>();
@@ -61,16 +61,16 @@ namespace Default
                 {
                     if (!_isWater)
                     {
-                        InventoryAct.Add(new ButtonItemFactory(text1, () =>
+                        InventoryAct.Add(new ButtonItemFactory(draw20Text, () =>
                         {
                             StartCoroutine(CoroutineSetWater(20f));
                             
                         }));
-                        InventoryAct.Add(new ButtonItemFactory(text2, () =>
+                        InventoryAct.Add(new ButtonItemFactory(draw40Text, () =>
                         {
                             StartCoroutine(CoroutineSetWater(40f));
                         }));
-                        InventoryAct.Add(new ButtonItemFactory(text3, () =>
+                        InventoryAct.Add(new ButtonItemFactory(draw60Text, () =>
                         {
                             StartCoroutine(CoroutineSetWater(60f));
                                                     
@@ -81,7 +81,7 @@ namespace Default
                 // After filling, only the drip action is offered until every drop has fallen.
                 if (_isWater)
                 {
-                    InventoryAct.Add(new ButtonItemFactory(text4, () =>
+                    InventoryAct.Add(new ButtonItemFactory(dripText, () =>
                     {
                         StartCoroutine(CoroutineInstantiateDrop());
                     }));

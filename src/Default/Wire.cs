@@ -96,7 +96,7 @@ namespace Default
                     }
                 }
                 
-                List<Vector3> pointsFoContol = new List<Vector3>();
+                List<Vector3> controlPoints = new List<Vector3>();
 
                 Vector3 lastAddedPoint = fillingPointsForNavmesh[0];
                 
@@ -112,16 +112,16 @@ namespace Default
                                     1.0015f, fillingPointsForNavmesh[i + 1].z); //волшебное число! из-за высоты линии кол-во точек уменьшалось.
                         }
 
-                        pointsFoContol.Add(fillingPointsForNavmesh[i + 1]);
+                        controlPoints.Add(fillingPointsForNavmesh[i + 1]);
                         lastAddedPoint = fillingPointsForNavmesh[i + 1];
                     }
                 }
 
                 // Forces the exact endpoints back in. This needs at least one kept point,
                 // otherwise indexing an empty list throws.
-                pointsFoContol[0] = fillingPointsForNavmesh[0];
-                pointsFoContol[pointsFoContol.Count -1] = fillingPointsForNavmesh[fillingPointsForNavmesh.Count - 1];
-                Spline._controlPoints = pointsFoContol.ToArray();
+                controlPoints[0] = fillingPointsForNavmesh[0];
+                controlPoints[controlPoints.Count -1] = fillingPointsForNavmesh[fillingPointsForNavmesh.Count - 1];
+                Spline._controlPoints = controlPoints.ToArray();
                 Spline.Tick();
             }
         }
