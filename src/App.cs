@@ -221,21 +221,21 @@ public class App : MonoBehaviour
             }
 
             // Defaults to the last entry, which is normally the largest resolution Unity reports.
-            var sett = resolutions.Length - 1;
+            var index = resolutions.Length - 1;
 
             if (AppData.Resolution.IntValue >= 0)
             {
-                sett = AppData.Resolution.IntValue;
+                index = AppData.Resolution.IntValue;
             }
             else
             {
-                AppData.Resolution.Value = sett.ToString();
+                AppData.Resolution.Value = index.ToString();
                 ConfigVar.SaveChangedVars(PathData.UserConfigFilename);
             }
 
             // A saved index past the end throws IndexOutOfRangeException, and the handler below
             // resets it to the last index.
-            StartCoroutine(SetResolutionCor(resolutions[sett]));
+            StartCoroutine(SetResolutionCor(resolutions[index]));
         }
         catch (IndexOutOfRangeException e)
         {
@@ -243,8 +243,8 @@ public class App : MonoBehaviour
             {
                 // Saves the last valid index for the next start; the resolution is not applied on
                 // this run.
-                var sett = Screen.resolutions.Distinct(new ResolutionEqualityComparer()).ToArray().Length - 1;
-                AppData.Resolution.Value = sett.ToString();
+                var index = Screen.resolutions.Distinct(new ResolutionEqualityComparer()).ToArray().Length - 1;
+                AppData.Resolution.Value = index.ToString();
                 ConfigVar.SaveChangedVars(PathData.UserConfigFilename);
                 yield break;
             }
@@ -281,9 +281,9 @@ public class App : MonoBehaviour
                 return;
             }
 
-            var boolValue = AppData.Fullscreen.BoolValue;
+            var fullscreen = AppData.Fullscreen.BoolValue;
 
-            StartCoroutine(boolValue
+            StartCoroutine(fullscreen
                 ? SetFullScreenCor(FullScreenMode.FullScreenWindow, true)
                 : SetFullScreenCor(FullScreenMode.Windowed, false));
         }
@@ -313,14 +313,14 @@ public class App : MonoBehaviour
         try
         {
             // A saved value below zero selects the highest quality level.
-            var sett = QualitySettings.names.Length - 1;
+            var level = QualitySettings.names.Length - 1;
 
             if (AppData.GraphicsQuality.IntValue >= 0)
             {
-                sett = AppData.GraphicsQuality.IntValue;
+                level = AppData.GraphicsQuality.IntValue;
             }
 
-            QualitySettings.SetQualityLevel(sett, true);
+            QualitySettings.SetQualityLevel(level, true);
         }
         catch (Exception e)
         {

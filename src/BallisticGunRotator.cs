@@ -134,8 +134,7 @@ public class BallisticGunRotator : MonoBehaviour, IPointerDownHandler, IDragHand
 			_bufferAngle = Mathf.Clamp(_bufferAngle, 25f, 90f);
 		else
 			_bufferAngle = Mathf.Clamp(_bufferAngle, 0, 90f);
-		var newAngle = _bufferAngle.ToString();
-		_inputField.text = newAngle;
+		_inputField.text = _bufferAngle.ToString();
 		_transform.localRotation = Quaternion.Euler(_transform.localEulerAngles.x, _transform.localEulerAngles.y, _bufferAngle);
 		_circle.fillAmount = 0.0027f*_transform.localEulerAngles.z;
 		if (OnRotateAngle != null)

@@ -46,7 +46,7 @@ public class Bootstrap : MonoBehaviour
 
         PathData.CheckDirectories();
         AppDebug.Init(PathData.LogfileDirectory, "console");
-        var console = Instantiate(Resources.Load<ConsoleGUI>("Prefabs/"+"ConsoleGUI"));
+        var console = Instantiate(Resources.Load<ConsoleGUI>("Prefabs/ConsoleGUI"));
         DontDestroyOnLoad(console);
         
         Console.Init(Application.version, Application.unityVersion, console);
@@ -82,7 +82,7 @@ public class Bootstrap : MonoBehaviour
     {
         // Seconds since Awake started the stopwatch, not one frame's length: 15,000,000 ticks at a
         // frequency of 10,000,000 gives 1.5.
-        _frameTime = (double)_clock.ElapsedTicks/ (double)_stopwatchFrequency;
+        _frameTime = (double)_clock.ElapsedTicks/ _stopwatchFrequency;
         _frameCount = Time.frameCount;
         AppDebug.SetFrameCount(_frameCount);
         Console.SetFrameTime(_frameTime);

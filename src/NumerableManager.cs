@@ -100,9 +100,7 @@ public class NumerableManager : MonoBehaviour
         if (action == "" || action == null) return 0.0;
         action = ReplaceId(action, lineId);
 
-        double result = SolveString(action);
-
-        return result;
+        return SolveString(action);
     }
 
     /// <summary>

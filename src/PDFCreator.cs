@@ -86,17 +86,14 @@ public class PDFCreator
 
     Paragraph User(string _name, string _surname, string _class)
     {
-        Paragraph p = new Paragraph(_name + " " + _surname + " " + _class, font10);
-
-        return p;
+        return new Paragraph(_name + " " + _surname + " " + _class, font10);
     }
     Paragraph Line
     {
         get
         {
             Chunk linebreak = new Chunk(new LineSeparator(0.0F, 100.0F, BaseColor.Black, Element.ALIGN_LEFT, 1));
-            Paragraph p = new Paragraph(linebreak);
-            return p;
+            return new Paragraph(linebreak);
         }
     }
 
