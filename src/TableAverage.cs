@@ -32,16 +32,16 @@ public class TableAverage : MonoBehaviour
     /// </summary>
     void ChangeValues()
     {
-        var value = _tableEditor._numerableManager;
+        var manager = _tableEditor._numerableManager;
 
         string formula = "";
         int templatedValues = 0;
 
         for (int i = 0; i < _ids.Count; i++)
         {
-            var num = value.GetNumber(_ids[i], "");
+            var number = manager.GetNumber(_ids[i], "");
 
-            if (num == 0)
+            if (number == 0)
                 continue;
 
             templatedValues++;
@@ -49,7 +49,7 @@ public class TableAverage : MonoBehaviour
             if (templatedValues > 1) formula += "+";
 
             formula += "(";
-            formula += num.ToString();
+            formula += number.ToString();
             formula += ")";
         }
 
@@ -59,11 +59,11 @@ public class TableAverage : MonoBehaviour
             formula = "0";
 
         // The rounded result is stored under _id so later cells can read it.
-        double result = value.ReplaceAction(formula, _lineId);
+        double result = manager.ReplaceAction(formula, _lineId);
         result = System.Math.Round(result, 2);
 
         _txt.text = result.ToString();
 
-        value.AddNumber(_id, result);
+        manager.AddNumber(_id, result);
     }
 }

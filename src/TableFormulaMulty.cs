@@ -29,15 +29,15 @@ public class TableFormulaMulty : MonoBehaviour
     /// </summary>
     void ChangleValues()
     {
-        var value = _tableEditor._numerableManager;
+        var manager = _tableEditor._numerableManager;
 
-        string formula = value.GetFormula(_formulaId);
-        double result = value.ReplaceAction(formula, _lineId);
+        string formula = manager.GetFormula(_formulaId);
+        double result = manager.ReplaceAction(formula, _lineId);
         result *= multy;
         result = System.Math.Round(result, 2);
 
         _txt.text = result.ToString();
 
-        value.AddNumber(_id, result);
+        manager.AddNumber(_id, result);
     }
 }

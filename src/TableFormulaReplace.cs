@@ -31,16 +31,16 @@ public class TableFormulaReplace : MonoBehaviour
     /// </summary>
     void ChangleValues()
     {
-        var value = _tableEditor._numerableManager;
+        var manager = _tableEditor._numerableManager;
 
-        string formula = value.GetFormula(_formulaId);
+        string formula = manager.GetFormula(_formulaId);
         if (formula != null)
             formula = formula.Replace(old_replace, new_replace);
-        double result = value.ReplaceAction(formula, _lineId);
+        double result = manager.ReplaceAction(formula, _lineId);
         result = System.Math.Round(result, 2);
 
         _txt.text = result.ToString();
 
-        value.AddNumber(_id, result);
+        manager.AddNumber(_id, result);
     }
 }

@@ -31,20 +31,20 @@ public class TableFormulaReplaceMassive : MonoBehaviour
     /// </summary>
     void ChangleValues()
     {
-        var value = _tableEditor._numerableManager;
+        var manager = _tableEditor._numerableManager;
 
-        string formula = value.GetFormula(_formulaId);
+        string formula = manager.GetFormula(_formulaId);
 
         for (int i = 0; i < old_replace.Length; i++) 
         {
             formula = formula.Replace(old_replace[i], new_replace[i]);
         }
 
-        double result = value.ReplaceAction(formula, _lineId);
+        double result = manager.ReplaceAction(formula, _lineId);
         result = System.Math.Round(result, 2);
 
         _txt.text = result.ToString();
 
-        value.AddNumber(_id, result);
+        manager.AddNumber(_id, result);
     }
 }

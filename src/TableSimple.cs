@@ -26,13 +26,13 @@ public class TableSimple : MonoBehaviour
     /// </summary>
     void ChangeValues()
     {
-        var value = _tableEditor._numerableManager;
+        var manager = _tableEditor._numerableManager;
 
-        double result = value.ReplaceAction(_action, _lineId);
+        double result = manager.ReplaceAction(_action, _lineId);
         result = System.Math.Round(result, 2);
 
         _txt.text = result.ToString();
 
-        value.AddNumber(_id, result);
+        manager.AddNumber(_id, result);
     }
 }

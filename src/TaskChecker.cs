@@ -51,7 +51,7 @@ public class TaskChecker : MonoBehaviour
         
         Measurements = JsonConvert.DeserializeObject<List<Measurement>>(JArray.Parse(JObject.Parse(jsonBase)["Measurement"].ToString()).ToString());
 
-        Variable var = new Variable()
+        Variable entry = new Variable()
         {
             view = variable.name[0][Localization.LocalizationSettings.SelectedLocale.Identifier.Code],
             text = variable.dropdownValue,
@@ -62,7 +62,7 @@ public class TaskChecker : MonoBehaviour
             measurement = Measurements.Where(a => a.id == variable.measurementId).Select(b => b.name[0][Localization.LocalizationSettings.SelectedLocale.Identifier.Code]).FirstOrDefault(),
         };
 
-        _variables.Add(var);
+        _variables.Add(entry);
     }
 
     public void SetRightConclusion(string right)
@@ -100,14 +100,14 @@ public class TaskChecker : MonoBehaviour
                 ResultUI ui = _tableResultPanel.AddResultUI();
 
                 string str = _variables[i].view;
-                string isDropdown = _variables[i].text;
-                string wrongText = "", rightText = "";
+                string dropdownValue = _variables[i].text;
+                string actualText = "", rightText = "";
 
                 // An empty dropdownValue means a numeric check. Otherwise it holds the expected
                 // dropdown id.
-                if (string.IsNullOrEmpty(isDropdown))
+                if (string.IsNullOrEmpty(dropdownValue))
                 {
-                    float num = tableManager.GetNumericValue(_variables[i].variable);
+                    float value = tableManager.GetNumericValue(_variables[i].variable);
                     float target = _variables[i].target;
 
                     float min = _variables[i].min;
@@ -138,30 +138,30 @@ public class TaskChecker : MonoBehaviour
                     }
 
                     // Both bounds are inclusive.
-                    if (min <= num && num <= max)
+                    if (min <= value && value <= max)
                     {
-                        ui.SetResult(str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + num.ToString() + " " + unit);
+                        ui.SetResult(str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + value.ToString() + " " + unit);
 
-                        wrongText = str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + num.ToString() + " " + unit;
-                        ResultData.Blocks.Last().Add(new Case(wrongText, "", LocalizationSettings.GetLocalizedString(3757)));
+                        actualText = str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + value.ToString() + " " + unit;
+                        ResultData.Blocks.Last().Add(new Case(actualText, "", LocalizationSettings.GetLocalizedString(3757)));
 
                         score += variablesSuccess / _variables.Count;
                     }
                     else
                     {
-                        ui.SetResult(str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + num.ToString() + " " + unit,
+                        ui.SetResult(str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + value.ToString() + " " + unit,
                                      str + "\n" + LocalizationSettings.GetLocalizedString(5042) + " " + target.ToString() + " " + unit);
 
-                        wrongText = str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + num.ToString() + " " + unit;
+                        actualText = str + " " + LocalizationSettings.GetLocalizedString(5026) + " " + value.ToString() + " " + unit;
                         rightText = str + "\n" + LocalizationSettings.GetLocalizedString(5042) + " " + target.ToString() + " " + unit;
                         
-                        ResultData.Blocks.Last().Add(new Case(wrongText, rightText, LocalizationSettings.GetLocalizedString(3758)));
+                        ResultData.Blocks.Last().Add(new Case(actualText, rightText, LocalizationSettings.GetLocalizedString(3758)));
                     }
                 }
                 else
                 {
                     // Text that is not a number leaves dropID at 0.
-                    int.TryParse(isDropdown, out int dropID);
+                    int.TryParse(dropdownValue, out int dropID);
 
                     System.Tuple<string, string> textValue = tableManager.GetTextValue(_variables[i].variable);
 
@@ -170,7 +170,7 @@ public class TaskChecker : MonoBehaviour
                     if (textValue != null)
                     {
                         // Compares the raw expected text with the first item of the chosen value.
-                        if (isDropdown == textValue.Item1)
+                        if (dropdownValue == textValue.Item1)
                         {
                             ui.SetResult(str + " " + textValue.Item2);
 
@@ -182,20 +182,20 @@ public class TaskChecker : MonoBehaviour
                         {
                             ui.SetResult(str + " " + textValue.Item2, str + "\n" + LocalizationSettings.GetLocalizedString(5051) + " " + textToTable);
 
-                            wrongText = str + " " + textValue.Item2;
+                            actualText = str + " " + textValue.Item2;
                             rightText = str + "\n" + LocalizationSettings.GetLocalizedString(5051) + " " + textToTable;
 
-                            ResultData.Blocks.Last().Add(new Case(wrongText, rightText, LocalizationSettings.GetLocalizedString(3758)));
+                            ResultData.Blocks.Last().Add(new Case(actualText, rightText, LocalizationSettings.GetLocalizedString(3758)));
                         }
                     }
                     else
                     {
                         ui.SetResult(LocalizationSettings.GetLocalizedString(5058), str + "\n" + LocalizationSettings.GetLocalizedString(5051) + " " + textToTable);
 
-                        wrongText = LocalizationSettings.GetLocalizedString(5058);
+                        actualText = LocalizationSettings.GetLocalizedString(5058);
                         rightText = str + "\n" + LocalizationSettings.GetLocalizedString(5051) + " " + textToTable;
 
-                        ResultData.Blocks.Last().Add(new Case(wrongText, rightText, LocalizationSettings.GetLocalizedString(3758)));
+                        ResultData.Blocks.Last().Add(new Case(actualText, rightText, LocalizationSettings.GetLocalizedString(3758)));
                     }
                 }
             }
@@ -205,9 +205,9 @@ public class TaskChecker : MonoBehaviour
             conclusionSuccess += 70.0f;
         }
 
-        TMPro.TextMeshProUGUI text1 = _tableResultPanel.AddTextCategory();
-        text1.text = Localization.LocalizationSettings.GetLocalizedString(3759);
-        ResultData.AddHeader(text1.text);
+        TMPro.TextMeshProUGUI conclusionHeader = _tableResultPanel.AddTextCategory();
+        conclusionHeader.text = Localization.LocalizationSettings.GetLocalizedString(3759);
+        ResultData.AddHeader(conclusionHeader.text);
 
         // A null actual conclusion counts as unanswered and scores nothing.
         if (_conclusion.actual != null)

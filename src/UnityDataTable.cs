@@ -418,10 +418,10 @@ public class UnityDataTable
     {
         var go = CreateGameObject(_textPrefabRef, width, height, parent, id);
         
-        var input = go.GetComponent<Cell>();
-        input.dataObject.GetComponent<TextMeshProUGUI>().text = value;
+        var cell = go.GetComponent<Cell>();
+        cell.dataObject.GetComponent<TextMeshProUGUI>().text = value;
 
-        return input;
+        return cell;
     }
 
     private Cell CreateTextElement(string value, float width, float height, bool ignoreLayout, float xPos, float yPos, Transform parent, string id)
@@ -431,10 +431,10 @@ public class UnityDataTable
         go.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
         go.GetComponent<RectTransform>().anchoredPosition = new Vector2(xPos, yPos);
         
-        var input = go.GetComponent<Cell>();
-        input.dataObject.GetComponent<TextMeshProUGUI>().text = value;
+        var cell = go.GetComponent<Cell>();
+        cell.dataObject.GetComponent<TextMeshProUGUI>().text = value;
 
-        return input;
+        return cell;
     }
 	
     private Cell CreateInputElement(string value, float width, float height, Transform parent, string id)
@@ -590,7 +590,7 @@ public class UnityDataTable
                             continue;
                         try
                         {
-                            result = ParseFloat(Convert.ToDouble(e.Evaluate()));
+                            result = FormatNumber(Convert.ToDouble(e.Evaluate()));
                         }
                         catch (Exception a)
                         {
@@ -610,15 +610,15 @@ public class UnityDataTable
             }
         }
 
-        foreach (var data2 in _solverExpressionsData)
+        foreach (var data in _solverExpressionsData)
         {
             {
-                var resultSymbol2  = data2.ResultSymbol;
+                var resultSymbol  = data.ResultSymbol;
                 
-                var argument2      = data2.Arg;
-                string result2 = "";
+                var argument      = data.Arg;
+                string result = "";
 
-                switch (argument2)
+                switch (argument)
                 {
                     case "avg":
                     {
@@ -626,11 +626,11 @@ public class UnityDataTable
                         // cell or holds text. For the values 2, 4 and "" the sum is 6 and the
                         // average is 6 / 3 = 2.
                         var count   = _rows.Count - 1;
-                        var counter = 0f;
+                        var sum     = 0f;
                         for (int j = 1; j < _rows.Count; j++)
                         {
                             var row         = _rows[j];
-                            var inputColumn = row.Cells.FirstOrDefault(a => a.symbol == data2.SolverExpression);
+                            var inputColumn = row.Cells.FirstOrDefault(a => a.symbol == data.SolverExpression);
                             if (inputColumn == null)
                                 continue;
 
@@ -647,24 +647,24 @@ public class UnityDataTable
                             
                             if (float.TryParse(text, NumberStyles.Float, _culture, out float value))
                             {
-                                counter += value;
+                                sum += value;
                             }
                             else
                             {
-                                counter += 0f;
+                                sum += 0f;
                             }
                         }
-                        result2 = ParseFloat(counter / count);
+                        result = FormatNumber(sum / count);
 
                         // The same average is written into every row that has a cell for the
                         // result symbol. Header cells get no symbol, so row 0 never matches.
                         for (int j = 0; j < _rows.Count; j++)
                         {
-                            var cells = _rows[j].Cells.FirstOrDefault(a => a.symbol == resultSymbol2);
-                            if (cells == null)
+                            var cell = _rows[j].Cells.FirstOrDefault(a => a.symbol == resultSymbol);
+                            if (cell == null)
                                 continue;
                             
-                            cells.dataObject.GetComponent<TextMeshProUGUI>().text = result2;
+                            cell.dataObject.GetComponent<TextMeshProUGUI>().text = result;
                         }
 
                         break;
@@ -675,12 +675,12 @@ public class UnityDataTable
                     // gets a ratio.
                     case "rat":
                     {
-                        var counter = 0f;
-                        var counter2 = 0f;
+                        var current = 0f;
+                        var previous = 0f;
                         for (int j = 1; j < _rows.Count; j++)
                         {
                             var row         = _rows[j];
-                            var inputColumn = row.Cells.FirstOrDefault(a => a.symbol == data2.SolverExpression);
+                            var inputColumn = row.Cells.FirstOrDefault(a => a.symbol == data.SolverExpression);
                             if (inputColumn == null)
                                 continue;
 
@@ -695,14 +695,14 @@ public class UnityDataTable
                             }
                             if (float.TryParse(text, NumberStyles.Float, _culture, out float value))
                             {
-                                counter = value;
+                                current = value;
                             }
                             else
                             {
-                                counter = 0f;
+                                current = 0f;
                             }
 
-                            inputColumn = _rows[j - 1].Cells.FirstOrDefault(a => a.symbol == data2.SolverExpression);
+                            inputColumn = _rows[j - 1].Cells.FirstOrDefault(a => a.symbol == data.SolverExpression);
                             if (inputColumn == null)
                                 continue;
                             if (inputColumn.dataObject.GetComponent<TMP_InputField>() != null)
@@ -715,21 +715,21 @@ public class UnityDataTable
                             }
                             if (float.TryParse(text, NumberStyles.Float, _culture, out float value2))
                             {
-                                counter2 = value2;
+                                previous = value2;
                             }
                             else
                             {
-                                counter2 = 0f;
+                                previous = 0f;
                             }
 
-                            var resultInputColumn = _rows[j].Cells.FirstOrDefault(a => a.symbol == resultSymbol2);
+                            var resultInputColumn = _rows[j].Cells.FirstOrDefault(a => a.symbol == resultSymbol);
                             if (resultInputColumn == null)
                                 continue;
                             
                             // Because the values are floats, a zero divisor gives infinity or NaN
-                            // rather than throwing. ParseFloat then shows these as "∞" or "-".
-                            result2 = ParseFloat(counter2 / counter);
-                            resultInputColumn.dataObject.GetComponent<TextMeshProUGUI>().text = result2;
+                            // rather than throwing. FormatNumber then shows these as "∞" or "-".
+                            result = FormatNumber(previous / current);
+                            resultInputColumn.dataObject.GetComponent<TextMeshProUGUI>().text = result;
                         }
                         break;
                     }
@@ -742,7 +742,7 @@ public class UnityDataTable
     /// Formats a number for display with at most three decimals. 2.34567 becomes "2.346" and 5.0
     /// becomes "5".
     /// </summary>
-    private string ParseFloat(double value)
+    private string FormatNumber(double value)
     {
         string result;
         if (double.IsInfinity(value))
@@ -804,10 +804,10 @@ public class UnityDataTable
     public string GetDropdownId(int columnId, int rowId)
     {
         var dataObject = _rows[rowId].Cells[columnId].dataObject;
-        var input = dataObject.GetComponent<TMP_Dropdown>();
-        if (input != null)
+        var dropdown = dataObject.GetComponent<TMP_Dropdown>();
+        if (dropdown != null)
         {
-            return input.value.ToString();
+            return dropdown.value.ToString();
         }
 
         return "";
@@ -819,10 +819,10 @@ public class UnityDataTable
     public string GetDropdownValue(int columnId, int rowId, int id)
     {
         var dataObject = _rows[rowId].Cells[columnId].dataObject;
-        var input      = dataObject.GetComponent<TMP_Dropdown>();
-        if (input != null)
+        var dropdown   = dataObject.GetComponent<TMP_Dropdown>();
+        if (dropdown != null)
         {
-            return input.options[id].text;
+            return dropdown.options[id].text;
         }
 
         return "";
