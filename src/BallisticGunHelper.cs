@@ -25,8 +25,8 @@ public class BallisticGunHelper : MonoBehaviour
 		// A world distance of 1 becomes 1000 canvas units, divided by the scale factor so the bar
 		// length stays right at any screen scale.
 		_axis2.sizeDelta = new Vector2(_axis2.rect.width, dist * 1000 / _canvas.scaleFactor);
-		var axisText = LocalizationSettings.GetLocalizedString(5005);
-		_txtDistance.text = dist.ToString("0.00") + axisText;
+		var unitText = LocalizationSettings.GetLocalizedString(5005);
+		_txtDistance.text = dist.ToString("0.00") + unitText;
 	}
 	
 	public void SetStartPos(Transform trans)

@@ -10,11 +10,11 @@ public class MetronomHelper : MonoBehaviour
 
     private void Update()
     {
-        var tact = LocalizationSettings.GetLocalizedString(5022);
+        var beats = LocalizationSettings.GetLocalizedString(5022);
         if (_isCalcTime)
         {
            // Elapsed time is rounded to whole seconds, each counted as one beat.
-           _txtTime.text = Mathf.Round(Time.time - _startTime).ToString() + " " + tact;
+           _txtTime.text = Mathf.Round(Time.time - _startTime).ToString() + " " + beats;
         }
     }
 

@@ -10,20 +10,20 @@ public class Numbers
     public List<int> RandomNumbers(int max)
     {
 
-        List<int> ResultArray = new List<int>();
+        List<int> result = new List<int>();
         System.Random rnd = new System.Random();
-        int num = rnd.Next(0, max);
-        ResultArray.Add(num);
+        int number = rnd.Next(0, max);
+        result.Add(number);
 
         for (int i = 0; i <= 10 * max; i++)
         {
 
-            num = rnd.Next(0, max);
-            if (!ResultArray.Contains(num))
+            number = rnd.Next(0, max);
+            if (!result.Contains(number))
             {
-                ResultArray.Add(num);
+                result.Add(number);
             }
         }
-        return ResultArray;
+        return result;
     }
 }

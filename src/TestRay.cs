@@ -19,16 +19,16 @@ public class TestRay : MonoBehaviour
     [SerializeField] private GameObject line;
 
     [HideInInspector] public SkinnedMeshRenderer _skinnedMeshRenderer;
-    private string aaa ;
+    private string _unit ;
     private Mesh colmesh;
 
 
     // Start is called before the first frame update
     void Start()
     {
-        aaa = LocalizationSettings.GetLocalizedString(5005);
+        _unit = LocalizationSettings.GetLocalizedString(5005);
         _skinnedMeshRenderer = _blendShape.GetComponent<SkinnedMeshRenderer>();
-        _text.text = "0.1 " + aaa;
+        _text.text = "0.1 " + _unit;
     }
 
     // Update is called once per frame
@@ -53,7 +53,7 @@ public class TestRay : MonoBehaviour
                 {
                     // Rounds to four decimals; for example a hit distance of 0.123456 becomes
                     // 0.1235 plus the unit.
-                    _text.text = Math.Round(hit.distance, 4) + aaa;
+                    _text.text = Math.Round(hit.distance, 4) + _unit;
 
                     Vector3 thisPosition = _text.transform.position;
                     // Sets the label's height to the hit point plus half the distance, about
