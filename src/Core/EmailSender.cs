@@ -62,8 +62,6 @@ namespace Core
 
         public static async Task SendMessage(string title, string message, string receiverEmail, string attachmentPath)
         {
-            var emailTo = receiverEmail;
-
             if (receiverEmail == "example@mail.com")
             {
                 throw new FormatException("Email has incorrect format");
@@ -81,7 +79,7 @@ namespace Core
                 Body = message,
                 Attachments = { new Attachment(attachmentPath) }
             };
-            mail.To.Add(emailTo);
+            mail.To.Add(receiverEmail);
 
             // LAB_SMTP_SERVER (host:port) sends the mail to an SMTP server on this machine, plainly;
             // LAB_SMTP_PASSWORD is the sending account's password.

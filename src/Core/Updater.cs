@@ -40,9 +40,9 @@ namespace Core
             _downloader.DownloadFileAsync(ApiData.UpdateUrl, _path, CancellationToken.None);
         }
 
-        private void OnProgressChanged(object arg1, System.Net.DownloadProgressChangedEventArgs arg2)
+        private void OnProgressChanged(object sender, System.Net.DownloadProgressChangedEventArgs e)
         {
-            ModalDialogBox.Instance.SetLoadingDescription(_description, arg2.ProgressPercentage);
+            ModalDialogBox.Instance.SetLoadingDescription(_description, e.ProgressPercentage);
         }
 
         private void OnDownloadCompleted(System.ComponentModel.AsyncCompletedEventArgs e)

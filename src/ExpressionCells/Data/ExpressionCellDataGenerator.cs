@@ -31,8 +31,7 @@ namespace ExpressionCells.Data
             // the list.
             var expressionCellsDataArray = JArray.Parse(expressionCellsDataObject.ToString());
             
-            var parsedArray = JsonConvert.DeserializeObject<List<ExpressionCellData>>(expressionCellsDataArray.ToString());
-            return parsedArray;
+            return JsonConvert.DeserializeObject<List<ExpressionCellData>>(expressionCellsDataArray.ToString());
         }
     }
 }
