@@ -188,10 +188,8 @@ namespace Localization
             // A duplicate id makes Add throw and stops parsing the remaining fields.
             foreach (var textField in textFields)
             {
-                var dict = new Dictionary<string, string>();
-      
                 var name = textField.id.ToString();
-                dict = textField.name[0];
+                var dict = textField.name[0];
                 StringDatabase.Add(name, dict);
             }
         }

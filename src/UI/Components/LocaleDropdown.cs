@@ -22,7 +22,7 @@ namespace UI.Components
                 Locale locale = LocalizationSettings.AvailableLocales.Locales[i];
                 // Compares by reference. If no locale matches, index 0 stays selected and the
                 // first locale is applied.
-                if ((object)LocalizationSettings.SelectedLocale == locale)
+                if (LocalizationSettings.SelectedLocale == locale)
                 {
                     selected = i;
                 }
