@@ -63,11 +63,11 @@ namespace Items.Electricity
             return Mathf.Abs((float) _ammeter.getCurrent()*Factor);
         }
 
-        private void SetHelperText(string toString)
+        private void SetHelperText(string text)
         {
             if (helper.activeSelf)
             {
-                helper.GetComponentInChildren<Text>().text = toString;
+                helper.GetComponentInChildren<Text>().text = text;
             }
         }
 
@@ -88,7 +88,7 @@ namespace Items.Electricity
         }
         
         public int CircuitElementId { get; set; }
-        public Wire Ammeter1 => _ammeter;
+        public Wire AmmeterWire => _ammeter;
 
         public void AddCircuitElementTo(ref Circuit circuit)
         {

@@ -67,10 +67,10 @@ namespace Items.Electricity
             }
             if (_lamp.temp < 1700)
             {
-                var blue = (float) (_lamp.temp - 1200) / 500;
-                if (blue < 0)
-                    blue = 0;
-                return new Color(1, blue, 0);
+                var green = (float) (_lamp.temp - 1200) / 500;
+                if (green < 0)
+                    green = 0;
+                return new Color(1, green, 0);
             }
 
             if (_lamp.temp < 2400)
@@ -117,12 +117,12 @@ namespace Items.Electricity
 
         private void SetLightProperties(Color color, float intensity)
         {
-            var temp = Mathf.Pow(intensity, 2);
+            var intensitySquared = Mathf.Pow(intensity, 2);
             // The light intensity stays at its maximum. Brightness comes from the colour factor,
             // and the range grows as 0.4·i², capped at 0.4.
             lightSource.intensity = maxLightIntensity;
-            lightSource.color = (color+Color.gray) * Mathf.Exp(1 - 1 / temp);
-            lightSource.range = Mathf.Clamp(temp * 0.4f, 0, 0.4f);
+            lightSource.color = (color+Color.gray) * Mathf.Exp(1 - 1 / intensitySquared);
+            lightSource.range = Mathf.Clamp(intensitySquared * 0.4f, 0, 0.4f);
         }
         
         public int CircuitElementId { get; set; }

@@ -90,13 +90,13 @@ namespace Items.Electricity
 			GoMinus.AddComponent<Default.Plug>();
 			// Uses the current state, so the breaker starts open unless _isOn was already set.
 			_r = new SharpCircuit.Resistor(_isOn ? OnRefVal : OffRefVal);
-			var objs = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
+			var plugToLead = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
 			{
 				{ GoPlus, _r.leadIn },
 				{ GoMinus, _r.leadOut }
 			};
 			// Both plugs share this item's id; each maps to one end of the resistor.
-			foreach (var go in objs) go.Key.GetComponent<Default.Plug>().Init(CircuitElementId, go.Value);
+			foreach (var plug in plugToLead) plug.Key.GetComponent<Default.Plug>().Init(CircuitElementId, plug.Value);
 		}
 
 		public void AddCircuitElementTo(ref SharpCircuit.Circuit circuit)

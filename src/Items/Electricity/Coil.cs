@@ -58,13 +58,13 @@ namespace Items.Electricity
 			// Only the inductor input and the source positive lead are exposed; the rest of the
 			// chain is wired internally.
 			_r = new SharpCircuit.Resistor(1);
-			var objs = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
+			var plugToLead = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
 			{
 				{ GoPlus, _l.leadIn },
 				{ GoMinus, _dcVoltageSource.leadPos }
 			};
-			foreach (var go in objs)
-				go.Key.GetComponent<Default.Plug>().Init(CircuitElementId, go.Value);
+			foreach (var plug in plugToLead)
+				plug.Key.GetComponent<Default.Plug>().Init(CircuitElementId, plug.Value);
 		}
 
 		public void AddCircuitElementTo(ref SharpCircuit.Circuit circuit)

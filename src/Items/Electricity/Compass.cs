@@ -92,11 +92,11 @@ namespace Items.Electricity
 						var norm = arrowRot * Vector3.forward;
 						var defaultSmooth = rotYNormal * Vector3.forward;
 						var worldRotVector = _worldRot * Vector3.forward;
-						var norm1 = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
-						var norm2 = Mathf.Atan2(defaultSmooth.x, defaultSmooth.z) * Mathf.Rad2Deg;
-						var norm3 = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
-						_deltaAngle = Mathf.DeltaAngle(norm1, norm2);
-						_worldDeltaAngle = Mathf.DeltaAngle(norm1, norm3);
+						var arrowYaw = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
+						var coilYaw = Mathf.Atan2(defaultSmooth.x, defaultSmooth.z) * Mathf.Rad2Deg;
+						var restYaw = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
+						_deltaAngle = Mathf.DeltaAngle(arrowYaw, coilYaw);
+						_worldDeltaAngle = Mathf.DeltaAngle(arrowYaw, restYaw);
 					}
 
 					_positionCache = transform.position;
@@ -125,9 +125,9 @@ namespace Items.Electricity
 						_time = 0f;
 						var norm = Arrow.rotation * Vector3.forward;
 						var worldRotVector = _worldRot * Vector3.forward;
-						var norm1 = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
-						var norm2 = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
-						_worldDeltaAngle = Mathf.DeltaAngle(norm1, norm2);
+						var arrowYaw = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
+						var restYaw = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
+						_worldDeltaAngle = Mathf.DeltaAngle(arrowYaw, restYaw);
 						_phase = Vector3.Angle(Arrow.transform.forward, Vector3.forward) * Mathf.Deg2Rad;
 					}
 
@@ -154,9 +154,9 @@ namespace Items.Electricity
 					_time = 0f;
 					var norm = Arrow.rotation * Vector3.forward;
 					var worldRotVector = _worldRot * Vector3.forward;
-					var norm1 = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
-					var norm2 = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
-					_worldDeltaAngle = Mathf.DeltaAngle(norm1, norm2);
+					var arrowYaw = Mathf.Atan2(norm.x, norm.z) * Mathf.Rad2Deg;
+					var restYaw = Mathf.Atan2(worldRotVector.x, worldRotVector.z) * Mathf.Rad2Deg;
+					_worldDeltaAngle = Mathf.DeltaAngle(arrowYaw, restYaw);
 					_phase = Vector3.Angle(Arrow.transform.forward, Vector3.forward) * Mathf.Deg2Rad;
 				}
 

@@ -32,10 +32,10 @@ namespace Items.Electricity
 			var onState = LocalizationSettings.GetLocalizedString(5018);
 			var offState = LocalizationSettings.GetLocalizedString(5037);
 
-			var overwork = LocalizationSettings.GetLocalizedString(5049);
-			var stayDown = LocalizationSettings.GetLocalizedString(5056);
-			var pullOff = LocalizationSettings.GetLocalizedString(5063);
-			var stayUp = LocalizationSettings.GetLocalizedString(5066);
+			var pushInQuickly = LocalizationSettings.GetLocalizedString(5049);
+			var pushInSlowly = LocalizationSettings.GetLocalizedString(5056);
+			var pullOutQuickly = LocalizationSettings.GetLocalizedString(5063);
+			var pullOutSlowly = LocalizationSettings.GetLocalizedString(5066);
 
 			InventoryAct.Add(new ToggleItemFactory(new[] { offState, onState }, ChangeDirMagnet, _isPolar));
 
@@ -43,11 +43,11 @@ namespace Items.Electricity
 			// inside.
 			if (!_isInsideCoil)
 			{
-				InventoryAct.Add(new ButtonItemFactory(stayDown, () =>
+				InventoryAct.Add(new ButtonItemFactory(pushInSlowly, () =>
 				{
 					MoveStates(0);
 				}));
-				InventoryAct.Add(new ButtonItemFactory(overwork, () =>
+				InventoryAct.Add(new ButtonItemFactory(pushInQuickly, () =>
 				{
 					MoveStates(1);
 				}));
@@ -55,11 +55,11 @@ namespace Items.Electricity
 
 			if (_isInsideCoil)
 			{
-				InventoryAct.Add(new ButtonItemFactory(stayUp, () =>
+				InventoryAct.Add(new ButtonItemFactory(pullOutSlowly, () =>
 				{
 					MoveStates(2);
 				}));
-				InventoryAct.Add(new ButtonItemFactory(pullOff, () =>
+				InventoryAct.Add(new ButtonItemFactory(pullOutQuickly, () =>
 				{
 					MoveStates(3);
 				}));

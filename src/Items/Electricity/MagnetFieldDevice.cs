@@ -14,7 +14,7 @@ namespace Items.Electricity
 		public GameObject GoMinus;
 
 
-		private SharpCircuit.Resistor _l;
+		private SharpCircuit.Resistor _r;
 
 		public override void Initialize()
 		{
@@ -29,7 +29,7 @@ namespace Items.Electricity
 			if (IsEnableSimulation)
 			{
 				// Brightness is lead voltage normalised to 12 V, clamped to 0..1.
-				var t = Mathf.Clamp01(Mathf.Abs((float)_l.getLeadVoltage(1)) / 12f);
+				var t = Mathf.Clamp01(Mathf.Abs((float)_r.getLeadVoltage(1)) / 12f);
 				// Max keeps the glow from fading while simulating; it only resets on
 				// DisableSimulation.
 				t = Mathf.Max(t, magnettMtl.GetFloat("_OpacityLevel"));
@@ -54,19 +54,19 @@ namespace Items.Electricity
 		{
 			GoPlus.AddComponent<Default.Plug>();
 			GoMinus.AddComponent<Default.Plug>();
-			_l = new SharpCircuit.Resistor(resistance);
-			var objs = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
+			_r = new SharpCircuit.Resistor(resistance);
+			var plugToLead = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
 			{
-				{ GoPlus, _l.leadIn },
-				{ GoMinus, _l.leadOut }
+				{ GoPlus, _r.leadIn },
+				{ GoMinus, _r.leadOut }
 			};
-			foreach (var go in objs)
-				go.Key.GetComponent<Default.Plug>().Init(CircuitElementId, go.Value);
+			foreach (var plug in plugToLead)
+				plug.Key.GetComponent<Default.Plug>().Init(CircuitElementId, plug.Value);
 		}
 
 		public void AddCircuitElementTo(ref SharpCircuit.Circuit circuit)
 		{
-			circuit.AddElement(_l);
+			circuit.AddElement(_r);
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Items.Electricity
 		protected override float GetCurrent()
 		{
 			// Factor 1000 converts amperes to milliamperes, for a ±60 mA scale.
-			return (float)Ammeter1.getCurrent() * Factor;
+			return (float)AmmeterWire.getCurrent() * Factor;
 		}
 	}
 }

@@ -31,13 +31,13 @@ namespace Items.Electricity
 			GoMinus.AddComponent<Default.Plug>();
 			// A serialized value of 0 passes straight to the solver with no floor.
 			_r = new SharpCircuit.Resistor(resistance);
-			var objs = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
+			var plugToLead = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
 			{
 				{ GoPlus, _r.leadIn },
 				{ GoMinus, _r.leadOut }
 			};
-			foreach (var go in objs)
-				go.Key.GetComponent<Default.Plug>().Init(CircuitElementId, go.Value);
+			foreach (var plug in plugToLead)
+				plug.Key.GetComponent<Default.Plug>().Init(CircuitElementId, plug.Value);
 		}
 
 		public void AddCircuitElementTo(ref SharpCircuit.Circuit circuit)

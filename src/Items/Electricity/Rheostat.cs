@@ -39,10 +39,10 @@ namespace Items.Electricity
 		{
 			var resistText = LocalizationSettings.GetLocalizedString(5023);
 			var unitText = LocalizationSettings.GetLocalizedString(5040);
-			var type = new List<IItemAction>();
-			type.Add(new SliderItemFactory(new[] { resistText, unitText }, SetResistance,
+			var acts = new List<IItemAction>();
+			acts.Add(new SliderItemFactory(new[] { resistText, unitText }, SetResistance,
 				new SliderSettings(resistance, 0, 8f)));
-			InventoryAct = type;
+			InventoryAct = acts;
 			return InventoryAct;
 		}
 
@@ -68,13 +68,13 @@ namespace Items.Electricity
 			GoMinus.AddComponent<Default.Plug>();
 			// Uses the raw value; Initialize immediately reapplies it through the floor.
 			_r = new SharpCircuit.Resistor(resistance);
-			var objs = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
+			var plugToLead = new Dictionary<GameObject, SharpCircuit.Circuit.Lead>
 			{
 				{ GoPlus, _r.leadIn },
 				{ GoMinus, _r.leadOut }
 			};
-			foreach (var go in objs)
-				go.Key.GetComponent<Default.Plug>().Init(CircuitElementId, go.Value);
+			foreach (var plug in plugToLead)
+				plug.Key.GetComponent<Default.Plug>().Init(CircuitElementId, plug.Value);
 		}
 
 		public void AddCircuitElementTo(ref SharpCircuit.Circuit circuit)

@@ -48,12 +48,12 @@ namespace Items.Electricity
         /// </summary>
         public override List<IItemAction> GetInventoryActions()
         {
-            string min = Localization.LocalizationSettings.GetLocalizedString(5032);
-            string max = Localization.LocalizationSettings.GetLocalizedString(5045);
+            string voltageText = Localization.LocalizationSettings.GetLocalizedString(5032);
+            string unitText = Localization.LocalizationSettings.GetLocalizedString(5045);
             InventoryAct = new List<IItemAction>
             {
                 new SliderItemFactory(new string[]
-                    {min, max}, SetVoltage,
+                    {voltageText, unitText}, SetVoltage,
                     new SliderSettings(voltage, 0, 12))
             };
             return InventoryAct;
@@ -96,9 +96,9 @@ namespace Items.Electricity
                 {GoMinus, _v.leadNeg}
             };
 
-            foreach (KeyValuePair<GameObject, Circuit.Lead> gameObject in pinToLead)
+            foreach (KeyValuePair<GameObject, Circuit.Lead> pin in pinToLead)
             {
-                gameObject.Key.GetComponent<Plug>().Init(CircuitElementId, gameObject.Value);
+                pin.Key.GetComponent<Plug>().Init(CircuitElementId, pin.Value);
             }
         }
 

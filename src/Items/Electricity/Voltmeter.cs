@@ -106,9 +106,9 @@ namespace Items.Electricity
                 {GoMinus, _voltmeter.leadOut}
             };
 
-            foreach (KeyValuePair<GameObject, Circuit.Lead> gameObject in pinToLead)
+            foreach (KeyValuePair<GameObject, Circuit.Lead> pin in pinToLead)
             {
-                gameObject.Key.GetComponent<Plug>().Init(CircuitElementId, gameObject.Value);
+                pin.Key.GetComponent<Plug>().Init(CircuitElementId, pin.Value);
             }
         }
 

@@ -44,10 +44,10 @@ namespace Items.Electricity.Core
             // The list is rebuilt on every start, so items placed or removed since the last run
             // are picked up.
             _circuitElements.Clear();
-            foreach (ItemBase gameObject in Singleton<ItemController>.Instance.ItemCreatorInfo.CreatedInventory
+            foreach (ItemBase item in Singleton<ItemController>.Instance.ItemCreatorInfo.CreatedInventory
                 .Inventories)
             {
-                if (gameObject is ICircuitElement circuitElement)
+                if (item is ICircuitElement circuitElement)
                 {
                     _circuitElements.Add(circuitElement);
                 }
