@@ -51,7 +51,7 @@ namespace Items.Molecular
             var pourFromMeasuringCylinder = LocalizationSettings.GetLocalizedString(5010);
             var fillHotWater = LocalizationSettings.GetLocalizedString(5011);
             var fillColdWater = LocalizationSettings.GetLocalizedString(5012);
-            var pourWater = LocalizationSettings.GetLocalizedString(5013);
+            var addIceCube = LocalizationSettings.GetLocalizedString(5013);
             
             switch (itemData.ExperimentId)
             {
@@ -69,12 +69,12 @@ namespace Items.Molecular
                     {
                         // The pour button is only added when inventory slot 37 holds something
                         // that implements IContainer.
-                        var measuringCylinder = itemData.CreatedInventory.GetInventory(37) as IContainer;
-                        if (measuringCylinder != null)
+                        var measuringGlass = itemData.CreatedInventory.GetInventory(37) as IContainer;
+                        if (measuringGlass != null)
                         {
                             InventoryAct.Add(new ButtonItemFactory(pourFromMeasuringCylinder, () =>
                             {
-                                measuringCylinder.PourTo(this);
+                                measuringGlass.PourTo(this);
                             }));
                         }
                     }
@@ -106,9 +106,8 @@ namespace Items.Molecular
                     }
                     else
                     {
-                        // In experiment 10 the pour button moves a single ice cube rather than
-                        // pouring liquid, so each press transfers one cube.
-                        InventoryAct.Add(new ButtonItemFactory(pourWater, TransferIce));
+                        // In experiment 10 each press of the add-ice-cube button transfers one cube.
+                        InventoryAct.Add(new ButtonItemFactory(addIceCube, TransferIce));
                     }
                     
                     break;

@@ -45,8 +45,8 @@ namespace Items.Molecular
             var addWater = LocalizationSettings.GetLocalizedString(5021);
             var addOil = LocalizationSettings.GetLocalizedString(5039);
             var pourLiquid = LocalizationSettings.GetLocalizedString(5050);
-            var moveTestTube = LocalizationSettings.GetLocalizedString(5057);
-            var testTubeDepth = LocalizationSettings.GetLocalizedString(5064);
+            var testTubeMass = LocalizationSettings.GetLocalizedString(5057);
+            var massUnit = LocalizationSettings.GetLocalizedString(5064);
 
             // While the simulation is off only the base actions are offered.
             if (IsEnableSimulation == false)
@@ -90,7 +90,7 @@ namespace Items.Molecular
                             {
                                 // The slider starts at the tube's mass in grams, testTube.mass *
                                 // 1000, and runs from 8 to 25.
-                                InventoryAct.Add(new SliderItemFactory(new[]{moveTestTube, testTubeDepth}, SetTestTubePosition
+                                InventoryAct.Add(new SliderItemFactory(new[]{testTubeMass, massUnit}, SetTestTubePosition
                                     , new SliderSettings(testTube.mass * 1000f, 8, 25)));
                             }
                         }

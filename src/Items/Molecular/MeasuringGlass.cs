@@ -82,8 +82,8 @@ namespace Items.Molecular
         {
             InventoryAct = base.GetInventoryActions();
             var fillWater = LocalizationSettings.GetLocalizedString(5017);
-            var fillColdWater = LocalizationSettings.GetLocalizedString(5036);
-            var pourWater = LocalizationSettings.GetLocalizedString(5048);
+            var fillHotWater = LocalizationSettings.GetLocalizedString(5036);
+            var addIce = LocalizationSettings.GetLocalizedString(5048);
             var waterLiquid = LocalizationSettings.GetLocalizedString(5055);
             var kerosene = LocalizationSettings.GetLocalizedString(5062);
             var vegetableOil = LocalizationSettings.GetLocalizedString(5065);
@@ -127,7 +127,7 @@ namespace Items.Molecular
                     if (Container.Matter == null)
                     {
                         var water = new Matter(60, 0.2);
-                        InventoryAct.Add(new ButtonItemFactory(fillColdWater, () =>
+                        InventoryAct.Add(new ButtonItemFactory(fillHotWater, () =>
                         {
                             FillWith(water, 0.2);
                         }));
@@ -139,7 +139,7 @@ namespace Items.Molecular
                 {
                     if (Container.Matter == null)
                     {
-                        InventoryAct.Add(new ButtonItemFactory(pourWater, InstantiateIce));
+                        InventoryAct.Add(new ButtonItemFactory(addIce, InstantiateIce));
                     }
 
                     break;
